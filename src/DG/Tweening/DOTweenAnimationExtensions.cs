@@ -1,0 +1,20 @@
+using DG.Tweening.Core;
+using DG.Tweening.Core.Easing;
+using DG.Tweening.Core.Enums;
+using DG.Tweening.Plugins.Core.PathCore;
+using DG.Tweening.Plugins.Options;
+using UnityEngine;
+
+namespace DG.Tweening
+{
+	public static class DOTweenAnimationExtensions
+	{
+		 /// <summary>
+		 /// True when the component is a T; a null component gives false.
+		 /// </summary>
+		 public static bool IsSameOrSubclassOf<T>(this Component t)
+		 {
+		   return t is T;
+		 }
+    }
+}
