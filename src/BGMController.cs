@@ -37,9 +37,16 @@ public class BGMController : MonoBehaviour {
 			instance = null;
 	}
 	
-	public static void PlaySoundEffect(AudioClip clip, float volumn=1f, bool loop=false){
+	/// <summary>
+	/// An item's own sound (callByController false) plays over the current effect without replacing it.
+	/// </summary>
+	public static void PlaySoundEffect(AudioClip clip, float volumn=1f, bool loop=false, bool callByController=true){
 		if(SDK.IsSoundOn()){
 			print("sound effect "+clip.name);
+			if(!callByController){
+				instance.effectAs.PlayOneShot(clip, volumn);
+				return;
+			}
 			instance.effectAs.volume = volumn;
 			instance.effectAs.clip = clip;
 			instance.effectAs.loop = loop;
