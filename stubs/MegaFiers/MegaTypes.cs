@@ -1,0 +1,12 @@
+// Stand-in for MegaFiers' box and modifier stack types (MegaBox3, MegaModifiers), used by MegaModContext in src/megashapebase.cs.
+using UnityEngine;
+
+public class MegaBox3
+{
+    public Vector3 min;
+    public Vector3 max;
+}
+
+public class MegaModifiers : MonoBehaviour
+{
+}
