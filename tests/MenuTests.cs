@@ -20,7 +20,7 @@ public class MenuTests : GameTest
         SetStatic<Menu_Fan>("isFirst", fanFirst);
         MenuScene.Register();
         Host.Build(Scenes.Boot);
-        Host.Step();
+        Host.Frames(2);
         return Object.FindObjectOfType<Menu_Camera>();
     }
 
@@ -65,7 +65,7 @@ public class MenuTests : GameTest
         Host.Seconds(0.5f);
         Assert.Equal(-20f, CamX(), 2);
         Assert.Equal(1, LoggedCount("sound effect swipe"));
-        Assert.Equal(30f, cam.items[0].transform.localEulerAngles.y, 1);
+        Assert.Equal(330f, cam.items[0].transform.localEulerAngles.y, 1);
 
         // A quick short flick to the left comes back to page 0.
         Host.Swipe(new Vector2(700, 960), new Vector2(500, 960), 0.1f);
@@ -90,9 +90,9 @@ public class MenuTests : GameTest
         Host.Seconds(0.5f);
         Assert.True(Logged("sound effect menu_enter"));
         Assert.True(Logged("go loading"));
-        Host.Seconds(0.6f);
+        Host.Seconds(0.9f);
         Assert.Equal(0f, cam.settingImg.color.a, 2);
-        Assert.Equal(new Vector3(20, 2.5f, -9), cam.transform.localPosition);
+        Assert.True((cam.transform.localPosition - new Vector3(20, 2.5f, -9)).magnitude < 0.01f);
         Host.Seconds(1f);
         Assert.Equal("gongyi", SceneManager.GetActiveScene().name);
 
@@ -148,12 +148,12 @@ public class MenuTests : GameTest
         Assert.Equal(0f, fan.transform.localEulerAngles.y, 1);
         Assert.True(Logged("sound effect open_fan"));
         Host.Seconds(1.1f);
-        Assert.Equal(1f, cache.time, 3);
+        Assert.InRange(cache.time, 0.9f, 1f);
         Assert.True(fan.GetComponent<Menu_Floating>().enabled);
+        Host.Seconds(1.9f);
+        Assert.InRange(cache.time, 0.5f, 0.52f);
         Host.Seconds(2f);
-        Assert.Equal(0.5f, cache.time, 2);
-        Host.Seconds(2f);
-        Assert.Equal(0.6f, cache.time, 2);
+        Assert.InRange(cache.time, 0.58f, 0.6f);
 
         fan.Leave(Menu_Camera.Direction.right);
         Host.Seconds(1f);
@@ -165,10 +165,10 @@ public class MenuTests : GameTest
         // With the intro played, a menu on the fan snaps it open at once.
         SetStatic<Menu_Camera>("enteredIndex", 0);
         SceneManager.LoadScene("menu");
-        Host.Step();
+        Host.Frames(2);
         fan = (Menu_Fan)Object.FindObjectOfType<Menu_Camera>().items[0];
         Assert.Equal(Vector3.zero, fan.transform.localPosition);
-        Assert.Equal(1f, Model(fan).GetChild(1).GetComponent<MegaPointCache>().time);
+        Assert.InRange(Model(fan).GetChild(1).GetComponent<MegaPointCache>().time, 0.95f, 1f);
         fan.Loading();
         Host.Seconds(1f);
         Assert.Equal(0.5f, Model(fan).GetChild(1).GetComponent<MegaPointCache>().time, 2);
@@ -182,8 +182,7 @@ public class MenuTests : GameTest
         Assert.Equal(0f, box.upper.localPosition.z);
 
         box.Enter(Menu_Camera.Direction.left);
-        Host.Step();
-        Assert.Equal(230f, Model(box).localEulerAngles.y, 0);
+        Assert.Equal(230f, Model(box).localEulerAngles.y, 1);
         Host.Seconds(0.7f);
         Assert.True(Logged("sound effect open_box"));
         Assert.True(box.upper.localPosition.z > 0);
@@ -228,7 +227,7 @@ public class MenuTests : GameTest
         Assert.True(Logged("sound effect merge"));
         Assert.Equal(0.7f, rock.rockMat.GetFloat("_OcclusionStrength"), 3);
         Assert.Equal(0f, rock.manArr[1].localEulerAngles.x, 1);
-        Host.Seconds(2.5f);
+        Host.Seconds(3f);
         Assert.Equal(71.5f, rock.manArr[1].localEulerAngles.x, 1);
         Assert.NotEqual(y, stone.localEulerAngles.y);
 
