@@ -240,4 +240,55 @@ public class ShanMianTests : GameTest
         Near(pivotPos[0], pivot.localPosition);
         Assert.All(leaves, l => Assert.False(l.tapJinBoEnable));
     }
+
+    [Fact]
+    public void Turning_back_mid_animation_ends_in_the_reversed_pose_and_the_next_turn_plays_again()
+    {
+        BuildScene(); Intro(); Page();
+        var cheng1 = su.transform.GetChild(0);
+        Page(); Page(back: true); Host.Seconds(1f);
+        Near(Vector3.zero, cheng1.localPosition);
+        Assert.Equal(0f, Caption(2).alpha);
+        Page(); Host.Seconds(2f);
+        Near(new Vector3(0, 1.6f, -1.5f), cheng1.localPosition);
+        Assert.Equal(1f, Caption(2).alpha);
+
+        Pages(3); Page(); Page(back: true); Host.Seconds(1f);
+        var blocks = nijin.blocks.transform.Cast<Transform>().ToArray();
+        for (int i = 0; i < blocks.Length; i++) { Near(new Vector3(i, 0, 0), blocks[i].localPosition); Level(blocks[i].localRotation); }
+
+        Pages(5); Page(); Page(back: true); Host.Seconds(1f);
+        Near(Vector3.zero, color.transform.localPosition);
+        Near(new Vector3(0, -0.1f, 0), color.transform.GetChild(0).GetChild(0).GetChild(2).localPosition);
+        Assert.Equal(0f, Caption(18).alpha);
+        Page(); Host.Seconds(2f);
+        Assert.Equal(1f, Caption(18).alpha);
+    }
+
+    [Fact]
+    public void A_second_leaf_cannot_open_while_one_is_open()
+    {
+        BuildScene(); Intro(); Pages(9);
+        Host.Tap(Camera.main.WorldToScreenPoint(leaves[0].transform.position)); Host.Seconds(2f);
+        var fochi = leaves[1].gameObject;
+        Host.Tap(Camera.main.WorldToScreenPoint(fochi.transform.position)); Host.Seconds(1f);
+        Assert.False(fochi.transform.GetChild(1).gameObject.activeSelf);
+        Assert.Equal(0f, fochi.GetComponent<Animator>().GetFloat("isPlay"));
+        Assert.Equal(0f, Caption(15).alpha);
+        Assert.Equal(1f, Caption(14).alpha);
+        Assert.False(cam.enabled);
+    }
+
+    [Fact]
+    public void Gravity_tilt_starts_past_5_degrees_from_its_reading_and_stops_at_40()
+    {
+        GravitySensorForJinbo sensor = null;
+        Host.Build(() => { sensor = Add<GravitySensorForJinbo>("leaf"); sensor.rotateAmplitude = 0.5f; });
+        Host.SetGravity(new Vector3(0.01f, 0.01f, -1f)); Host.Seconds(0.5f);
+        Level(sensor.transform.rotation);
+        Host.SetGravity(new Vector3(0.01f, 0.2f, -0.98f)); Host.Seconds(0.5f);
+        Level(sensor.transform.rotation);
+        Host.SetGravity(new Vector3(0.01f, 0.99f, -0.14f)); Host.Seconds(1f);
+        Assert.Equal(20f, sensor.transform.eulerAngles.x, 0);
+    }
 }
