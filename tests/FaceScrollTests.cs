@@ -1,0 +1,89 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Fan;
+
+/// <summary>The free-scroll face scene: the scroll camera and its scenery (J15), the paper and fibre views (J16),
+/// the persimmons (J17).</summary>
+public class FaceScrollTests : GameTest
+{
+    ScrollCamera cam;
+    RectTransform strip;
+
+    /// <summary>The main camera with the scroll script over [0, 60] at x, and the UI strip that moves with it.</summary>
+    void Camera(float x)
+    {
+        var go = Obj("Main Camera");
+        go.tag = "MainCamera";
+        go.AddComponent<UnityEngine.Camera>();
+        go.transform.position = new Vector3(x, 0, -10);
+        cam = go.AddComponent<ScrollCamera>();
+        cam.screenWidth = 6;
+        cam.scrollDistance = 60;
+        cam.UItoObjectRate = 100;
+        cam.UIScrollDistance = -6000;
+        strip = Obj("strip").AddComponent<RectTransform>();
+        strip.anchoredPosition = new Vector2(-x * 100, 0);
+        cam.container = strip;
+    }
+
+    /// <summary>A one-finger horizontal drag of dx pixels over half a second.</summary>
+    static void Drag(float dx) => Host.Swipe(new Vector2(540 - dx / 2, 960), new Vector2(540 + dx / 2, 960), 0.5f);
+
+    [Fact]
+    public void Scroll_drags_flings_and_the_scenery_follows()
+    {
+        SpriteRenderer cloud = null; Transform flower = null, sm5 = null; Image bg = null;
+        GameObject particle = null, banlangen = null;
+        Host.Build(() =>
+        {
+            Camera(46);
+            cloud = Obj("cloud").AddComponent<SpriteRenderer>();
+            var clouds = Obj("clouds").AddComponent<CloudEvent>();
+            clouds.left = new[] { cloud.gameObject };
+            clouds.right = new GameObject[0];
+            clouds.trigerPoint = 47;
+            flower = Obj("flower").transform;
+            flower.gameObject.AddComponent<FlowersRotate>().rotateSpeed = 1;
+            bg = Obj("bg").AddComponent<Image>();
+            var colour = bg.gameObject.AddComponent<BackgroundColorChange>();
+            colour.Pos = new float[] { 40, 60 };
+            colour.colorArr = new[] { Color.black, Color.white };
+            particle = Obj("particle");
+            particle.SetActive(false);
+            var particles = Obj("particles").AddComponent<ControlParticles>();
+            particles.particleEffectArea = new Vector2(47, 50);
+            particles.particle = particle;
+            sm5 = Obj("sm5").transform;
+            var turn = sm5.gameObject.AddComponent<sm5Animation>();
+            turn.RotateOrignalPos = 46;
+            turn.RotateFinalPos = 60;
+            banlangen = Obj("banlangen");
+            banlangen.SetActive(false);
+            var b = Obj("banlangenEvent").AddComponent<BanlangenEvent>();
+            b.triggerPoint = 51;
+            b.blanlangens = banlangen;
+        });
+
+        Drag(-600);
+        float x = cam.transform.position.x;
+        Assert.InRange(x, 49f, 49.2f);
+        Assert.Equal(-x * 100, strip.anchoredPosition.x, 0);
+        Assert.True(particle.activeSelf);
+        Assert.Equal(0f, flower.eulerAngles.z);
+
+        Host.Seconds(2.5f);
+        x = cam.transform.position.x;
+        Assert.InRange(x, 52f, 54f);
+        Assert.Equal(-x * 100, strip.anchoredPosition.x, 0);
+        Host.Seconds(1);
+        Assert.Equal(x, cam.transform.position.x);
+        Assert.Equal(20f, cloud.transform.position.x, 3);
+        Assert.Equal(0f, cloud.color.a);
+        Assert.NotEqual(0f, flower.eulerAngles.z);
+        Assert.Equal((x - 40) / 20, bg.color.r, 3);
+        Assert.False(particle.activeSelf);
+        Assert.Equal(7 * (x - 46.1f), sm5.eulerAngles.z, 1);
+        Assert.True(banlangen.activeSelf);
+    }
+}
