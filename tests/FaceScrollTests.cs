@@ -86,4 +86,84 @@ public class FaceScrollTests : GameTest
         Assert.Equal(7 * (x - 46.1f), sm5.eulerAngles.z, 1);
         Assert.True(banlangen.activeSelf);
     }
+
+    [Fact]
+    public void A_release_or_a_fling_past_the_end_springs_back()
+    {
+        Host.Build(() => Camera(58));
+        Drag(-1000);
+        Assert.InRange(cam.transform.position.x, 60.5f, 64f);
+        Host.Seconds(0.6f);
+        Assert.Equal(60f, cam.transform.position.x, 3);
+        Assert.Equal(-6000f, strip.anchoredPosition.x, 1);
+
+        Drag(1000);
+        Assert.InRange(cam.transform.position.x, 54f, 56f);
+        Drag(-500);
+        Host.Seconds(3);
+        Assert.Equal(60f, cam.transform.position.x, 3);
+        Assert.Equal(-6000f, strip.anchoredPosition.x, 1);
+        Assert.Equal(0f, cam.speed.x);
+    }
+
+    [Fact]
+    public void The_knowledge_button_shows_at_rest_in_a_range_opens_its_text_and_hides_outside()
+    {
+        for (int i = 0; i < 5; i++)
+            Host.RegisterResource("TextButton/knowledge point/kp" + i, Resources.Load<Sprite>("TextButton/knowledge point/kp" + i));
+        CanvasGroup tip = null, textBg = null; Transform texts = null; Button button = null; Image image = null;
+        Host.Build(() =>
+        {
+            Camera(50);
+            var tipGo = Obj("tip");
+            image = tipGo.AddComponent<Image>();
+            tip = tipGo.AddComponent<CanvasGroup>();
+            tip.alpha = 0;
+            button = tipGo.AddComponent<Button>();
+            tipGo.AddComponent<TextButtonUtility>();
+            textBg = Obj("textBg").AddComponent<CanvasGroup>();
+            textBg.alpha = 0;
+            texts = Obj("texts").transform;
+            for (int i = 0; i < 2; i++) Obj("text" + i, texts).AddComponent<CanvasGroup>().alpha = 0;
+            var w = Obj("knowledge").AddComponent<WhetherTrigerShowTextButton>();
+            w.showTextArea = new[] { new Vector2(10, 20), new Vector2(52, 57) };
+            w.tipBtn = tipGo;
+            w.textBg = textBg.gameObject;
+            w.textParent = texts.gameObject;
+        });
+        Assert.False(tip.blocksRaycasts);
+
+        Drag(-400);
+        Assert.Equal(0f, tip.alpha);
+        for (int i = 0; i < 300 && tip.alpha < 1; i++) Host.Step();
+        Assert.InRange(cam.transform.position.x, 52f, 57f);
+        Assert.True(Mathf.Abs(cam.speed.x) <= 2);
+        Assert.False(tip.blocksRaycasts);
+        Assert.Equal("kp0", image.sprite.name);
+        Host.Seconds(1.1f);
+        Assert.True(tip.blocksRaycasts);
+        Assert.Equal("kp4", image.sprite.name);
+
+        button.onClick.Invoke();
+        Host.Seconds(0.3f);
+        Assert.Equal(1f, texts.GetChild(1).GetComponent<CanvasGroup>().alpha);
+        Assert.Equal(0f, texts.GetChild(0).GetComponent<CanvasGroup>().alpha);
+        Assert.Equal(1f, textBg.alpha);
+        Assert.Equal(0f, tip.alpha);
+
+        Host.Tap(new Vector2(540, 960));
+        Host.Seconds(0.3f);
+        Assert.Equal(0f, texts.GetChild(1).GetComponent<CanvasGroup>().alpha);
+        Assert.Equal(0f, textBg.alpha);
+        Assert.Equal(1f, tip.alpha);
+
+        Drag(1000);
+        Host.Seconds(3);
+        Assert.True(cam.transform.position.x < 52);
+        Assert.Equal(0f, tip.alpha);
+        Assert.False(tip.blocksRaycasts);
+        button.onClick.Invoke();
+        Host.Seconds(0.3f);
+        Assert.Equal(0f, textBg.alpha);
+    }
 }
