@@ -166,4 +166,55 @@ public class FaceScrollTests : GameTest
         Host.Seconds(0.3f);
         Assert.Equal(0f, textBg.alpha);
     }
+
+    PersimmonDrop drop;
+
+    /// <summary>The persimmon drop over dropArea (34, 40) with num persimmons, a prefab kept under an inactive holder,
+    /// and the ground at y -2.</summary>
+    void Persimmons(int num)
+    {
+        var prefab = Obj("shizi", Obj("prefabs").transform);
+        prefab.transform.parent.gameObject.SetActive(false);
+        prefab.AddComponent<SphereCollider>();
+        prefab.AddComponent<Rigidbody>();
+        drop = Obj("persimmons").AddComponent<PersimmonDrop>();
+        drop.mCamera = cam.gameObject;
+        drop.num = num;
+        drop.shiziPrefab = prefab;
+        drop.dropArea = new Vector2(34, 40);
+        var ground = Obj("ground");
+        ground.transform.position = new Vector3(37, -2, 1);
+        ground.AddComponent<BoxCollider>().size = new Vector3(200, 1, 10);
+        ground.AddComponent<GroundCheckCollider>().persimmonParents = drop.gameObject;
+    }
+
+    [Fact]
+    public void Persimmons_are_thrown_then_dropped_tilt_with_the_device_and_rearm()
+    {
+        Host.Build(() => { Camera(30.5f); Persimmons(3); });
+
+        Drag(-300);
+        Assert.Equal(1, drop.transform.childCount);
+        var thrown = drop.transform.GetChild(0);
+        Assert.True(thrown.GetComponent<Rigidbody>().velocity.x < 0);
+        Drag(-300);
+        Drag(-300);
+        Assert.InRange(cam.transform.position.x, 34f, 40f);
+        Assert.True(thrown == null);
+        Assert.Equal(2, drop.transform.childCount);
+        Host.Tap(new Vector2(540, 1800));
+
+        Host.SetAcceleration(new Vector3(0.5f, -1, 0));
+        for (int i = 0; i < 120 && Physics.gravity.x == 0; i++) Host.Step();
+        Assert.Equal(2, drop.transform.childCount);
+        Assert.Equal(new Vector3(4.905f, -9.81f, 0), Physics.gravity);
+        Assert.False(drop.gravitySensorEnabled);
+
+        Host.Seconds(2);
+        Assert.Equal(0, drop.transform.childCount);
+        Assert.Equal(new Vector3(0, -9.81f, 0), Physics.gravity);
+
+        Drag(-300);
+        Assert.Equal(3, drop.transform.childCount);
+    }
 }
