@@ -217,4 +217,141 @@ public class FaceScrollTests : GameTest
         Drag(-300);
         Assert.Equal(3, drop.transform.childCount);
     }
+
+    GameObject backToMenu, sm1, xuanzhi, xianwei, models, blur, loading;
+    Transform fan, micro;
+    Button back, fibreBack;
+    XuanZhiEvent paper;
+
+    /// <summary>The face SM1 (pressable, under SM1Event), the xuan paper under its holder at z 30, the fibre canvas
+    /// (three images, the microscope with three circles and a dial, a back button), the three fibre models with
+    /// the pinch stepper, the blur, the scene's back button and the loading image.</summary>
+    void Paper()
+    {
+        Camera(20);
+        backToMenu = Obj("backToMenu");
+        var holder = Obj("SM1Event");
+        var sm1Event = holder.AddComponent<SM1Event>();
+        sm1 = Obj("sm1", holder.transform);
+        sm1.transform.position = new Vector3(20, 0, 0);
+        sm1.AddComponent<BoxCollider>().size = new Vector3(2, 2, 0.2f);
+        fan = Obj("fan", sm1.transform).transform;
+        var tap = sm1.AddComponent<SM1TapEvent>();
+        tap.fan = fan.gameObject; tap.X = 20; tap.Y = 10; tap.preSetZ = 5;
+
+        var parent = Obj("xuanZhiParent");
+        parent.transform.position = Vector3.forward * 30;
+        parent.transform.rotation = Quaternion.Euler(0, 180, 0);
+        xuanzhi = Obj("xuanzhi", parent.transform);
+        xuanzhi.AddComponent<BoxCollider>().size = new Vector3(2, 2, 0.2f);
+        xuanzhi.AddComponent<MegaPointCache>().maxtime = 5;
+        xuanzhi.SetActive(false);
+        paper = parent.AddComponent<XuanZhiEvent>();
+        paper.enabled = false;
+        parent.AddComponent<XuanZhiWaggle>().enabled = false;
+
+        xianwei = Obj("xianwei");
+        xianwei.AddComponent<CanvasGroup>().alpha = 0;
+        for (int i = 0; i < 3; i++) { var im = Obj("image" + i, xianwei.transform); im.AddComponent<RectTransform>(); im.AddComponent<Image>(); }
+        micro = Obj("micro", xianwei.transform).AddComponent<RectTransform>();
+        micro.gameObject.AddComponent<CanvasGroup>().alpha = 0;
+        for (int i = 0; i < 4; i++) Obj("circle" + i, micro).AddComponent<RectTransform>();
+        fibreBack = Obj("back", xianwei.transform).AddComponent<Button>();
+        xianwei.SetActive(false);
+
+        models = Obj("xianweiModels");
+        var stepper = models.AddComponent<XianWeiManage>();
+        stepper.cameraPos = new float[] { -10, -8, -6 };
+        stepper.distance = 1;
+        stepper.microCircles = micro.gameObject;
+        var m = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            m[i] = Obj("xianwei" + (i + 1), models.transform);
+            Obj("model", m[i].transform);
+            var move = m[i].AddComponent<XianWeiMovement>();
+            move.microCircles = micro.gameObject;
+            move.enabled = i == 0;
+            m[i].SetActive(i == 0);
+        }
+        stepper.xianwei1 = m[0]; stepper.xianwei2 = m[1]; stepper.xianwei3 = m[2];
+        models.SetActive(false);
+
+        paper.xianweiModels = models;
+        paper.xuanzhiModel = xuanzhi;
+        paper.xianwei = xianwei;
+        fibreBack.onClick.AddListener(paper.HideXianWei);
+
+        blur = Obj("blur"); blur.SetActive(false);
+        back = Obj("backBtn").AddComponent<Button>(); back.gameObject.SetActive(false);
+        loading = Obj("loading"); loading.AddComponent<CanvasGroup>().alpha = 0; loading.SetActive(false);
+        sm1Event.backToMenu = backToMenu; sm1Event.xuanZhiParent = parent; sm1Event.blurground = blur;
+        sm1Event.backBtn = back.gameObject; sm1Event.loadingImage = loading;
+    }
+
+    /// <summary>Two fingers spread (gap &gt; 0) or close (gap &lt; 0) by this many pixels over 20 frames, then lift.</summary>
+    static void Pinch(float gap)
+    {
+        Host.TouchDown(0, new Vector2(340, 960)); Host.TouchDown(1, new Vector2(740, 960)); Host.Step();
+        for (int i = 1; i <= 20; i++)
+        {
+            Host.TouchMove(0, new Vector2(340 - gap / 40 * i, 960)); Host.TouchMove(1, new Vector2(740 + gap / 40 * i, 960));
+            Host.Step();
+        }
+        Host.TouchUp(0); Host.TouchUp(1); Host.Step();
+    }
+
+    [Fact]
+    public void Pressing_a_face_opens_the_paper_a_tap_opens_the_fibres_a_pinch_steps_and_back_returns()
+    {
+        Host.Build(Paper);
+        var centre = new Vector2(540, 960);
+
+        Host.TouchDown(0, centre); Host.Seconds(0.4f);
+        Assert.Equal(20f, fan.eulerAngles.x, 1);
+        Host.TouchUp(0); Host.Seconds(0.4f);
+        Assert.Equal(0f, fan.eulerAngles.x, 1);
+        Assert.False(cam.enabled);
+        Assert.False(backToMenu.activeSelf);
+        Host.Seconds(2.2f);
+        Assert.False(sm1.activeInHierarchy);
+        Assert.True(xuanzhi.activeSelf && blur.activeSelf && back.gameObject.activeSelf);
+        Assert.Equal(new Vector3(0, 0, -10), cam.transform.position);
+        Assert.Equal(-1f, xuanzhi.transform.position.z, 3);
+        Assert.Equal(0f, loading.GetComponent<CanvasGroup>().alpha);
+        Assert.True(paper.enabled);
+
+        Host.Tap(centre); Host.Seconds(0.4f);
+        Assert.True(xianwei.activeSelf);
+        Assert.True(xuanzhi.GetComponent<MegaPointCache>().animated);
+        Host.Seconds(7);
+        Assert.Equal(-4.5f, xuanzhi.transform.parent.position.z, 3);
+        Assert.True(models.activeSelf);
+        Assert.False(xuanzhi.activeSelf);
+        Assert.Equal(1f, micro.GetComponent<CanvasGroup>().alpha);
+        Assert.Equal(new Vector2(13000, 13000), xianwei.transform.GetChild(2).GetComponent<RectTransform>().sizeDelta);
+
+        Pinch(400);
+        Host.Seconds(0.6f);
+        Assert.Equal(-8f, cam.transform.position.z, 3);
+        Assert.Equal(315f, micro.GetChild(3).eulerAngles.z, 1);
+        Assert.False(models.transform.GetChild(0).gameObject.activeSelf);
+        Assert.True(models.transform.GetChild(1).gameObject.activeSelf);
+
+        fibreBack.onClick.Invoke();
+        Host.Seconds(5);
+        Assert.False(xianwei.activeSelf);
+        Assert.False(models.activeSelf);
+        Assert.True(xuanzhi.activeSelf);
+        Assert.True(models.transform.GetChild(0).gameObject.activeSelf);
+        Assert.Equal(-1f, xuanzhi.transform.parent.position.z, 3);
+
+        back.onClick.Invoke();
+        Host.Seconds(2);
+        Assert.True(cam.enabled);
+        Assert.Equal(new Vector3(20, 0, -10), cam.transform.position);
+        Assert.True(sm1.activeInHierarchy && backToMenu.activeSelf);
+        Assert.False(xuanzhi.activeSelf || blur.activeSelf || back.gameObject.activeSelf || loading.activeSelf);
+        Assert.Equal(30f, xuanzhi.transform.parent.position.z, 3);
+    }
 }
