@@ -354,4 +354,88 @@ public class FaceScrollTests : GameTest
         Assert.False(xuanzhi.activeSelf || blur.activeSelf || back.gameObject.activeSelf || loading.activeSelf);
         Assert.Equal(30f, xuanzhi.transform.parent.position.z, 3);
     }
+
+    [Fact]
+    public void Drags_turn_the_fibre_model_and_the_paper_with_inertia()
+    {
+        XuanZhiWaggle waggle = null;
+        Host.Build(() => { Paper(); models.SetActive(true); xianwei.SetActive(true); waggle = paper.GetComponent<XuanZhiWaggle>(); waggle.enabled = true; });
+        var model = models.transform.GetChild(0);
+        var paperTR = paper.transform;
+        float paperStart = paperTR.eulerAngles.y;
+
+        Drag(-300);
+        float m1 = model.eulerAngles.y, p1 = paperTR.eulerAngles.y;
+        Assert.Equal(6f, m1, 0);
+        Assert.Equal(6f, micro.GetChild(2).eulerAngles.z, 0);
+        Assert.InRange(Mathf.DeltaAngle(paperStart, p1), 14f, 16f);
+
+        Host.Seconds(1.2f);
+        float m2 = model.eulerAngles.y, p2 = paperTR.eulerAngles.y;
+        Assert.True(m2 > m1 + 1);
+        Assert.True(Mathf.DeltaAngle(p1, p2) > 1);
+        Host.Seconds(1);
+        Assert.Equal(m2, model.eulerAngles.y, 3);
+        float p3 = paperTR.eulerAngles.y;
+        Host.Step();
+        float spin = Mathf.DeltaAngle(p3, paperTR.eulerAngles.y);
+        Assert.InRange(spin, 0.0001f, 0.08f);
+        Host.Step();
+        Assert.Equal(spin, Mathf.DeltaAngle(p3, paperTR.eulerAngles.y) - spin, 3);
+    }
+
+    [Fact]
+    public void A_pressed_face_tilts_and_levels_on_release()
+    {
+        Transform face = null;
+        Host.Build(() =>
+        {
+            Camera(20);
+            var hit = Obj("face");
+            hit.transform.position = new Vector3(20, 0, 0);
+            hit.AddComponent<BoxCollider>();
+            face = Obj("fan", hit.transform).transform;
+            var tilt = hit.AddComponent<SJ_tapShanMian>();
+            tilt.fan = face.gameObject; tilt.X = -15; tilt.Y = 10; tilt.preSetZ = 30;
+        });
+        Host.TouchDown(0, new Vector2(540, 960)); Host.Seconds(0.4f);
+        Assert.Equal(345f, face.eulerAngles.x, 1);
+        Assert.Equal(10f, face.eulerAngles.y, 1);
+        Assert.Equal(30f, face.eulerAngles.z, 1);
+        Host.TouchUp(0); Host.Seconds(0.4f);
+        Assert.Equal(0f, Quaternion.Angle(Quaternion.Euler(0, 0, 30), face.rotation), 1);
+    }
+
+    [Fact]
+    public void A_tapped_persimmon_shows_a_text_and_the_next_touch_hides_it()
+    {
+        CanvasGroup[] texts = new CanvasGroup[2]; CanvasGroup textBg = null;
+        Host.Build(() =>
+        {
+            Camera(36); Persimmons(2);
+            drop.shiziPrefab.GetComponent<Rigidbody>().drag = 5;
+            drop.shiziPrefab.AddComponent<PersimmonTapEvent>();
+            var text = Obj("PersimmonText"); text.AddComponent<RectTransform>();
+            for (int i = 0; i < 2; i++) { texts[i] = Obj("text" + i, text.transform).AddComponent<CanvasGroup>(); texts[i].alpha = 0; }
+            textBg = Obj("TextBackground").AddComponent<CanvasGroup>();
+            textBg.alpha = 0;
+            textBg.gameObject.AddComponent<Image>();
+        });
+        Host.TouchDown(0, new Vector2(540, 960)); Host.Step();
+        Host.TouchMove(0, new Vector2(530, 960)); Host.Step();
+        Host.TouchUp(0); Host.Step();
+        Assert.Equal(2, drop.transform.childCount);
+        var first = drop.transform.GetChild(0);
+
+        Host.Tap(UnityEngine.Camera.main.WorldToScreenPoint(first.position));
+        Host.Seconds(0.9f);
+        Assert.Equal(1f, textBg.alpha);
+        Assert.Equal(1f, texts[0].alpha + texts[1].alpha);
+
+        Host.Tap(new Vector2(100, 1800));
+        Host.Seconds(0.6f);
+        Assert.Equal(0f, textBg.alpha);
+        Assert.Equal(0f, texts[0].alpha + texts[1].alpha);
+        Assert.False(textBg.GetComponent<Image>().raycastTarget);
+    }
 }
