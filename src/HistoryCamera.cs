@@ -1,11 +1,8 @@
-using Module;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using XLua;
 using UnityEngine.Events;
 using Newtonsoft.Json;
-using Wuxia;
 
 public class HistoryCamera : MonoBehaviour
 {

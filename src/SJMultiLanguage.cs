@@ -20,7 +20,7 @@ public class SJMultiLanguage : MonoBehaviour {
 		var file = filename + "_" + lang.ToString();
 		cScript.fileName = file;
 		cScript.container = textContainer;
-		if(lang == SDK.Language.cn||lang== SDK.Language.jp) {
+		if(lang == SDK.Language.zh_hant||lang== SDK.Language.jp) {
 			cScript.font = cnFont;
 		} else {
 			cScript.font = enFont;
