@@ -148,8 +148,8 @@ namespace Fan
 				int y = int.Parse (element [4]);
 
 				if (type == "img") {
-					int width = int.Parse (element [4].Trim ());
-					int height = int.Parse (element [5].Trim ());
+					int width = int.Parse (element [5].Trim ());
+					int height = int.Parse (element [6].Trim ());
 
 					GameObject go = PutImg(i+1, imgPath+value, width, height, x, y);
 					if(hideAtFirst)go.GetComponent<CanvasGroup>().alpha = 0;

@@ -130,8 +130,8 @@ namespace SJFan{
                 int x = int.Parse(textInfo[3]);
                 int y = int.Parse(textInfo[4]);
                 if (type == "img") {//is image
-                    var width2 = int.Parse(textInfo[4].Trim());
-                    var height2 = int.Parse(textInfo[5].Trim());
+                    var width2 = int.Parse(textInfo[5].Trim());
+                    var height2 = int.Parse(textInfo[6].Trim());
                     GameObject imgObj = PutImg(i + 1, imgPath + rawText, width2, height2, x, y);
                     if (hideAtFirst) {
                         imgObj.GetComponent<CanvasGroup>().alpha = 0;

@@ -129,6 +129,8 @@ namespace UnityEngine
                 transform = rt;
                 return rt;
             }
+            // A UI graphic requires a RectTransform, which the engine adds with it.
+            if (typeof(UI.Graphic).IsAssignableFrom(t)) AddComponent(typeof(RectTransform));
             c = (Component)Activator.CreateInstance(t, true);
             Attach(c);
             Serializer.ApplyDefaults(c);

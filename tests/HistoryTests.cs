@@ -1,0 +1,122 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>The history scroll (J19) and its back button (J5).</summary>
+public class HistoryTests : GameTest
+{
+    Transform cam, street, building;
+    RectTransform strip;
+    ScrollCam scroll;
+    HistoryCamera his;
+
+    /// <summary>The menu's services, then the history scene: the camera with ScrollCam and HistoryCamera, the UI
+    /// strip with a text per language, the building on its street.</summary>
+    void BuildHistory()
+    {
+        Start_menu.isLoaded = true;
+        Scenes.RegisterServices("menu");
+        Host.LoadScene("menu");
+        Host.Build(() =>
+        {
+            strip = new GameObject("container").AddComponent<RectTransform>();
+            strip.gameObject.AddComponent<CanvasGroup>();
+            foreach (var lang in System.Enum.GetNames(typeof(SDK.Language))) Obj(lang, strip).SetActive(false);
+            street = Obj("street").transform;
+            building = Obj("building", street).transform;
+            building.localPosition = new Vector3(541, 0, 5);
+            var go = Obj("Main Camera");
+            go.tag = "MainCamera";
+            go.AddComponent<Camera>();
+            cam = go.transform;
+            cam.position = new Vector3(12, 0, -10);
+            scroll = go.AddComponent<ScrollCam>();
+            scroll.screenWidth = 3;
+            scroll.scrollDistance = 600;
+            scroll.container = strip;
+            scroll.UItoObjectRate = 100;
+            his = go.AddComponent<HistoryCamera>();
+            his.container = strip;
+            his.building = building;
+        });
+    }
+
+    /// <summary>The finger moves dx pixels a frame for this many frames (it is already down).</summary>
+    static void Move(float dx, int frames)
+    {
+        for (int i = 0; i < frames; i++) { Host.TouchMove(0, Input.GetTouch(0).position + new Vector2(dx, 0)); Host.Step(); }
+    }
+    static void Down() { Host.TouchDown(0, new Vector2(540, 960)); Host.Step(); }
+    static void Up() { Host.TouchUp(0); Host.Step(); }
+
+    [Fact]
+    public void Drag_moves_camera_and_strip_release_flings_and_past_an_end_bounces_back()
+    {
+        BuildHistory();
+        Assert.True(strip.Find("zh_hant").gameObject.activeSelf);
+        Assert.False(strip.Find("en").gameObject.activeSelf);
+        Assert.Equal(0f, cam.position.x);
+
+        // Past the start: the drag is damped, the release bounces back and input waits meanwhile.
+        Down(); Move(20, 10); Up();
+        Assert.InRange(cam.position.x, -1f, -0.2f);
+        Down(); Move(-60, 3); Up();
+        Assert.True(cam.position.x < 0);
+        Host.Seconds(2.5f);
+        Assert.Equal(0f, cam.position.x, 4);
+        Assert.Equal(0f, strip.anchoredPosition.x, 2);
+
+        Down(); Move(-20, 10);
+        Assert.Equal(1f, cam.position.x, 3);
+        Assert.Equal(-100f, strip.anchoredPosition.x, 2);
+        Up();
+        Host.Seconds(2.1f);
+        float coasted = cam.position.x;
+        Assert.True(coasted > 2f);
+        Assert.Equal(-coasted * 100, strip.anchoredPosition.x, 1);
+        Host.Seconds(0.5f);
+        Assert.Equal(coasted, cam.position.x);
+    }
+
+    [Fact]
+    public void Building_rides_with_the_camera_and_grows_between_538_8_and_542_8()
+    {
+        BuildHistory();
+        cam.position = new Vector3(537, 0, -10);
+        Host.Step();
+        Down(); Move(-20, 30);
+        Assert.Equal(540f, cam.position.x, 2);
+        Assert.Same(cam, building.parent);
+        Assert.Equal(1.75f, building.localScale.x, 2);
+        float offset = building.position.x - cam.position.x;
+
+        Move(-20, 10);
+        Assert.Equal(offset, building.position.x - cam.position.x, 3);
+        Assert.InRange(building.localScale.x, 2.37f, 2.38f);
+
+        // Back across the start: the building returns to its street at its natural size.
+        Move(20, 25);
+        Assert.Same(street, building.parent);
+        Assert.Equal(1f, building.localScale.x);
+        Up();
+    }
+
+    [Fact]
+    public void Back_and_Escape_load_the_menu_once_at_30_fps()
+    {
+        BuildHistory();
+        Assert.Equal(60, Application.targetFrameRate);
+        var group = strip.GetComponent<CanvasGroup>();
+
+        Host.KeyDown(KeyCode.Escape); Host.Step(); Host.KeyUp(KeyCode.Escape);
+        his.BackButtonClicked();
+        Assert.Equal(30, Application.targetFrameRate);
+        Assert.False(scroll.enabled);
+        Assert.False(group.interactable);
+        Assert.Equal("menu_exit", BGMController.instance.GetComponent<AudioSource>().clip.name);
+        Host.Seconds(0.5f);
+        Assert.InRange(group.alpha, 0.2f, 0.8f);
+        Host.Seconds(1.5f);
+        Assert.Equal(2, LoggedCount("[scene] menu"));
+        Assert.Equal(1, LoggedCount(" go back "));
+    }
+}
