@@ -120,3 +120,73 @@ public class HistoryTests : GameTest
         Assert.Equal(1, LoggedCount(" go back "));
     }
 }
+
+/// <summary>The helper scripts (J21): Zoom, ObjectFollow, TouchTrace.</summary>
+public class HelperScriptTests : GameTest
+{
+    [Fact]
+    public void Zoom_steps_z_by_pinch_within_its_limit_and_resets_on_release()
+    {
+        Zoom zoom = null;
+        Host.Build(() =>
+        {
+            zoom = Obj("model").AddComponent<Zoom>();
+            zoom.transform.position = new Vector3(0, 0, -10);
+            zoom.zommMax = 1;
+        });
+        Host.TouchDown(0, new Vector2(400, 960)); Host.TouchDown(1, new Vector2(600, 960)); Host.Step();
+        for (int i = 1; i <= 4; i++)
+        {
+            Host.TouchMove(0, new Vector2(400 - 20 * i, 960)); Host.TouchMove(1, new Vector2(600 + 20 * i, 960)); Host.Step();
+            Assert.Equal(-10f + Mathf.Min(0.5f * (i - 1), 1f), zoom.transform.position.z);
+        }
+        Host.TouchUp(0); Host.TouchUp(1); Host.Frames(2);
+        Assert.Equal(0f, zoom.scaleVal);
+        zoom.transform.position = new Vector3(0, 0, -10);
+        Host.Step();
+        Assert.Equal(-10f, zoom.transform.position.z);
+    }
+
+    [Fact]
+    public void ObjectFollow_closes_on_its_target()
+    {
+        ObjectFollow follow = null;
+        Host.Build(() =>
+        {
+            follow = Obj("camera").AddComponent<ObjectFollow>();
+            follow.target = Obj("fan").transform;
+            follow.target.position = new Vector3(10, 0, 0);
+        });
+        Host.Frames(2);
+        Assert.InRange(follow.transform.position.x, 0.9f, 2f);
+        Host.Seconds(2);
+        Assert.Equal(10f, follow.transform.position.x, 1);
+    }
+
+    [Fact]
+    public void TouchTrace_line_follows_the_touch_and_a_new_touch_starts_a_new_line()
+    {
+        LineRenderer line = null;
+        Host.Build(() =>
+        {
+            var cam = Obj("Main Camera");
+            cam.tag = "MainCamera";
+            cam.AddComponent<Camera>();
+            line = Obj("trace").AddComponent<LineRenderer>();
+            line.gameObject.AddComponent<Fan.TouchTrace>();
+        });
+        Host.TouchDown(0, new Vector2(540, 960)); Host.Step();
+        Host.TouchMove(0, new Vector2(700, 960)); Host.Step();
+        Host.Step();
+        Host.TouchUp(0); Host.Step();
+        Assert.Equal(4, line.positionCount);
+        Assert.Equal(new Vector3(0, 0, 15), line.GetPosition(0));
+        Assert.True(line.GetPosition(1).x > 0);
+        Assert.Equal(line.GetPosition(1), line.GetPosition(3));
+        Assert.Equal(Color.red, line.startColor);
+        Assert.Equal(0.2f, line.endWidth);
+
+        Host.TouchDown(0, new Vector2(540, 960)); Host.Step();
+        Assert.Equal(1, line.positionCount);
+    }
+}

@@ -11,7 +11,7 @@ namespace HedgehogTeam.EasyTouch
     /// On_OverUIElement (a finger began over UI), On_DoubleTap (a finger began as the second tap),
     /// On_PinchIn/On_PinchOut, On_TouchUp2Fingers, On_TouchDown2Fingers, On_DragStart/On_SwipeStart,
     /// On_Drag/On_Swipe (frames the finger moved), On_TouchUp, On_TouchStart, On_TouchDown; On_SimpleTap comes
-    /// alone on a frame with no touch. The frame a finger lifts is On_TouchUp even after a drag or swipe
+    /// alone on a frame with no touch, On_MouseOff on the first frame without touches after some. The frame a finger lifts is On_TouchUp even after a drag or swipe
     /// (On_DragEnd is raised as an event only).
     /// </summary>
     public class EasyTouch
@@ -48,6 +48,7 @@ namespace HedgehogTeam.EasyTouch
         static readonly Dictionary<int, Track> tracks = new Dictionary<int, Track>();
         static Track pendingTap; static float pendingUntil;
         static int pairA = -1, pairB = -1; static float pairDist;
+        static int lastCount;
 
 #pragma warning disable CA2255 // hooked as soon as the stand-in assembly loads
         [System.Runtime.CompilerServices.ModuleInitializer]
@@ -60,7 +61,7 @@ namespace HedgehogTeam.EasyTouch
 
         static void Clear()
         {
-            tracks.Clear(); pendingTap = null; pairA = pairB = -1;
+            tracks.Clear(); pendingTap = null; pairA = pairB = -1; lastCount = 0;
             On_DragStart = On_Drag = On_DragEnd = null;
             current = new Gesture();
         }
@@ -121,6 +122,10 @@ namespace HedgehogTeam.EasyTouch
                 Offer(EvtType.On_SimpleTap, Make(pendingTap, 1));
                 pendingTap = null;
             }
+
+            // Input released: the first frame without touches after some.
+            if (count == 0 && lastCount > 0) Offer(EvtType.On_MouseOff, new Gesture());
+            lastCount = count;
 
             foreach (var t in touches)
             {
