@@ -11,7 +11,7 @@ public class HistoryTests : GameTest
 
     /// <summary>The menu's services, then the history scene: the camera with ScrollCam and HistoryCamera, the UI
     /// strip with a text per language, the building on its street.</summary>
-    void BuildHistory()
+    void BuildHistory(float scrollDistance = 600)
     {
         Start_menu.isLoaded = true;
         Scenes.RegisterServices("menu");
@@ -31,7 +31,7 @@ public class HistoryTests : GameTest
             cam.position = new Vector3(12, 0, -10);
             scroll = go.AddComponent<ScrollCam>();
             scroll.screenWidth = 3;
-            scroll.scrollDistance = 600;
+            scroll.scrollDistance = scrollDistance;
             scroll.container = strip;
             scroll.UItoObjectRate = 100;
             his = go.AddComponent<HistoryCamera>();
@@ -101,6 +101,36 @@ public class HistoryTests : GameTest
     }
 
     [Fact]
+    public void A_fling_past_the_end_is_stopped_and_bounced_back_to_the_end()
+    {
+        BuildHistory(3);
+        Down(); Move(-20, 25); Up();
+        Host.Seconds(3);
+        Assert.Equal(3f, cam.position.x, 4);
+        Assert.Equal(-300f, strip.anchoredPosition.x, 2);
+    }
+
+    [Fact]
+    public void Past_the_far_end_the_building_waits_ahead_and_coming_back_it_rides_again()
+    {
+        BuildHistory();
+        var ori = building.localPosition;
+        cam.position = new Vector3(537, 0, -10);
+        Host.Step();
+        Down(); Move(-20, 155);
+        Assert.Same(street, building.parent);
+        Assert.Equal(ori + Vector3.right * 4, building.localPosition);
+        Assert.Equal(3.5f, building.localScale.x);
+
+        Move(20, 100);
+        Assert.Same(cam, building.parent);
+        Assert.InRange(building.localScale.x, 3.2f, 3.4f);
+        Move(20, 210);
+        Assert.Same(street, building.parent);
+        Assert.Equal(ori, building.localPosition);
+    }
+
+    [Fact]
     public void Back_and_Escape_load_the_menu_once_at_30_fps()
     {
         BuildHistory();
@@ -145,6 +175,19 @@ public class HelperScriptTests : GameTest
         zoom.transform.position = new Vector3(0, 0, -10);
         Host.Step();
         Assert.Equal(-10f, zoom.transform.position.z);
+    }
+
+    [Fact]
+    public void Zoom_pinch_in_steps_back_to_minus_its_limit_and_small_moves_do_nothing()
+    {
+        Zoom zoom = null;
+        Host.Build(() => { zoom = Obj("model").AddComponent<Zoom>(); zoom.zommMax = 1; });
+        Host.TouchDown(0, new Vector2(300, 960)); Host.TouchDown(1, new Vector2(700, 960)); Host.Step();
+        for (int i = 1; i <= 5; i++) { Host.TouchMove(0, new Vector2(300 + 20 * i, 960)); Host.TouchMove(1, new Vector2(700 - 20 * i, 960)); Host.Step(); }
+        Assert.Equal(-1f, zoom.scaleVal);
+        Host.TouchMove(0, new Vector2(402, 960)); Host.Step();
+        Assert.Equal(-1f, zoom.transform.position.z);
+        Host.TouchUp(0); Host.TouchUp(1); Host.Frames(2);
     }
 
     [Fact]

@@ -137,6 +137,26 @@ public class TextPageTests : GameTest
     }
 
     [Fact]
+    public void A_line_without_quotes_or_a_missing_file_stops_composing()
+    {
+        RectTransform texts = null; Compose c = null; SJCompose sj = null;
+        Host.Build(() =>
+        {
+            var canvas = Canvas(out texts);
+            c = canvas.AddComponent<Compose>();
+            c.container = texts;
+            c.fileName = "page_bad";
+            sj = canvas.AddComponent<SJCompose>();
+            sj.container = texts;
+            sj.fileName = "nowhere";
+        });
+        var e = Assert.Throws<System.Exception>(() => c.Manual());
+        Assert.Equal("wrong data format on line 5", e.Message);
+        Assert.Equal(1, texts.childCount);
+        Assert.Equal("nowhere not exists", Assert.Throws<System.Exception>(() => sj.Manual()).Message);
+    }
+
+    [Fact]
     public void UIText_lays_its_text_out_in_columns_from_its_origin()
     {
         TZ_UIText ui = null;
