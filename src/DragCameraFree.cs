@@ -229,7 +229,7 @@ public class DragCameraFree : MonoBehaviour {
 
         if (Mathf.Abs( offsetindex)<1)
         {
-            _currentIndex =(int)( this.transform.position.x / distance + 0.7f);
+            CurrentIndex =(int)( this.transform.position.x / distance + 0.7f);
             transform.DOMoveX( _currentIndex * distance, 1).SetId(1);
             print("滑动距离不够失败"+ _currentIndex+"/s = "+s);
             return;

@@ -1,0 +1,6 @@
+public enum FanState
+{
+	close,
+	animation,
+	open
+}
