@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using DrateFen;
 using HedgehogTeam.EasyTouch;
 
 /// <summary>
