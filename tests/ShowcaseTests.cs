@@ -239,8 +239,7 @@ public class ShowcaseTests : GameTest
         Host.TouchUp(0); Host.Step();
         Assert.InRange(Fan(0).eulerAngles.x, 30f, 63.4f);
         Drag(new Vector2(1000, 900), new Vector2(100, 900), 0.75f);
-        float turned = Fan(0).eulerAngles.x;
-        Assert.InRange(turned, 64.4f, 74f);
+        Assert.InRange(Fan(0).eulerAngles.x, 64.4f, 74f);
         Host.TouchUp(0); Host.Step();
         Host.Seconds(3f);
         Assert.Equal(62.4f, Fan(0).eulerAngles.x, 1);
