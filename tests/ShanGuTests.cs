@@ -89,4 +89,29 @@ public class ShanGuTests : GameTest
         Assert.Equal(0f, Strip(psc).anchoredPosition.x, 1);
         Assert.Equal("come 0", log.Last());
     }
+
+    [Fact]
+    public void Paged_camera_rubber_bands_at_the_ends_ignores_input_while_snapping_and_keeps_the_page_on_slow_or_vertical_moves()
+    {
+        var psc = ThreePages();
+        var log = PagedScenes.Record(psc);
+
+        Host.Swipe(new Vector2(200, 900), new Vector2(800, 900), 1f);
+        Assert.InRange(CamX, -4.8f, -0.5f);
+        Host.Seconds(0.6f);
+        Assert.Equal(0f, CamX, 3);
+        Assert.Equal("come 0", log.Last());
+
+        Host.Swipe(new Vector2(500, 900), new Vector2(300, 900), 1f);
+        Host.Swipe(new Vector2(500, 600), new Vector2(520, 1000), 0.1f);
+        Host.Seconds(0.5f);
+        Assert.Equal(0f, CamX, 3);
+
+        Host.Swipe(new Vector2(600, 900), new Vector2(400, 900), 0.1f);
+        Host.Swipe(new Vector2(600, 900), new Vector2(400, 900), 0.1f);
+        Host.Seconds(0.6f);
+        Assert.Equal(10f, CamX, 3);
+        Assert.Single(log, "willCome 1");
+        Assert.DoesNotContain("willCome 2", log);
+    }
 }
