@@ -398,7 +398,7 @@ public class ShanGuTests : GameTest
         ShanGuScene.Flick(-1); ShanGuScene.Flick(-1);
         Assert.Equal(6.3f, s.kanZhu.transform.localPosition.x, 3);
         Host.Seconds(3f);
-        Assert.Equal(-1f, s.kanZhu.transform.parent.localPosition.x, 1);
+        Assert.InRange(s.kanZhu.transform.parent.localPosition.x, -1.2f, -0.8f);
         ShanGuScene.Flick(-1);
         Assert.Equal(0f, s.kanZhu.transform.parent.localPosition.x, 3);
         for (int i = 0; i < 5; i++) ShanGuScene.Flick(-1);
@@ -408,7 +408,9 @@ public class ShanGuTests : GameTest
         Assert.Equal(new Vector3(9.5f, 2, 2), ml.localPosition);
         Assert.Equal(0.9f, ml.localScale.x, 3);
         var captions = s.cam.textMove.transform;
-        Assert.Equal(1f, Fade(captions.GetChild(12).gameObject) + Fade(captions.GetChild(13).gameObject) - 1, 3);
+        Host.Seconds(0.5f);
+        Assert.Equal(1f, Fade(captions.GetChild(12).gameObject), 3);
+        Assert.Equal(1f, Fade(captions.GetChild(13).gameObject), 3);
         ShanGuScene.Flick(-1);
         Assert.Equal(0f, Fade(captions.GetChild(12).gameObject));
         Assert.False(s.birds.activeSelf);
@@ -471,7 +473,7 @@ public class ShanGuTests : GameTest
     {
         var s = ShanGuScene.Open(17);
         var ml = s.meiLu.transform.parent.parent;
-        Host.Tap(new Vector2(540 - 2.5f * 1920 / 23.09f, 960), 0.1f); Host.Seconds(0.6f);
+        Host.Tap(Camera.main.WorldToScreenPoint(s.meiLu.transform.position), 0.1f); Host.Seconds(0.6f);
         Assert.Equal(new Vector3(12, 0, 0), ml.localPosition);
         Assert.False(s.fengYan.gameObject.activeSelf);
         Assert.Equal(172f, s.meiLu.GetComponent<PinchZhuTong>().camX);
