@@ -90,7 +90,7 @@ public class XZRotate : MonoBehaviour {
 				//保留上一次手指的触摸位置
 				oldPosition1 = tempPosition1;
 				oldPosition2 = tempPosition2;
-			} else if (Input.GetTouch (0).phase == TouchPhase.Stationary || Input.GetTouch (0).phase == TouchPhase.Stationary) {
+			} else if (Input.GetTouch (0).phase == TouchPhase.Stationary || Input.GetTouch (1).phase == TouchPhase.Stationary) {
 				axisX = 0;
 				axisY = 0;
 			}
