@@ -1,0 +1,142 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The shapes hub: fan burst (J6), spin and zoom (J7), intro overlay (J8), and the rules they rest on.</summary>
+public class XingzhiTests : GameTest
+{
+    /// <summary>The fan model under its gyro seat, as the hub scene holds them.</summary>
+    static XZRotate Model(out TZGyro seat)
+    {
+        var s = Obj("gyro");
+        seat = s.AddComponent<TZGyro>();
+        var rot = Obj("superFan", s.transform).AddComponent<XZRotate>();
+        rot.zommMin = 0.8f;
+        rot.zommMax = 1.2f;
+        return rot;
+    }
+
+    static XZ_Intro Intro(Action onClick)
+    {
+        var intro = Obj("intro").AddComponent<XZ_Intro>();
+        intro.bg = Obj("bg", intro.transform).AddComponent<Image>();
+        intro.bg.raycastTarget = false;
+        var texts = Obj("texts", intro.transform);
+        texts.AddComponent<CanvasGroup>();
+        foreach (var lang in Enum.GetNames(typeof(SDK.Language)))
+            Obj(lang, texts.transform).AddComponent<CanvasGroup>().alpha = 0;
+        intro.textContainer = texts.transform;
+        intro.onClick.AddListener(() => onClick());
+        return intro;
+    }
+
+    static void Drag(int finger, Vector2 from, Vector2 step, int frames)
+    {
+        for (int i = 1; i <= frames; i++) { Host.TouchMove(finger, from + step * i); Host.Step(); }
+    }
+
+    [Fact]
+    public void J7_one_finger_spins_with_momentum_two_fingers_scale_back_into_range_and_the_seat_follows_gravity()
+    {
+        XZRotate fan = null; TZGyro seat = null;
+        Host.Build(() => fan = Model(out seat));
+        Host.Step();
+
+        var start = fan.transform.rotation;
+        Host.TouchDown(0, new Vector2(540, 960)); Host.Step();
+        Drag(0, new Vector2(540, 960), new Vector2(20, 0), 10);
+        Assert.True(Quaternion.Angle(start, fan.transform.rotation) > 5);
+        Host.TouchUp(0); Host.Frames(2);
+        var released = fan.transform.rotation;
+        Host.Seconds(0.5f);
+        Assert.True(Quaternion.Angle(released, fan.transform.rotation) > 5);
+        Host.Seconds(8f);
+        var rest = fan.transform.rotation;
+        Host.Frames(3);
+        Assert.Equal(rest, fan.transform.rotation);
+
+        Host.TouchDown(0, new Vector2(440, 960)); Host.TouchDown(1, new Vector2(640, 960)); Host.Step();
+        for (int i = 1; i <= 10; i++)
+        {
+            Host.TouchMove(0, new Vector2(440 - 30 * i, 960)); Host.TouchMove(1, new Vector2(640 + 30 * i, 960)); Host.Step();
+        }
+        Assert.True(fan.transform.localScale.x > 1.5f);
+        Host.TouchUp(0); Host.TouchUp(1); Host.Step();
+        Host.Seconds(0.6f);
+        Assert.Equal(1.2f, fan.transform.localScale.x, 3);
+
+        // The first tilt beyond 5 degrees sets the reference; the seat then follows the change from it.
+        Host.SetGravity(new Vector3(0.1f, -0.95f, -0.3f)); Host.Frames(3);
+        Host.SetGravity(new Vector3(0.3f, -0.9f, -0.3f)); Host.Seconds(1f);
+        var e = seat.transform.eulerAngles;
+        Assert.Equal(6.8f, e.x, 0);
+        Assert.Equal(348.1f, e.y, 0);
+
+        // Touched, the seat is detached and stays.
+        var held = seat.transform.rotation;
+        Host.TouchDown(0, new Vector2(540, 960)); Host.Step();
+        Host.SetGravity(new Vector3(-0.3f, -0.9f, -0.3f)); Host.Seconds(0.5f);
+        Assert.Equal(held, seat.transform.rotation);
+    }
+
+    [Fact]
+    public void J8_intro_fades_the_language_text_in_and_a_press_then_release_dismisses_it_once()
+    {
+        int clicks = 0; XZ_Intro intro = null;
+        Host.Build(() => intro = Intro(() => clicks++));
+        var text = intro.textContainer.Find("zh_hant").GetComponent<CanvasGroup>();
+        Assert.True(intro.bg.raycastTarget);
+        Host.Seconds(0.6f);
+        Assert.Equal(1f, text.alpha, 3);
+        Assert.Equal(0f, intro.textContainer.Find("en").GetComponent<CanvasGroup>().alpha);
+
+        Host.TouchDown(0, new Vector2(540, 960)); Host.Step();
+        Assert.Equal(0, clicks);
+        Host.TouchUp(0); Host.Step();
+        Assert.Equal(1, clicks);
+        Assert.False(intro.bg.raycastTarget);
+        Assert.False(intro.enabled);
+        Host.Seconds(0.6f);
+        Assert.Equal(0f, intro.bg.color.a, 3);
+        Assert.Equal(0f, intro.textContainer.GetComponent<CanvasGroup>().alpha, 3);
+
+        Host.Tap(new Vector2(540, 960));
+        Assert.Equal(1, clicks);
+    }
+
+    [Fact]
+    public void Intro_ignores_the_release_of_a_touch_that_began_before_it()
+    {
+        int clicks = 0;
+        Host.TouchDown(0, new Vector2(540, 960)); Host.Step();
+        Host.Build(() => Intro(() => clicks++));
+        Host.Step();
+        Host.TouchUp(0); Host.Frames(2);
+        Assert.Equal(0, clicks);
+    }
+
+    [Fact]
+    public void Gyro_turns_by_a_fifth_of_the_tilt_within_ten_degrees_and_TZGyro_ignores_small_tilts()
+    {
+        Gyro gyro = null; TZGyro seat = null;
+        Host.Build(() => { gyro = Obj("g").AddComponent<Gyro>(); Model(out seat); });
+        Host.Step();
+        Host.SetGravity(new Vector3(Mathf.Sin(20 * Mathf.Deg2Rad), -Mathf.Cos(20 * Mathf.Deg2Rad), 0)); Host.Step();
+        Assert.Equal(4f, gyro.transform.eulerAngles.x, 2);
+        Assert.Equal(356f, gyro.transform.eulerAngles.y, 2);
+        Host.SetGravity(new Vector3(Mathf.Sin(60 * Mathf.Deg2Rad), -Mathf.Cos(60 * Mathf.Deg2Rad), 0)); Host.Step();
+        Assert.Equal(10f, gyro.transform.eulerAngles.x, 2);
+        Assert.Equal(350f, gyro.transform.eulerAngles.y, 2);
+
+        // After a touch the seat re-attaches with the device's pose as reference: a 3-degree tilt stays under
+        // the 5-degree gate.
+        Host.SetGravity(new Vector3(0.1f, -0.95f, -0.3f)); Host.Frames(3);
+        Host.SetGravity(new Vector3(0.3f, -0.9f, -0.3f)); Host.Seconds(1f);
+        Host.Tap(new Vector2(540, 960)); Host.Step();
+        var turned = seat.transform.rotation;
+        Host.SetGravity(new Vector3(0.35f, -0.9f, -0.3f)); Host.Seconds(1f);
+        Assert.Equal(turned, seat.transform.rotation);
+    }
+}
