@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 using Xunit;
 
 /// <summary>The shapes hub: fan burst (J6), spin and zoom (J7), intro overlay (J8), and the rules they rest on.</summary>
@@ -32,9 +33,157 @@ public class XingzhiTests : GameTest
         return intro;
     }
 
+    static readonly string[] HubScenes = { "menu", "xingzhi", "shantou", "shanGu", "shanMian", "shanding" };
+
+    /// <summary>The hub scene: the seat (TZGyro) holding the fan model (XZRotate) with its ribs and the white fan,
+    /// XZInteraction, and TZ_XZ_Menu with its four scene buttons wired as the scene holds them.</summary>
+    static void Hub()
+    {
+        var xz = Obj("interaction").AddComponent<XZInteraction>();
+        var seat = Obj("gyro");
+        seat.AddComponent<TZGyro>();
+        var fan = Obj("superFan", seat.transform);
+        var rot = fan.AddComponent<XZRotate>();
+        var bones = Obj("bones", fan.transform);
+        for (int i = 0; i < 5; i++)
+        {
+            var b = Obj("bone" + i, bones.transform);
+            b.transform.localPosition = new Vector3(0, 0.1f * i, 0);
+            b.transform.localEulerAngles = new Vector3(0, 0, 10 * i);
+            b.AddComponent<BoxCollider>().enabled = false;
+            var rb = b.AddComponent<Rigidbody>();
+            rb.isKinematic = true;
+            rb.useGravity = false;
+        }
+        var menu = Obj("menu").AddComponent<TZ_XZ_Menu>();
+        menu.buttons = new Button[4];
+        for (int i = 0; i < 4; i++)
+        {
+            var bt = Obj("button" + i, menu.transform).AddComponent<Button>();
+            bt.targetGraphic = bt.gameObject.AddComponent<Image>();
+            bt.image.color = new Color(1, 1, 1, 0);
+            bt.interactable = false;
+            menu.buttons[i] = bt;
+        }
+        menu.buttons[0].onClick.AddListener(menu.clickShanTou);
+        menu.buttons[1].onClick.AddListener(menu.clickShanGu);
+        menu.buttons[2].onClick.AddListener(menu.clickShanMian);
+        menu.buttons[3].onClick.AddListener(menu.clickShanDing);
+        menu.interaction = xz;
+        menu.objRotate = rot;
+        xz.superFanBoneObj = bones;
+        xz.whiteFanObj = Obj("whiteFan", fan.transform);
+        xz.superFanTransform = fan.transform;
+        xz.gyroTran = seat.transform;
+        xz.menu = menu;
+        xz.bomb_audio = new AudioClip { name = "bomb" };
+        xz.reset_audio = new AudioClip { name = "reset" };
+    }
+
+    static void RegisterHub()
+    {
+        Start_menu.isLoaded = true;
+        Global.xz_fan_status_json = string.Empty;
+        Host.RegisterScene("menu", () => { Scenes.Loading(HubScenes); Scenes.Sound(); });
+        Host.RegisterScene("loading", () => { });
+        Host.RegisterScene("xingzhi", Hub);
+        foreach (var s in HubScenes.Skip(2)) Host.RegisterScene(s, () => { });
+        Host.LoadScene("menu");
+        Host.LoadScene("xingzhi");
+        Host.Step();
+    }
+
+    static Transform Rib(int i) => GameObject.Find("bones").transform.GetChild(i);
+    static TZ_XZ_Menu Menu => Object.FindObjectOfType<TZ_XZ_Menu>();
+    static float[] RibZ => Enumerable.Range(0, 5).Select(i => (float)Math.Round(Rib(i).localPosition.z, 3)).ToArray();
+    static readonly float[] Burst = { -0.5f, -4, -3, -2, -5 };
+
+    static void DoubleTap() { Host.Tap(new Vector2(540, 960)); Host.Tap(new Vector2(540, 960)); }
+
+    static void Pinch(int step)
+    {
+        Host.TouchDown(0, new Vector2(340, 960)); Host.TouchDown(1, new Vector2(740, 960)); Host.Step();
+        for (int i = 1; i <= 5; i++) { Host.TouchMove(0, new Vector2(340 + step * i, 960)); Host.TouchMove(1, new Vector2(740 - step * i, 960)); Host.Step(); }
+        Host.TouchUp(0); Host.TouchUp(1); Host.Step();
+    }
+
     static void Drag(int finger, Vector2 from, Vector2 step, int frames)
     {
         for (int i = 1; i <= frames; i++) { Host.TouchMove(finger, from + step * i); Host.Step(); }
+    }
+
+    [Fact]
+    public void J6_double_tap_bursts_the_fan_a_hub_button_saves_the_pose_and_a_new_hub_restores_it()
+    {
+        RegisterHub();
+        DoubleTap();
+        Host.Seconds(0.9f);
+        Assert.False(Menu.buttons[0].interactable);
+        Host.Seconds(0.2f);
+        Assert.All(Menu.buttons, b => Assert.True(b.interactable));
+        Host.Seconds(1f);
+        Assert.Equal(Burst, RibZ);
+        Assert.True(Rib(2).GetComponent<BoxCollider>().enabled);
+        Assert.True(Quaternion.Angle(Quaternion.Euler(34.85f, 6.67f, 12.72f), GameObject.Find("whiteFan").transform.rotation) < 0.1f);
+        Assert.Equal(new Vector3(0.18f, -4.56f, -13.96f), GameObject.Find("gyro").transform.position);
+        Assert.All(Menu.buttons, b => Assert.Equal(1f, b.image.color.a, 3));
+
+        DoubleTap();
+        Host.Seconds(0.6f);
+        Assert.Equal(new float[5], RibZ);
+        Assert.Equal(new Vector3(0, 0.3f, 0), Rib(3).localPosition);
+        Assert.False(Rib(2).GetComponent<BoxCollider>().enabled);
+        Assert.Equal(Vector3.zero, GameObject.Find("gyro").transform.position);
+
+        DoubleTap();
+        Host.Seconds(2f);
+        Pinch(20);
+        Host.Seconds(0.6f);
+        Assert.Equal(new float[5], RibZ);
+
+        DoubleTap();
+        Host.Seconds(2f);
+        Host.KeyDown(KeyCode.C); Host.Step(); Host.KeyUp(KeyCode.C);
+        Assert.True(Logged("\"status_key\":true"));
+        Menu.buttons[3].onClick.Invoke();
+        Host.Seconds(1.5f);
+        Assert.Equal("shanding", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+
+        Host.LoadScene("xingzhi");
+        Host.Step();
+        Assert.Equal(Burst, RibZ);
+        Assert.True(Rib(2).GetComponent<BoxCollider>().enabled);
+        Assert.All(Menu.buttons, b => Assert.True(b.interactable));
+
+        Menu.clickBackToMenu();
+        Host.Seconds(1.5f);
+        Assert.Equal("menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal("", Global.xz_fan_status_json);
+    }
+
+    [Fact]
+    public void Pinch_out_leaves_the_fan_burst_and_a_saved_closed_pose_restores_closed_with_the_buttons_shown()
+    {
+        RegisterHub();
+        DoubleTap();
+        Host.Seconds(2f);
+        Pinch(-20);
+        Host.Seconds(0.6f);
+        Assert.Equal(Burst, RibZ);
+
+        DoubleTap();
+        Host.Seconds(0.6f);
+        Menu.buttons[1].onClick.Invoke();
+        Host.Seconds(1.5f);
+        Assert.Equal("shanGu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Host.LoadScene("xingzhi");
+        Host.Step();
+        Assert.Equal(new float[5], RibZ);
+        Assert.False(Rib(2).GetComponent<BoxCollider>().enabled);
+        Assert.All(Menu.buttons, b => Assert.True(b.interactable));
+        DoubleTap();
+        Host.Seconds(2f);
+        Assert.Equal(Burst, RibZ);
     }
 
     [Fact]
