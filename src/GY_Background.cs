@@ -25,7 +25,7 @@ public class GY_Background : MonoBehaviour {
     /// <param name="show">true:显示  false：不显示</param>
     /// <param name="animation">true:动画形式  false:没动画</param>
     /// <param name="time">动画时间</param>
-    public void setMaskShow(bool show ,bool animation,float time=1 )
+    public void setMaskShow(bool show ,bool animation = true,float time=1 )
     {
         float alpha = 0;
         if(show)
@@ -46,7 +46,7 @@ public class GY_Background : MonoBehaviour {
     /// 黑色遮罩颜色
     /// </summary>
     /// <param name="hexStr">颜色16进制（xxxxxx）</param>
-    public void setMaskColor(string hexStr,bool animation)
+    public void setMaskColor(string hexStr,bool animation = true)
     {
         if(animation)
         {
@@ -63,7 +63,7 @@ public class GY_Background : MonoBehaviour {
     /// <param name="pos">目标位置</param>
     /// <param name="animation">动画</param>
     /// <param name="time">动画时间</param>
-    public void setMaskPos(Vector2 pos, bool animation, float time = 1)
+    public void setMaskPos(Vector2 pos, bool animation = true, float time = 1)
     {
         // The previous move is killed first, so repeated calls do not fight over anchoredPosition.
         DOTween.Kill("bg_mask_move");
@@ -83,7 +83,7 @@ public class GY_Background : MonoBehaviour {
     /// <param name="height">大小 </param>
     /// <param name="animation">动画</param>
     /// <param name="time">动画时间</param>
-    public void setMaskHeight(float height, bool animation, float time = 1)
+    public void setMaskHeight(float height, bool animation = false, float time = 1)
     {
         DOTween.Kill("bg_mask_size");
         RectTransform maskRectTransform = bottom_mask.gameObject.GetComponent<RectTransform>();
@@ -105,7 +105,7 @@ public class GY_Background : MonoBehaviour {
     /// <summary>
     /// 背景显示隐藏(对象名, 显示，有动画，动画时间)
     /// </summary>
-    public void setbgHideFroName(string bgName,bool hide,bool animation)
+    public void setbgHideFroName(string bgName,bool hide = true,bool animation = true)
     {
         sethideForObj(getObjFroName(bgName), hide, animation);
     }

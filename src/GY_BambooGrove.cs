@@ -1,6 +1,5 @@
 using DG.Tweening;
 using HedgehogTeam.EasyTouch;
-using GARVILIX.Common;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -29,7 +29,7 @@ public class GY_CameraManage : MonoBehaviour
     /// Moves the parent and this transform on local Z, with the parent first, and sets the field of
     /// view; the non-animated path also zeroes local X and Y.
     /// </summary>
-    public void SetCameraPositionZ(float super_z, float self_z, int fieldVal, bool animation)
+    public void SetCameraPositionZ(float super_z, float self_z, int fieldVal, bool animation = false)
     {
         if (animation)
         {
