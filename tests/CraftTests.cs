@@ -303,3 +303,88 @@ public class CraftTests : GameTest
         public int GetHashCode(Vector2 v) => 0;
     }
 }
+
+/// <summary>The services' rules that the later steps lean on.</summary>
+public class CraftServiceTests : GameTest
+{
+    [Fact]
+    public void Background_and_camera_calls_with_fewer_arguments_do_what_their_neighbours_do()
+    {
+        var c = Craft.Build();
+        Host.Step();
+        var mask = c.back.bottom_mask.GetComponent<RectTransform>();
+        c.back.setbgHideFroName(Global.topName);
+        c.back.setMaskPos(new Vector2(0, 528));
+        c.back.setMaskHeight(600);
+        Assert.Equal(600f, mask.sizeDelta.y);
+        Host.Seconds(0.5f);
+        Assert.InRange(mask.anchoredPosition.y, 349f, 527f);
+        Assert.InRange(c.back.super_top.GetComponent<Image>().color.a, 0.1f, 0.9f);
+        Host.Seconds(0.6f);
+        Assert.Equal(528f, mask.anchoredPosition.y, 2);
+        Assert.Equal(0f, c.back.super_top.GetComponent<Image>().color.a);
+
+        GY_CameraManage.Instance.SetCameraPositionZ(0, -12f, 10);
+        Assert.Equal(new Vector3(0, 0, -12f), c.cam.transform.localPosition);
+        Assert.Equal(10f, c.cam.fieldOfView);
+    }
+
+    [Fact]
+    public void TurnColor_and_ReplaceObject_cross_fade_the_stage_models()
+    {
+        GY_TurnColor turn = null; GY_ReplaceObject replace = null;
+        Material Mat(GameObject g) => g.GetComponent<MeshRenderer>().sharedMaterial;
+        GameObject Model(string name, Transform parent) { var g = new GameObject(name); g.transform.SetParent(parent, false); g.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null); return g; }
+        Craft.Build(c =>
+        {
+            turn = new GameObject("piece").AddComponent<GY_TurnColor>();
+            foreach (var n in new[] { "kaipian", "zhu", "shai", "kong", "tuobian" }) Model(n, turn.transform);
+            replace = new GameObject("zuan").AddComponent<GY_ReplaceObject>();
+            replace.objs1 = new[] { Model("a1", replace.transform), Model("a2", replace.transform) };
+            replace.objs2 = new[] { Model("b1", replace.transform), Model("b2", replace.transform) };
+            replace.objs3 = new GameObject[0];
+        });
+        Host.Step();
+        var zhu = turn.transform.Find("zhu").gameObject; var shai = turn.transform.Find("shai").gameObject;
+        turn.playAnimationFroStatus(4, 2f);
+        Host.Seconds(1f);
+        Assert.False(turn.transform.Find("kaipian").gameObject.activeSelf);
+        Assert.InRange(Mat(shai).GetColor("_MainTint").a, 0.3f, 0.7f);
+        Host.Seconds(1.1f);
+        Assert.False(zhu.activeSelf);
+        Assert.Equal(1f, Mat(shai).GetColor("_MainTint").a);
+
+        Assert.False(replace.objs2[0].activeSelf);
+        replace.fadeToObjs2(1f);
+        Assert.True(replace.objs2[1].activeSelf && replace.objs1[1].activeSelf);
+        Host.Seconds(1.1f);
+        Assert.False(replace.objs1[0].activeSelf);
+        Assert.Equal(1f, Mat(replace.objs2[0]).GetColor("_MainTint").a);
+        Assert.Equal(0f, Mat(replace.objs1[0]).GetColor("_MainTint").a);
+    }
+
+    [Fact]
+    public void A_menu_jump_resets_the_step_in_progress_and_the_main_page_button_comes_back_after_its_delay()
+    {
+        var c = Craft.Build();
+        Host.Step();
+        c.menu.unlock(GY_MENU.Level_B.kai_pian);
+        c.menu.items[(int)GY_MENU.Level_B.kai_pian].onClick.Invoke();
+        Assert.False(c.grove.gameObject.activeSelf);
+        Host.Seconds(1.6f);
+        Assert.Equal(2, c.level.status);
+        Assert.Equal(0f, c.kaiPian.transform.localPosition.y, 3);
+
+        c.menu.unlock(GY_MENU.Level_B.kai_tong);
+        c.menu.items[(int)GY_MENU.Level_B.kai_tong].onClick.Invoke();
+        Assert.False(c.kaiPian.gameObject.activeSelf);
+        Assert.True(c.kaiTong.gameObject.activeSelf);
+        Assert.Equal(1, c.level.status);
+
+        c.menu.setMainPageButtonHide();
+        c.menu.setMainPageButtonHide(false, 1f);
+        Assert.False(c.menu.mainPageButton.activeSelf);
+        Host.Seconds(1.1f);
+        Assert.True(c.menu.mainPageButton.activeSelf);
+    }
+}
