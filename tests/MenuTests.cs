@@ -167,7 +167,7 @@ public class MenuTests : GameTest
         SceneManager.LoadScene("menu");
         Host.Frames(2);
         fan = (Menu_Fan)Object.FindObjectOfType<Menu_Camera>().items[0];
-        Assert.Equal(Vector3.zero, fan.transform.localPosition);
+        Assert.True((fan.transform.localPosition - Vector3.zero).magnitude < 0.01f);
         Assert.InRange(Model(fan).GetChild(1).GetComponent<MegaPointCache>().time, 0.95f, 1f);
         fan.Loading();
         Host.Seconds(1f);

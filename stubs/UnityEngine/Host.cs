@@ -132,6 +132,7 @@ namespace UnityEngine
             Input.NextFrame();
             Guard(() => InputUpdate?.Invoke(), null);
 
+            foreach (var mb in Live()) if (!mb.started) Begin(mb);
             Time.fixedAccumulator += Time.deltaTime;
             while (Time.fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)
             {
