@@ -232,4 +232,40 @@ public class HelperScriptTests : GameTest
         Host.TouchDown(0, new Vector2(540, 960)); Host.Step();
         Assert.Equal(1, line.positionCount);
     }
+
+    [Fact]
+    public void Smoke_rises_and_loops_SFan_spawns_twelve_and_the_delays_run_after_their_time()
+    {
+        Sprite_Smoke smoke = null; SFan row = null; GameObject prefab = null;
+        Host.Build(() =>
+        {
+            smoke = Obj("smoke").AddComponent<UnityEngine.UI.Image>().gameObject.AddComponent<Sprite_Smoke>();
+            smoke.startPos = Vector3.zero; smoke.endPos = new Vector3(0, 100, 0); smoke.time = 2;
+            prefab = Obj("fan");
+            row = Obj("row").AddComponent<SFan>();
+            row.prefadObj = prefab;
+        });
+        var image = smoke.GetComponent<UnityEngine.UI.Image>();
+        Host.Step();
+        Assert.InRange(image.color.a, 0f, 0.1f);
+        Host.Seconds(1f);
+        Assert.InRange(image.color.a, 0.9f, 1f);
+        Host.Seconds(0.9f);
+        Assert.InRange(smoke.transform.localPosition.y, 90f, 100f);
+        Assert.InRange(image.color.a, 0f, 0.3f);
+        Host.Seconds(0.2f);
+        Assert.InRange(smoke.transform.localPosition.y, 0f, 20f);
+
+        var copies = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(Object.FindObjectsOfType<Transform>(), t => t.name == "fan(Clone)"));
+        Assert.Equal(12, copies.Count);
+        Assert.Equal(11 * 28f, copies[11].localPosition.x);
+
+        int ran = 0;
+        row.StartCoroutine(Delay.run(() => ran++, 0.5f));
+        row.StartCoroutine(DelayToInvoke.DelayToInvokeDo(() => ran += 10, 1f));
+        Host.Seconds(0.6f);
+        Assert.Equal(1, ran);
+        Host.Seconds(0.5f);
+        Assert.Equal(11, ran);
+    }
 }
