@@ -34,6 +34,11 @@ public class GY_LevelManage : MonoBehaviour {
 	// GY_Pang.initPang(true)), cuo() (GY_Cuo.initCuo(true)), kao() (GY_Kao.initKao), daMo() (GY_DaMo
 	// active), sGu() (GY_XiaoGu.initXiaoGu), qieMian() (GY_QieMian.initQieMian): added with those steps.
 
+	public void qieMian () {
+		qieMianObj.SetActive (true);
+		qieMianObj.GetComponent<GY_QieMian> ().initQieMian ();
+	}
+
 	/// <summary>
 	/// The text panel's next button: runs the hand-over of the step just finished; at other
 	/// statuses the step goes on by itself.
@@ -65,16 +70,16 @@ public class GY_LevelManage : MonoBehaviour {
 			// GY_XiaoGu.toQieMian: added with GY_XiaoGu.
 			break;
 		case GYStatus.liangmian:
-			// GY_QieMian.toAirFace: added with GY_QieMian.
+			qieMianObj.GetComponent<GY_QieMian> ().toAirFace ();
 			break;
 		case GYStatus.humian:
-			// GY_QieMian.addJiaotiao: added with GY_QieMian.
+			qieMianObj.GetComponent<GY_QieMian> ().addJiaotiao ();
 			break;
 		case GYStatus.shangmian:
-			// GY_QieMian.toShangMian: added with GY_QieMian.
+			qieMianObj.GetComponent<GY_QieMian> ().toShangMian ();
 			break;
 		case GYStatus.done:
-			// GY_QieMian.openFan: added with GY_QieMian.
+			qieMianObj.GetComponent<GY_QieMian> ().openFan ();
 			break;
 		}
 	}
@@ -124,16 +129,23 @@ public class GY_LevelManage : MonoBehaviour {
 			// status tangding, GY_XiaoGu.initTangDing: added with GY_XiaoGu.
 			break;
 		case GY_MENU.Level_B.qie_mian:
-			// status fanMian, GY_QieMian.initQieMian: added with GY_QieMian.
+			status = (int)GYStatus.fanMian;
+			qieMian ();
 			break;
 		case GY_MENU.Level_B.liang_mian:
-			// status liangmian, GY_QieMian.initAirFace: added with GY_QieMian.
+			status = (int)GYStatus.liangmian;
+			qieMianObj.SetActive (true);
+			qieMianObj.GetComponent<GY_QieMian> ().initAirFace ();
 			break;
 		case GY_MENU.Level_B.hu_mian:
-			// status humian, GY_QieMian.initHuMian: added with GY_QieMian.
+			status = (int)GYStatus.humian;
+			qieMianObj.SetActive (true);
+			qieMianObj.GetComponent<GY_QieMian> ().initHuMian ();
 			break;
 		case GY_MENU.Level_B.shang_mian:
-			// status shangmian, GY_QieMian.initShangMian: added with GY_QieMian.
+			status = (int)GYStatus.shangmian;
+			qieMianObj.SetActive (true);
+			qieMianObj.GetComponent<GY_QieMian> ().initShangMian ();
 			break;
 		}
 	}
@@ -150,5 +162,8 @@ public class GY_LevelManage : MonoBehaviour {
 			kaiPian.reset ();
 		}
 		// Later steps' reset() here.
+		if (qieMianObj.activeSelf) {
+			qieMianObj.GetComponent<GY_QieMian> ().reset ();
+		}
 	}
 }

@@ -356,10 +356,10 @@ public class GY_QieMian : MonoBehaviour {
 			obj.transform.localPosition = new Vector3(fanFaceObj.transform.GetChild(i).localPosition.x + UnityEngine.Random.Range(-0.9f,0.9f),3f,fanFaceObj.transform.GetChild(i).localPosition.z);
 			obj.transform.localRotation = fanFaceObj.transform.GetChild(i).localRotation;
 			jiaTiao[i]=obj;
-			Vector3 tmp = fanFaceObj.transform.GetChild(i).localPosition;
+			Vector3 t = fanFaceObj.transform.GetChild(i).localPosition;
 			// Each rib drops from y 3 to 0.1 above its anchor, staggered by 0.02 s. For example,
 			// rib 14 waits 0.78 s and then moves for 1.28 s.
-			obj.transform.DOLocalMove(new Vector3(tmp.x,tmp.y+0.1f,tmp.z),1+i*0.02f).SetDelay(0.5f+i*0.02f);
+			obj.transform.DOLocalMove(new Vector3(t.x,t.y+0.1f,t.z),1+i*0.02f).SetDelay(0.5f+i*0.02f);
 
 		}
 	}
