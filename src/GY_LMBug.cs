@@ -256,6 +256,7 @@ public class GY_LMBug : MonoBehaviour {
 	public void reset()
 	{
 		DOTween.Kill (bugMoveID,false);
+		DOTween.Kill ("bug_game",false);
 		bGameOver = false;
 		for(int i=0;i<bugList.Count;i++)
 		{

@@ -253,3 +253,108 @@ public class CraftFaceTests : GameTest
         Assert.True(c.share.gameObject.activeSelf);
     }
 }
+
+/// <summary>The rules the face steps rest on: which strokes light a segment, which pinches count, and the menu
+/// jumps into the middle of the steps.</summary>
+public class CraftFaceRuleTests : GameTest
+{
+    Craft c; Face f;
+
+    void Build()
+    {
+        c = Craft.Build(k => f = Face.Add(k));
+        c.grove.gameObject.SetActive(false);
+        c.grove.bgRender.gameObject.SetActive(false);
+        Host.Step();
+    }
+
+    void Jump(GY_MENU.Level_B level)
+    {
+        c.menu.unlock(level);
+        c.menu.items[(int)level].onClick.Invoke();
+    }
+
+    [Fact]
+    public void A_stroke_lights_only_neighbours_keeps_an_unlinked_trail_and_the_first_mark_waits_for_the_closing_segment()
+    {
+        Build();
+        Jump(GY_MENU.Level_B.qie_mian);
+        Host.Frames(2);
+        Face.Stroke(f.Mark(0), f.Mark(2)); // across the middle: 1 and 3 are not neighbours
+        Host.Seconds(0.6f);
+        Assert.All(f.lines, l => Assert.Equal(0f, l.color.a));
+        Assert.NotEmpty(f.drawer.Points);
+
+        Face.Stroke(f.Mark(3), f.Mark(3) + new Vector2(20, 0)); // 4 alone closes on the 1 kept from before
+        Host.Seconds(0.6f);
+        Assert.Equal(new[] { 0f, 0f, 0f, 1f }, f.lines.Select(l => l.color.a));
+        Assert.Empty(f.drawer.Points);
+        Assert.False(f.qie.fanFaceObj.activeSelf);
+        Assert.Equal(14, c.level.status);
+    }
+
+    [Fact]
+    public void Only_a_pinch_in_of_more_than_30_px_after_the_step_moves_counts_and_an_idle_step_shows_the_hint()
+    {
+        Build();
+        Jump(GY_MENU.Level_B.hu_mian);
+        Host.Seconds(2.1f);
+        Assert.Equal(16, c.level.status);
+
+        Host.TouchDown(0, new Vector2(440, 960)); Host.TouchDown(1, new Vector2(640, 960)); Host.Step();
+        for (int i = 1; i <= 5; i++) { Host.TouchMove(0, new Vector2(440 - 60 * i, 960)); Host.TouchMove(1, new Vector2(640 + 60 * i, 960)); Host.Step(); }
+        Host.TouchUp(0); Host.TouchUp(1); Host.Step(); // pinch out
+        Host.TouchDown(0, new Vector2(340, 960)); Host.TouchDown(1, new Vector2(740, 960)); Host.Step();
+        for (int i = 1; i <= 10; i++) { Host.TouchMove(0, new Vector2(340 + 10 * i, 960)); Host.TouchMove(1, new Vector2(740 - 10 * i, 960)); Host.Step(); }
+        Host.TouchUp(0); Host.TouchUp(1); Host.Step(); // a slow pinch in: 20 px a frame
+        Assert.False(f.zhe.gameObject.activeSelf);
+        Host.Seconds(8f);
+        Assert.Equal(2, c.points.transform.childCount); // ten idle seconds: the swipe hint
+
+        Face.PinchIn();
+        Assert.True(f.zhe.gameObject.activeSelf);
+        Host.Seconds(4.1f);
+        Assert.Equal(17, c.level.status);
+        Face.PinchIn(); // the folded face still comes in
+        Host.Seconds(0.2f);
+        Assert.InRange(f.zheCache.time, 0f, 1f);
+        Host.Seconds(4f);
+        Face.PinchIn();
+        Host.Seconds(0.2f);
+        Assert.InRange(f.zheCache.time, 1f, 2f);
+        Face.PinchIn(); // within the break's second
+        Host.Seconds(0.2f);
+        Assert.InRange(f.zheCache.time, 1f, 2f);
+    }
+
+    [Fact]
+    public void A_jump_from_the_bug_game_to_mounting_clears_the_game_and_a_jump_back_restarts_the_tracing()
+    {
+        Build();
+        Jump(GY_MENU.Level_B.liang_mian);
+        Host.Seconds(7f);
+        Assert.NotEmpty(f.bugs.transform.Cast<Transform>().Where(t => t.name.StartsWith("bug(")));
+
+        Jump(GY_MENU.Level_B.shang_mian);
+        Host.Seconds(1.1f);
+        Assert.False(f.bugs.gameObject.activeSelf);
+        Assert.Empty(f.bugs.transform.Cast<Transform>().Where(t => t.name.StartsWith("bug(")));
+        Assert.Equal(18, c.level.status);
+        Assert.InRange(f.zheCache.time, 10f, 11f); // the closed face
+        Face.PinchIn();
+        Host.Seconds(3.1f);
+        Assert.Equal(19, c.level.status);
+        Host.Seconds(20f); // the bug game's timers are gone with it
+        Assert.Equal(19, c.level.status);
+        Assert.True(c.text.texts[18].activeSelf);
+
+        Jump(GY_MENU.Level_B.qie_mian);
+        Host.Frames(2);
+        Assert.True(f.drawer.enabled);
+        Assert.False(f.fanBone.activeSelf);
+        Face.Stroke(f.Mark(0), f.Mark(1));
+        Host.Seconds(0.6f);
+        Assert.Equal(new[] { 1f, 0f, 0f, 0f }, f.lines.Select(l => l.color.a));
+        Assert.Equal(14, c.level.status);
+    }
+}
