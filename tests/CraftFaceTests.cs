@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The fan-face steps (14-19) as the craft scene holds them, added to a <see cref="Craft"/> build: the
+/// <summary>The fan-face steps (14-19) as the craft scene holds them, part of every <see cref="Craft"/> build: the
 /// tracing outline (four numbered colliders at z 10), the face with its ribs' anchors, the bug game, the folding
 /// and breaking models, the rib frame and the finished fan. All start hidden; GY_LevelManage.qieMianObj is the root.</summary>
 public class Face
@@ -156,8 +156,8 @@ public class CraftFaceTests : GameTest
     [Fact]
     public void J30_trace_the_face_kill_bugs_paste_fold_break_mount_and_open_the_fan()
     {
-        Face f = null;
-        var c = Craft.Build(k => f = Face.Add(k));
+        var c = Craft.Build();
+        var f = c.face;
         c.grove.gameObject.SetActive(false); // grove and background are gone once a stalk is chosen
         c.grove.bgRender.gameObject.SetActive(false);
         Host.Step();
@@ -262,7 +262,8 @@ public class CraftFaceRuleTests : GameTest
 
     void Build()
     {
-        c = Craft.Build(k => f = Face.Add(k));
+        c = Craft.Build();
+        f = c.face;
         c.grove.gameObject.SetActive(false);
         c.grove.bgRender.gameObject.SetActive(false);
         Host.Step();
