@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using GARVILIX.Common;
 using UnityEngine.EventSystems;
 
 /// <summary>

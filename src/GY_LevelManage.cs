@@ -25,6 +25,11 @@ public class GY_LevelManage : MonoBehaviour {
 	public GY_BambooGrove bambooGrove;
 	public GY_KaiTong kaiTong;
 	public GY_KaiPian kaiPian;
+	public GY_Pang pangStep;
+	public GY_Cuo cuoStep;
+	public GY_Kao kaoStep;
+	public GY_DaMo daMoStep;
+	public GY_XiaoGu xiaoGuStep;
 
 	void Awake () {
 		_instance = this;
@@ -33,6 +38,37 @@ public class GY_LevelManage : MonoBehaviour {
 	// Step entries, called by the steps: zuan() (GY_Zuan.playAnimation), zaoXing() (status 8,
 	// GY_Pang.initPang(true)), cuo() (GY_Cuo.initCuo(true)), kao() (GY_Kao.initKao), daMo() (GY_DaMo
 	// active), sGu() (GY_XiaoGu.initXiaoGu), qieMian() (GY_QieMian.initQieMian): added with those steps.
+
+	// No shaping script exists: shaping hands on to planing.
+	public void zaoXing () {
+		status = (int)GYStatus.pang;
+		pangStep.gameObject.SetActive (true);
+		pangStep.initPang (true);
+	}
+
+	public void cuo () {
+		cuoStep.gameObject.SetActive (true);
+		cuoStep.initCuo (true);
+	}
+
+	public void kao () {
+		kaoStep.gameObject.SetActive (true);
+		kaoStep.initKao ();
+	}
+
+	// GY_DaMo starts in OnEnable.
+	public void daMo () {
+		daMoStep.gameObject.SetActive (true);
+	}
+
+	public void sGu () {
+		xiaoGuStep.gameObject.SetActive (true);
+		xiaoGuStep.initXiaoGu ();
+	}
+
+	public void qieMian () {
+		// GY_QieMian.initQieMian: added with GY_QieMian.
+	}
 
 	/// <summary>
 	/// The text panel's next button: runs the hand-over of the step just finished; at other
@@ -50,16 +86,16 @@ public class GY_LevelManage : MonoBehaviour {
 			// GY_Zuan.toZaoXing: added with GY_Zuan.
 			break;
 		case GYStatus.cuo:
-			// GY_Pang.toCuo: added with GY_Pang.
+			pangStep.toCuo ();
 			break;
 		case GYStatus.kao:
-			// GY_Cuo.toKao: added with GY_Cuo.
+			cuoStep.toKao ();
 			break;
 		case GYStatus.damo:
-			// GY_Kao.toDaMo: added with GY_Kao.
+			kaoStep.toDaMo ();
 			break;
 		case GYStatus.xiaoshangu:
-			// GY_DaMo.toSGu: added with GY_DaMo.
+			daMoStep.toSGu ();
 			break;
 		case GYStatus.fanMian:
 			// GY_XiaoGu.toQieMian: added with GY_XiaoGu.
@@ -106,22 +142,33 @@ public class GY_LevelManage : MonoBehaviour {
 			// status zuan, GY_Zuan.playAnimation: added with GY_Zuan.
 			break;
 		case GY_MENU.Level_B.zao_xing:
-			// status pang, GY_Pang.initPang(false): added with GY_Pang.
+			status = (int)GYStatus.pang;
+			pangStep.gameObject.SetActive (true);
+			pangStep.initPang (false);
 			break;
 		case GY_MENU.Level_B.cuo:
-			// status cuo, GY_Cuo.initCuo(false): added with GY_Cuo.
+			status = (int)GYStatus.cuo;
+			cuoStep.gameObject.SetActive (true);
+			cuoStep.initCuo (false);
 			break;
 		case GY_MENU.Level_B.kao:
-			// status kao, GY_Kao.initKao: added with GY_Kao.
+			status = (int)GYStatus.kao;
+			kaoStep.gameObject.SetActive (true);
+			kaoStep.initKao ();
 			break;
 		case GY_MENU.Level_B.damo:
-			// status damo, GY_DaMo active: added with GY_DaMo.
+			status = (int)GYStatus.damo;
+			daMoStep.gameObject.SetActive (true);
 			break;
 		case GY_MENU.Level_B.xiao_shan_gu:
-			// status xiaoshangu, GY_XiaoGu.initXiaoGu: added with GY_XiaoGu.
+			status = (int)GYStatus.xiaoshangu;
+			xiaoGuStep.gameObject.SetActive (true);
+			xiaoGuStep.initXiaoGu ();
 			break;
 		case GY_MENU.Level_B.tang_ding:
-			// status tangding, GY_XiaoGu.initTangDing: added with GY_XiaoGu.
+			status = (int)GYStatus.tangding;
+			xiaoGuStep.gameObject.SetActive (true);
+			xiaoGuStep.initTangDing ();
 			break;
 		case GY_MENU.Level_B.qie_mian:
 			// status fanMian, GY_QieMian.initQieMian: added with GY_QieMian.
@@ -148,6 +195,21 @@ public class GY_LevelManage : MonoBehaviour {
 		}
 		if (kaiPian.gameObject.activeSelf) {
 			kaiPian.reset ();
+		}
+		if (pangStep.gameObject.activeSelf) {
+			pangStep.reset ();
+		}
+		if (cuoStep.gameObject.activeSelf) {
+			cuoStep.reset ();
+		}
+		if (kaoStep.gameObject.activeSelf) {
+			kaoStep.reset ();
+		}
+		if (daMoStep.gameObject.activeSelf) {
+			daMoStep.reset ();
+		}
+		if (xiaoGuStep.gameObject.activeSelf) {
+			xiaoGuStep.reset ();
 		}
 		// Later steps' reset() here.
 	}

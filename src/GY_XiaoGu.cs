@@ -2,7 +2,6 @@ using UnityEngine;
 using HedgehogTeam.EasyTouch;
 using DG.Tweening;
 using UnityEngine.SceneManagement;
-using UnityEngine.AI;
 using System;
 
 public class GY_XiaoGu : MonoBehaviour {
