@@ -102,14 +102,13 @@ public class Later
 
     public Vector2 At(GameObject g) => c.cam.WorldToScreenPoint(g.transform.position);
 
-    /// <summary>A finger goes down on the tool and rubs up and down (200 px a frame, 1000 px each way) until done
-    /// or 20 s; returns the lowest and highest value read meanwhile.</summary>
-    public Vector2 Rub(GameObject tool, Func<bool> done, Func<float> read)
+    /// <summary>A finger goes down at p and rubs up and down (200 px a frame, 1000 px each way) until done or
+    /// frames have passed; returns the lowest and highest value read meanwhile.</summary>
+    public static Vector2 Rub(Vector2 p, Func<bool> done, Func<float> read, int frames = 1200)
     {
-        var p = At(tool);
         Host.TouchDown(0, p); Host.Step();
         float lo = read(), hi = lo;
-        for (int i = 0; i < 1200 && !done(); i++)
+        for (int i = 0; i < frames && !done(); i++)
         {
             p.y += (i + 5) / 10 % 2 == 0 ? 200 : -200;
             Host.TouchMove(0, p); Host.Step();
@@ -119,12 +118,13 @@ public class Later
         return new Vector2(lo, hi);
     }
 
-    /// <summary>Two fingers go down apart and close in by 40 px a frame, then lift.</summary>
-    public static void Pinch()
+    /// <summary>Two fingers go down 480 px apart, left one at a, and close in by twice step a frame, then lift.</summary>
+    public static void Pinch(float step = 20, Vector2 a = default)
     {
-        Vector2 a = new Vector2(300, 960), b = new Vector2(780, 960);
+        if (a == default) a = new Vector2(300, 960);
+        var b = a + new Vector2(480, 0);
         Host.TouchDown(0, a); Host.TouchDown(1, b); Host.Step();
-        for (int i = 0; i < 4; i++) { a.x += 20; b.x -= 20; Host.TouchMove(0, a); Host.TouchMove(1, b); Host.Step(); }
+        for (int i = 0; i < 4; i++) { a.x += step; b.x -= step; Host.TouchMove(0, a); Host.TouchMove(1, b); Host.Step(); }
         Host.TouchUp(0); Host.TouchUp(1); Host.Step();
     }
 
@@ -150,7 +150,7 @@ public class CraftLaterTests : GameTest
         Assert.Equal(8, c.level.status);
         Host.Seconds(6.1f);
         var plane = l.pang.pangObj.transform;
-        var range = l.Rub(plane.gameObject, () => l.Unlocked(GY_MENU.Level_B.cuo), () => plane.localPosition.y);
+        var range = Later.Rub(l.At(plane.gameObject), () => l.Unlocked(GY_MENU.Level_B.cuo), () => plane.localPosition.y);
         Assert.True(l.Unlocked(GY_MENU.Level_B.cuo));
         Assert.Equal(new Vector2(-0.1f, 0.1f), range);
         Host.Seconds(2.1f);
@@ -161,7 +161,7 @@ public class CraftLaterTests : GameTest
         Host.Seconds(6.1f);
         Assert.False(l.pang.gameObject.activeSelf);
         var rasp = l.cuo.cuoObj.transform;
-        l.Rub(rasp.gameObject, () => l.Unlocked(GY_MENU.Level_B.kao), () => rasp.localPosition.x);
+        Later.Rub(l.At(rasp.gameObject), () => l.Unlocked(GY_MENU.Level_B.kao), () => rasp.localPosition.x);
         Assert.True(l.Unlocked(GY_MENU.Level_B.kao));
         Host.Seconds(2.6f);
         Assert.True(c.text.texts[9].activeSelf);
@@ -198,7 +198,7 @@ public class CraftLaterTests : GameTest
         Host.Seconds(4.8f);
         var mzc = l.daMo.mzcObj;
         float half = 0;
-        l.Rub(mzc, () => { if (half == 0 && c.progress.pImage.fillAmount >= 0.5f) half = l.daMo.highlight.intensity; return l.Unlocked(GY_MENU.Level_B.xiao_shan_gu); }, () => 0);
+        Later.Rub(l.At(mzc), () => { if (half == 0 && c.progress.pImage.fillAmount >= 0.5f) half = l.daMo.highlight.intensity; return l.Unlocked(GY_MENU.Level_B.xiao_shan_gu); }, () => 0);
         Assert.InRange(half, 0.66f, 0.7f);
         Assert.Equal(1f, l.daMo.highlight.intensity);
         Host.Seconds(2.1f);
@@ -256,5 +256,105 @@ public class CraftLaterTests : GameTest
         Assert.Equal(-45f + 360f, l.xiaoGu.fanDoneObj.transform.Find("bone/b0").localEulerAngles.x, 1);
         Assert.True(c.text.texts[13].activeSelf);
         Assert.Equal(14, c.level.status);
+    }
+}
+
+/// <summary>The rules steps 7-13 rest on: menu jumps into them, the touches they refuse, an early release.</summary>
+public class CraftLaterRuleTests : GameTest
+{
+    static Later Scene()
+    {
+        var l = Later.Build();
+        l.c.grove.gameObject.SetActive(false);
+        Host.Step();
+        return l;
+    }
+
+    /// <summary>A raycast-target button at the top of the screen, over x 340-740, y 1660-1860.</summary>
+    static void Button(Craft c)
+    {
+        var rt = Obj("uiButton", c.canvas).AddComponent<RectTransform>();
+        rt.sizeDelta = new Vector2(400, 200);
+        rt.anchoredPosition = new Vector2(0, 800);
+        rt.gameObject.AddComponent<UnityEngine.UI.Image>();
+    }
+
+    [Fact]
+    public void Menu_jumps_start_planing_and_the_nail_stage_at_once_and_reset_the_step_left()
+    {
+        var l = Scene(); var c = l.c;
+        foreach (var b in new[] { GY_MENU.Level_B.zao_xing, GY_MENU.Level_B.tang_ding, GY_MENU.Level_B.kao }) c.menu.unlock(b);
+        c.menu.items[(int)GY_MENU.Level_B.zao_xing].onClick.Invoke();
+        Assert.Equal(8, c.level.status);
+        Assert.Equal(0.13f, l.pang.transform.localPosition.x);
+        Assert.True(l.pang.shanGuObj.activeSelf);
+
+        c.menu.items[(int)GY_MENU.Level_B.tang_ding].onClick.Invoke();
+        Assert.False(l.pang.gameObject.activeSelf);
+        Host.Seconds(1.1f);
+        Assert.Equal(13, c.level.status);
+        Assert.Equal(0.189f, l.xiaoGu.tangObj.transform.localPosition.x, 3);
+        Assert.NotNull(l.xiaoGu.tangObj.GetComponent<GY_DragMove>());
+
+        c.menu.items[(int)GY_MENU.Level_B.kao].onClick.Invoke();
+        Host.Step();
+        Assert.False(l.xiaoGu.gameObject.activeSelf);
+        Assert.Null(l.xiaoGu.transform.Find("SGu"));
+        Assert.True(l.kao.gameObject.activeSelf);
+        Assert.Equal(10, c.level.status);
+    }
+
+    [Fact]
+    public void A_pinch_out_a_slow_pinch_or_one_begun_on_UI_leaves_the_ribs_and_an_early_release_drains_the_nail()
+    {
+        var l = Scene(); var c = l.c;
+        Button(c);
+        c.level.sGu();
+        Host.Seconds(1.6f);
+        Later.Pinch(-20);
+        Later.Pinch(10);
+        Later.Pinch(20, new Vector2(360, 1760));
+        Host.Seconds(0.8f);
+        Assert.Equal(0.681f, l.xiaoGu.tangObj.transform.localPosition.x);
+        Assert.NotNull(l.xiaoGu.transform.Find("SGu").GetChild(0).GetComponent<Rigidbody>());
+
+        Later.Pinch(); Host.Seconds(0.8f);
+        Later.Pinch(); Host.Seconds(1.8f);
+        Assert.Equal(13, c.level.status);
+        var tang = l.xiaoGu.tangObj;
+        var p = l.At(tang);
+        Host.TouchDown(0, p); Host.Step();
+        for (int i = 0; i < 6; i++) { p.x -= 60; Host.TouchMove(0, p); Host.Step(); }
+        Host.Seconds(1f);
+        Assert.InRange(c.progress.pImage.fillAmount, 0.45f, 0.55f);
+        Host.TouchUp(0);
+        Host.Seconds(0.6f);
+        Assert.Equal(0f, c.progress.pImage.fillAmount);
+        Assert.Equal(0.189f, tang.transform.localPosition.x, 3);
+        Assert.False(l.xiaoGu.fanDoneObj.activeSelf);
+        Assert.False(c.menu.items[(int)GY_MENU.Level_B.qie_mian].interactable);
+    }
+
+    [Fact]
+    public void A_drag_beside_the_plane_moves_nothing_and_a_press_on_UI_does_not_heat()
+    {
+        var l = Scene(); var c = l.c;
+        Button(c);
+        c.level.zaoXing();
+        Host.Seconds(6.1f);
+        float y = l.pang.pangObj.transform.localPosition.y;
+        Later.Rub(l.At(l.pang.pangObj) + new Vector2(0, 300), () => false, () => 0, 60);
+        Assert.Equal(y, l.pang.pangObj.transform.localPosition.y);
+        Assert.Equal(0f, c.progress.pImage.fillAmount);
+
+        c.level.kao();
+        Host.TouchDown(0, new Vector2(540, 1760));
+        Host.Seconds(1f);
+        Assert.Equal(0f, l.kao.bends[0].angle);
+        Assert.False(l.kao.GetComponent<AudioSource>().isPlaying);
+        Host.TouchUp(0); Host.Step();
+        Host.TouchDown(0, Craft.Middle);
+        Host.Seconds(1f);
+        Assert.Equal(1f, l.kao.bends[0].angle, 1);
     }
 }
