@@ -31,12 +31,14 @@ public class Later
         return g;
     }
 
-    public static Later Build()
+    /// <summary>Adds the steps to the craft scene being built (Craft.Build does it for every craft scene).</summary>
+    public static Later Add(Craft c)
     {
-        var l = new Later();
-        l.c = Craft.Build(c => { l.c = c; l.Make(); });
+        var l = new Later { c = c };
+        l.Make();
         return l;
     }
+    public static Later Build() => Craft.Build().later;
 
     void Make()
     {

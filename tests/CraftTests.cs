@@ -13,6 +13,7 @@ public class Craft
     public GY_BambooGrove grove; public GY_KaiTong kaiTong; public GY_KaiPian kaiPian; public GY_KnifeLight knife;
     public Transform rig; public Camera cam; public TZ_ProgressBar progress; public GY_PointView points;
     public Button next, share; public Transform canvas; public GameObject[] stalks; public Material stalkMat;
+    public Later later; // steps 7-13 (CraftLaterTests.cs)
 
     /// <summary>Screen points of the stalks (x -2, 0, 2 at z 10), of the background beside them, and of the
     /// tube and the split collider in front of the camera.</summary>
@@ -32,7 +33,7 @@ public class Craft
     public static Craft Build(Action<Craft> more = null)
     {
         var c = new Craft();
-        Host.Build(() => { c.Make(); more?.Invoke(c); });
+        Host.Build(() => { c.Make(); c.later = Later.Add(c); more?.Invoke(c); });
         return c;
     }
 
