@@ -25,14 +25,27 @@ public class GY_LevelManage : MonoBehaviour {
 	public GY_BambooGrove bambooGrove;
 	public GY_KaiTong kaiTong;
 	public GY_KaiPian kaiPian;
+	public GY_Zhu zhu;
+	public GY_Shai shai;
+	public GY_Zuan zuanStep;
 
 	void Awake () {
 		_instance = this;
 	}
 
-	// Step entries, called by the steps: zuan() (GY_Zuan.playAnimation), zaoXing() (status 8,
-	// GY_Pang.initPang(true)), cuo() (GY_Cuo.initCuo(true)), kao() (GY_Kao.initKao), daMo() (GY_DaMo
-	// active), sGu() (GY_XiaoGu.initXiaoGu), qieMian() (GY_QieMian.initQieMian): added with those steps.
+	// Step entries, called by the steps: cuo() (GY_Cuo.initCuo(true)), kao() (GY_Kao.initKao), daMo()
+	// (GY_DaMo active), sGu() (GY_XiaoGu.initXiaoGu), qieMian() (GY_QieMian.initQieMian): added with
+	// those steps.
+
+	public void zuan () {
+		zuanStep.gameObject.SetActive (true);
+		zuanStep.playAnimation ();
+	}
+
+	public void zaoXing () {
+		status = (int)GYStatus.pang;
+		// GY_Pang.initPang(true): added with GY_Pang.
+	}
 
 	/// <summary>
 	/// The text panel's next button: runs the hand-over of the step just finished; at other
@@ -41,13 +54,14 @@ public class GY_LevelManage : MonoBehaviour {
 	public void next () {
 		switch ((GYStatus)status) {
 		case GYStatus.zhu:
-			// GY_Zhu.initZhu: added with GY_Zhu.
+			zhu.gameObject.SetActive (true);
+			zhu.initZhu ();
 			break;
 		case GYStatus.zuan:
-			// GY_Shai.toZuan: added with GY_Shai.
+			shai.toZuan ();
 			break;
 		case GYStatus.zaoxing:
-			// GY_Zuan.toZaoXing: added with GY_Zuan.
+			zuanStep.toZaoXing ();
 			break;
 		case GYStatus.cuo:
 			// GY_Pang.toCuo: added with GY_Pang.
@@ -97,13 +111,18 @@ public class GY_LevelManage : MonoBehaviour {
 			kaiPian.begin ();
 			break;
 		case GY_MENU.Level_B.zhu:
-			// status zhu, GY_Zhu.initZhu: added with GY_Zhu.
+			status = (int)GYStatus.zhu;
+			zhu.gameObject.SetActive (true);
+			zhu.initZhu ();
 			break;
 		case GY_MENU.Level_B.shai:
-			// status shai, GY_Zhu.initShai: added with GY_Zhu.
+			status = (int)GYStatus.shai;
+			zhu.gameObject.SetActive (true);
+			zhu.initShai ();
 			break;
 		case GY_MENU.Level_B.zuan:
-			// status zuan, GY_Zuan.playAnimation: added with GY_Zuan.
+			status = (int)GYStatus.zuan;
+			zuan ();
 			break;
 		case GY_MENU.Level_B.zao_xing:
 			// status pang, GY_Pang.initPang(false): added with GY_Pang.
@@ -148,6 +167,12 @@ public class GY_LevelManage : MonoBehaviour {
 		}
 		if (kaiPian.gameObject.activeSelf) {
 			kaiPian.reset ();
+		}
+		if (zhu.gameObject.activeSelf) {
+			zhu.reset ();
+		}
+		if (zuanStep.gameObject.activeSelf) {
+			zuanStep.reset ();
 		}
 		// Later steps' reset() here.
 	}

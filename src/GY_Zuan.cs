@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using DrateFen;
 
 /// <summary>
 /// Drives the drill stage: the user drags the handle up and down to spin the bit, filling the

@@ -20,6 +20,11 @@ public class Global {
     public static string topName = "super_top";
     public static string bottomName = "super_bottom";
 
+    public static string ZHU = "zhu";
+    public static string SHAI = "shai";
+    public static string SHAI_1 = "SHAI_1";
+    public static string SHAI_2 = "SHAI_2";
+
     public static float bgWidth = 2048f;
 
     public static float TargetScreenWidth = 1080f;

@@ -7,7 +7,7 @@ using Xunit;
 
 /// <summary>The craft scene ("gongyi") as its scene file would hold it: services, menu, text panel, camera rig and the
 /// steps. Later steps add their objects through <c>more</c>, inside the same build.</summary>
-public class Craft
+public partial class Craft
 {
     public GY_LevelManage level; public GY_MENU menu; public GY_TextManage text; public GY_Background back;
     public GY_BambooGrove grove; public GY_KaiTong kaiTong; public GY_KaiPian kaiPian; public GY_KnifeLight knife;
@@ -131,6 +131,7 @@ public class Craft
         level.bambooGrove = grove;
         level.kaiTong = kaiTong;
         level.kaiPian = kaiPian;
+        Steps345();
     }
 
     /// <summary>Holds a finger on a stalk until the choice is done and the camera has turned (step 0 to status 1).</summary>

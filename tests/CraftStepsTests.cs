@@ -1,0 +1,201 @@
+using System.Linq;
+using HedgehogTeam.EasyTouch;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Steps 3-5 of the craft scene: the pot (GY_Zhu) with its water, floor plane and the drying wall (GY_Shai)
+/// under it, and the drill (GY_Zuan) with its prefab "GongYi/zuan".</summary>
+public partial class Craft
+{
+    public GY_Zhu zhu; public GY_Shai shai; public GY_Zuan zuan; public GameObject water;
+    /// <summary>The wall's slot colliders in slot order (row-1)*3 + column-1; rows 1-2 take SHAI_1 pieces, rows 3-4 SHAI_2.</summary>
+    public GameObject[] slots;
+
+    static GameObject Model(string name, Transform parent, Material m, Vector3 local = default)
+    {
+        var g = Add<MeshRenderer>(name, parent, local).gameObject;
+        g.GetComponent<MeshRenderer>().sharedMaterial = m;
+        return g;
+    }
+    static Material Mat(string name) => new Material((Shader)null) { name = name };
+
+    void Steps345()
+    {
+        var prefabs = new GameObject("prefabs").transform;
+        prefabs.gameObject.SetActive(false);
+
+        // The pot, at half scale so that the drained water and the wall are in view of the camera at z -12.
+        zhu = Add<GY_Zhu>("zhu", null, new Vector3(0, 1, 0));
+        zhu.transform.localScale = Vector3.one * 0.5f;
+        zhu.gameObject.AddComponent<AudioSource>().clip = new AudioClip { name = "water" };
+        water = Add<Transform>("water", zhu.transform, new Vector3(0, -3.5f, 14)).gameObject;
+        Model("surface", water.transform, Mat("surface")); Model("depth", water.transform, Mat("depth"));
+        zhu.waterObj = water;
+        zhu.mega_point_Cache = water.transform.GetChild(0).gameObject.AddComponent<MegaPointCache>();
+        zhu.popPs = new[] { -0.5f, 0.5f }.Select(x =>
+        {
+            var p = Add<ParticleSystem>("pop", zhu.transform, new Vector3(x, 0, 10));
+            p.gameObject.AddComponent<ParticleSystemRenderer>().sharedMaterial = Mat("pop");
+            return p;
+        }).ToArray();
+        zhu.plane = Add<GY_ZhuPlane>("plane", zhu.transform, new Vector3(0, -5f, 10.16f)).gameObject;
+        zhu.plane.AddComponent<BoxCollider>().size = new Vector3(20, 0.2f, 6);
+        zhu.particleCollider = Add<Transform>("particleCollider", zhu.transform).gameObject;
+        zhu.droppingCollider = Add<Transform>("droppingCollider", zhu.transform).gameObject;
+
+        // A strip: a box with the stage models GY_TurnColor cross-fades, a kinematic body that the water carries.
+        var strip = Add<GY_TurnColor>("strip", prefabs).gameObject;
+        strip.AddComponent<BoxCollider>().size = new Vector3(1, 0.4f, 0.4f);
+        var body = strip.AddComponent<Rigidbody>();
+        body.isKinematic = true;
+        body.drag = 4;
+        foreach (var n in new[] { "kaipian", "zhu", "shai", "kong", "tuobian" }) Model(n, strip.transform, Mat(n));
+        zhu.zpPrfab = strip;
+
+        // The wall, at the strips' depth: twelve guides (its first children) and a deep trigger per slot, named by slot.
+        shai = Add<GY_Shai>("shai", zhu.transform, new Vector3(0, -1, 10.16f));
+        zhu.shaiObj = shai.gameObject;
+        zhu.plane.GetComponent<GY_ZhuPlane>().zhuObj = shai.gameObject;
+        Material left = Mat("guide1"), right = Mat("guide2"), trigger = Mat("slot");
+        slots = new GameObject[12];
+        for (int i = 0; i < 12; i++)
+        {
+            var at = new Vector3((i % 3 - 1) * 1.2f, -1.5f + i / 3 * 0.6f, 0);
+            Model("guide" + i, shai.transform, i < 6 ? left : right, at).tag = i < 6 ? "SHAI_1" : "SHAI_2";
+            slots[i] = Model((i / 3 + 1) * 10 + i % 3 + 1 + "", zhu.transform, trigger, new Vector3(0, -1, 10.16f) + at);
+            var box = slots[i].AddComponent<BoxCollider>();
+            box.size = new Vector3(0.8f, 0.4f, 40);
+            box.isTrigger = true;
+        }
+        shai.leftColliderObjs = slots.Take(6).ToArray();
+        shai.rightColliderObjs = slots.Skip(6).ToArray();
+        shai.cubeCollider = Add<Transform>("cubeCollider", zhu.transform).gameObject;
+        shai.fine_sound = new AudioClip { name = "fine" };
+        shai.fault_sound = new AudioClip { name = "fault" };
+        zhu.gameObject.SetActive(false);
+
+        // The drill: the prefab holds the frame (the bit and the handle, tagged zuan) and two more parts.
+        var drill = new GameObject("zuanPrefab").transform;
+        drill.SetParent(prefabs, false);
+        var frame = Add<Transform>("frame", drill, new Vector3(0, 1, 0));
+        Model("bit", frame, Mat("bit"));
+        Box(Model("handle", frame, Mat("handle"), new Vector3(0, 0.11f, 0)), new Vector3(0.6f, 0.3f, 0.3f), "zuan");
+        Add<Transform>("part1", drill); Add<Transform>("part2", drill);
+        Host.RegisterResource("GongYi/zuan", drill.gameObject);
+        zuan = Add<GY_Zuan>("zuan", rig, new Vector3(0.05f, 0.34f, 9));
+        zuan.progressBar = progress;
+        zuan.zhuxue_Particle = Add<ParticleSystem>("dust", zuan.transform);
+        var replace = Add<GY_ReplaceObject>("rib", zuan.transform);
+        replace.objs1 = new[] { Model("a1", replace.transform, Mat("a")), Model("a2", replace.transform, Mat("a")) };
+        replace.objs2 = new[] { Model("b1", replace.transform, Mat("b")), Model("b2", replace.transform, Mat("b")) };
+        replace.objs3 = new GameObject[0];
+        zuan.replaceObject = replace;
+        zuan.gameObject.SetActive(false);
+
+        level.zhu = zhu; level.shai = shai; level.zuanStep = zuan;
+    }
+
+    public Transform[] Strips => shai.transform.Cast<Transform>().Concat(water.transform.Cast<Transform>()).Where(t => t.name == "zhu" || t.name == "shai").ToArray();
+
+    /// <summary>The end of step 2 as the user leaves it: the grove gone, status 3, text 1 with its next button.</summary>
+    public static Craft AtStatus3()
+    {
+        var c = Build();
+        Host.Step();
+        c.grove.gameObject.SetActive(false);
+        c.level.status = 3;
+        c.text.showNextText(1);
+        return c;
+    }
+
+    /// <summary>Next from status 3, then a 10 s hold until the strips are drying pieces (status 4).</summary>
+    public void Boil()
+    {
+        next.onClick.Invoke();
+        Host.Seconds(4.1f);
+        Host.TouchDown(0, new Vector2(540, 500));
+        Host.Seconds(10.1f);
+        Host.TouchUp(0);
+        Host.Seconds(6.2f);
+    }
+
+    /// <summary>Drags a free piece as the user would: touches it where it is, lifts it, and drops it over a slot of its
+    /// side in the lowest row that is open (or aside, away from the wall, when its side has none now).</summary>
+    public void DragOne(bool[] filled)
+    {
+        var free = Strips.Where(t => t.GetComponent<QuickDragSelf>() != null).ToArray();
+        Vector2 at = cam.WorldToScreenPoint(free[0].position);
+        Host.TouchDown(0, at); Host.Step();
+        Host.TouchMove(0, at + new Vector2(0, 30)); Host.Step();
+        var piece = free.Select(t => t.gameObject).First(g => g.GetComponent<GY_ZPColliderEvent>()?.touch == true);
+        Host.Seconds(1.1f);
+        int first = piece.CompareTag("SHAI_1") ? 0 : 6;
+        int open = Enumerable.Range(0, 4).First(r => r == 3 || !filled.Skip(r * 3).Take(3).All(f => f));
+        int slot = Enumerable.Range(first, 6).Where(i => i / 3 <= open && !filled[i]).DefaultIfEmpty(-1).First();
+        Vector3 target = slot < 0 ? new Vector3(3, -1, 5) : slots[slot].transform.position;
+        MoveTo(piece.transform, target);
+        Host.TouchUp(0); Host.Seconds(0.6f);
+        if (slot >= 0) filled[slot] = true;
+    }
+
+    /// <summary>Moves the held finger so that the dragged piece comes over target (x, y): the finger-to-piece map is
+    /// measured with two moves.</summary>
+    public void MoveTo(Transform piece, Vector3 target)
+    {
+        Vector2 f0 = cam.WorldToScreenPoint(piece.position);
+        Host.TouchMove(0, f0); Host.Step();
+        Vector3 p0 = piece.position;
+        Host.TouchMove(0, f0 + new Vector2(100, 100)); Host.Step();
+        Vector3 k = (piece.position - p0) / 100;
+        Host.TouchMove(0, f0 + new Vector2((target.x - p0.x) / k.x, (target.y - p0.y) / k.y)); Host.Frames(4);
+    }
+}
+
+/// <summary>Craft steps 3-5 (J25, J26, J27), each entered through the text's next button.</summary>
+public class CraftStepsTests : GameTest
+{
+    static string Sound() => BGMController.instance.GetComponent<AudioSource>().clip?.name;
+
+    [Fact]
+    public void Boiling_fills_while_held_drains_when_released_then_the_strips_become_drying_pieces()
+    {
+        var c = Craft.AtStatus3();
+        c.next.onClick.Invoke();
+        Assert.True(c.zhu.gameObject.activeSelf);
+        Assert.Equal(12, c.Strips.Length);
+        Host.Seconds(4.1f);
+        Assert.Equal(0.95f, c.water.transform.localPosition.y, 3);
+        Assert.True(c.zhu.plane.activeSelf);
+
+        Host.TouchDown(0, new Vector2(540, 500));
+        Host.Seconds(5f);
+        Assert.InRange(c.progress.pImage.fillAmount, 0.45f, 0.55f);
+        Assert.True(c.zhu.GetComponent<AudioSource>().isPlaying);
+        Host.TouchUp(0);
+        Host.Seconds(2.5f);
+        Assert.Equal(0f, c.progress.GetComponent<CanvasGroup>().alpha);
+        Assert.False(c.zhu.GetComponent<AudioSource>().isPlaying);
+
+        Host.TouchDown(0, new Vector2(540, 500));
+        Host.Seconds(0.1f);
+        Assert.InRange(c.progress.pImage.fillAmount, 0.24f, 0.28f); // drained to a half in 2.5 s
+        Host.Seconds(7.2f);
+        Assert.False(c.menu.items[(int)GY_MENU.Level_B.shai].interactable);
+        Host.Seconds(0.4f);
+        Assert.True(c.menu.items[(int)GY_MENU.Level_B.shai].interactable);
+        Assert.True(c.Strips[0].GetChild(0).GetComponent<MeshRenderer>().material.GetColor("_RimColor").a > 0f);
+        Host.TouchUp(0);
+        Host.Seconds(3f);
+        Assert.InRange(c.water.transform.localPosition.y, -3f, 0.5f);
+        Assert.Equal(3, c.level.status);
+        Host.Seconds(3.1f);
+        Assert.True(c.text.texts[3].activeSelf);
+        Assert.Equal(4, c.level.status);
+        var strips = c.Strips;
+        Assert.Equal(12, strips.Length);
+        Assert.All(strips, s => Assert.True(s.name == "shai" && s.parent == c.shai.transform && s.GetComponent<QuickDragSelf>() != null));
+        float y = strips[0].position.y;
+        Host.Seconds(0.3f);
+        Assert.True(strips[0].position.y < y);
+    }
+}
