@@ -64,7 +64,7 @@ public partial class Craft
             Model("guide" + i, shai.transform, i < 6 ? left : right, at).tag = i < 6 ? "SHAI_1" : "SHAI_2";
             slots[i] = Model((i / 3 + 1) * 10 + i % 3 + 1 + "", zhu.transform, trigger, new Vector3(0, -1, 10.16f) + at);
             var box = slots[i].AddComponent<BoxCollider>();
-            box.size = new Vector3(0.8f, 0.4f, 40);
+            box.size = new Vector3(0.8f, 0.4f, 80);
             box.isTrigger = true;
         }
         shai.leftColliderObjs = slots.Take(6).ToArray();
@@ -77,7 +77,7 @@ public partial class Craft
         // The drill: the prefab holds the frame (the bit and the handle, tagged zuan) and two more parts.
         var drill = new GameObject("zuanPrefab").transform;
         drill.SetParent(prefabs, false);
-        var frame = Add<Transform>("frame", drill, new Vector3(0, 1, 0));
+        var frame = Add<MeshRenderer>("frame", drill, new Vector3(0, 1, 0)).transform;
         Model("bit", frame, Mat("bit"));
         Box(Model("handle", frame, Mat("handle"), new Vector3(0, 0.11f, 0)), new Vector3(0.6f, 0.3f, 0.3f), "zuan");
         Add<Transform>("part1", drill); Add<Transform>("part2", drill);
@@ -123,19 +123,26 @@ public partial class Craft
     /// side in the lowest row that is open (or aside, away from the wall, when its side has none now).</summary>
     public void DragOne(bool[] filled)
     {
-        var free = Strips.Where(t => t.GetComponent<QuickDragSelf>() != null).ToArray();
-        Vector2 at = cam.WorldToScreenPoint(free[0].position);
-        Host.TouchDown(0, at); Host.Step();
-        Host.TouchMove(0, at + new Vector2(0, 30)); Host.Step();
-        var piece = free.Select(t => t.gameObject).First(g => g.GetComponent<GY_ZPColliderEvent>()?.touch == true);
-        Host.Seconds(1.1f);
-        int first = piece.CompareTag("SHAI_1") ? 0 : 6;
         int open = Enumerable.Range(0, 4).First(r => r == 3 || !filled.Skip(r * 3).Take(3).All(f => f));
-        int slot = Enumerable.Range(first, 6).Where(i => i / 3 <= open && !filled[i]).DefaultIfEmpty(-1).First();
+        int Slot(GameObject p) => Enumerable.Range(p.CompareTag("SHAI_1") ? 0 : 6, 6).Where(i => i / 3 <= open && !filled[i]).DefaultIfEmpty(-1).First();
+        var free = Strips.Where(t => t.GetComponent<QuickDragSelf>() != null).OrderBy(t => Slot(t.gameObject) < 0).ToArray();
+        var piece = Lift(free[0]);
+        int slot = Slot(piece);
         Vector3 target = slot < 0 ? new Vector3(3, -1, 5) : slots[slot].transform.position;
         MoveTo(piece.transform, target);
-        Host.TouchUp(0); Host.Seconds(0.6f);
+        Host.TouchUp(0); Host.Seconds(1.1f);
         if (slot >= 0) filled[slot] = true;
+    }
+
+    /// <summary>Touches a piece where it is and starts dragging (another piece on top of it may be the one taken);
+    /// returns the piece taken once the camera has come closer.</summary>
+    public GameObject Lift(Transform piece)
+    {
+        Vector2 at = cam.WorldToScreenPoint(piece.position);
+        Host.TouchDown(0, at); Host.Step();
+        Host.TouchMove(0, at + new Vector2(0, 30)); Host.Step();
+        Host.Seconds(1.1f);
+        return Strips.Select(t => t.gameObject).First(g => g.GetComponent<GY_ZPColliderEvent>()?.touch == true);
     }
 
     /// <summary>Moves the held finger so that the dragged piece comes over target (x, y): the finger-to-piece map is
@@ -197,5 +204,45 @@ public class CraftStepsTests : GameTest
         float y = strips[0].position.y;
         Host.Seconds(0.3f);
         Assert.True(strips[0].position.y < y);
+    }
+
+    [Fact]
+    public void Drying_takes_the_pieces_onto_the_wall_bottom_rows_first_then_hands_on_to_the_drill()
+    {
+        var c = Craft.AtStatus3();
+        c.Boil();
+        c.next.onClick.Invoke();
+        Assert.Equal(4, c.level.status);
+
+        // A piece over row 2 (SHAI_1) or 3 (SHAI_2) while row 1 is empty: it falls back with the fault sound.
+        var piece = c.Lift(c.Strips[0]);
+        int wrong = piece.CompareTag("SHAI_1") ? 3 : 6;
+        Assert.True(c.slots[wrong].activeSelf && !c.slots[9 - wrong].activeSelf);
+        Assert.Equal(0.67f, c.shai.transform.GetChild(wrong).GetComponent<MeshRenderer>().sharedMaterial.GetColor("_Color").a, 2);
+        c.MoveTo(piece.transform, c.slots[wrong].transform.position);
+        Host.TouchUp(0); Host.Step();
+        Assert.Equal("fault", Sound());
+        float y = piece.transform.position.y;
+        Host.Seconds(0.6f);
+        Assert.True(piece.transform.position.y < y);
+        Assert.False(c.slots[wrong].activeSelf);
+
+        var filled = new bool[12];
+        for (int n = 0; n < 40 && !filled.All(f => f); n++) c.DragOne(filled);
+        Assert.Equal("fine", Sound());
+        Assert.All(Enumerable.Range(0, 12), i => Assert.Contains(c.Strips, t => Vector3.Distance(t.localPosition, c.shai.transform.GetChild(i).localPosition) < 1e-3f));
+        Assert.All(c.Strips, t => Assert.Null(t.GetComponent<QuickDragSelf>()));
+        Assert.True(c.menu.items[(int)GY_MENU.Level_B.zuan].interactable);
+        Host.Seconds(6.5f);
+        Assert.Equal(4, c.level.status);
+        Host.Seconds(1.5f);
+        Assert.True(c.text.texts[4].activeSelf);
+        Assert.Equal(5, c.level.status);
+
+        c.next.onClick.Invoke();
+        Host.Seconds(2.1f);
+        Assert.False(c.zhu.gameObject.activeSelf);
+        Assert.True(c.zuan.gameObject.activeSelf);
+        Assert.NotNull(c.zuan.transform.Find("zuanPrefab(Clone)"));
     }
 }
