@@ -245,4 +245,50 @@ public class CraftStepsTests : GameTest
         Assert.True(c.zuan.gameObject.activeSelf);
         Assert.NotNull(c.zuan.transform.Find("zuanPrefab(Clone)"));
     }
+
+    [Fact]
+    public void Drilling_turns_the_bit_with_the_handle_until_done_then_hands_on_to_shaping()
+    {
+        var c = Craft.AtStatus3();
+        c.Boil();
+        c.next.onClick.Invoke();
+        Host.KeyDown(KeyCode.D); Host.Step(); Host.KeyUp(KeyCode.D); // the wall's fill key
+        Host.Seconds(1.1f);
+        Assert.Equal(5, c.level.status);
+        c.next.onClick.Invoke();
+        Host.Seconds(3.6f);
+        var frame = c.zuan.transform.Find("zuanPrefab(Clone)/frame");
+        Transform bit = frame.GetChild(0), handle = frame.GetChild(1);
+        Assert.Equal(0f, frame.localPosition.y, 3);
+        var turn = bit.localRotation;
+        Host.Seconds(0.3f);
+        Assert.True(Quaternion.Angle(turn, bit.localRotation) > 1f); // the drill demonstrates
+        Host.Seconds(4.4f);
+
+        Vector2 at = c.cam.WorldToScreenPoint(handle.position);
+        Host.TouchDown(0, at); Host.Step();
+        turn = bit.localRotation;
+        for (int i = 0; i < 40; i++) { at.y -= 10; Host.TouchMove(0, at); Host.Step(); }
+        Assert.True(handle.localPosition.y < 0f);
+        Assert.True(Quaternion.Angle(turn, bit.localRotation) > 90f);
+        Assert.True(c.zuan.zhuxue_Particle.emission.enabled);
+        Assert.InRange(c.progress.pImage.fillAmount, 0.1f, 0.5f);
+        for (int i = 0; i < 300 && !c.menu.items[(int)GY_MENU.Level_B.zao_xing].interactable; i++)
+        {
+            at.y += i / 50 % 2 == 0 ? 10 : -10;
+            Host.TouchMove(0, at); Host.Step();
+        }
+        Assert.True(c.menu.items[(int)GY_MENU.Level_B.zao_xing].interactable);
+        Assert.True(frame.GetComponent<MeshRenderer>().material.GetColor("_RimColor").a > 0f);
+        Host.TouchUp(0);
+        Host.Seconds(1.1f);
+        Assert.True(c.text.texts[5].activeSelf);
+        Assert.Equal(7, c.level.status);
+
+        c.next.onClick.Invoke();
+        Assert.Equal(8, c.level.status);
+        Host.Seconds(2.1f);
+        Assert.False(c.zuan.gameObject.activeSelf);
+        Assert.True(frame == null);
+    }
 }
