@@ -1,6 +1,7 @@
 using System.Linq;
 using HedgehogTeam.EasyTouch;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Steps 3-5 of the craft scene: the pot (GY_Zhu) with its water, floor plane and the drying wall (GY_Shai)
@@ -290,5 +291,82 @@ public class CraftStepsTests : GameTest
         Host.Seconds(2.1f);
         Assert.False(c.zuan.gameObject.activeSelf);
         Assert.True(frame == null);
+    }
+
+    [Fact]
+    public void Menu_jumps_start_drying_or_drilling_at_once_and_reset_the_step_left()
+    {
+        var c = Craft.Build();
+        Host.Step();
+        c.menu.unlock(GY_MENU.Level_B.shai);
+        c.menu.items[(int)GY_MENU.Level_B.shai].onClick.Invoke();
+        Assert.Equal(4, c.level.status);
+        Host.Seconds(2.1f);
+        Assert.Equal(0.95f, c.water.transform.localPosition.y, 3);
+        Assert.All(c.Strips, s => Assert.True(s.name == "shai" && s.parent == c.shai.transform));
+        Host.Seconds(1.3f);
+        var up = c.Strips.Where(t => t.GetComponent<QuickDragSelf>() == null).ToArray(); // two SHAI_1 pieces put up for the user
+        Assert.Equal(2, up.Length);
+        Assert.All(new[] { 0, 1 }, i => Assert.Contains(up, t => Vector3.Distance(t.localPosition, c.shai.transform.GetChild(i).localPosition) < 1e-3f));
+
+        c.menu.unlock(GY_MENU.Level_B.zuan);
+        c.menu.items[(int)GY_MENU.Level_B.zuan].onClick.Invoke();
+        Assert.False(c.zhu.gameObject.activeSelf);
+        Assert.Equal(5, c.level.status);
+        Assert.True(c.zuan.gameObject.activeSelf);
+        Host.Step();
+        Assert.Empty(c.Strips);
+
+        c.menu.unlock(GY_MENU.Level_B.zhu);
+        c.menu.items[(int)GY_MENU.Level_B.zhu].onClick.Invoke();
+        Assert.False(c.zuan.gameObject.activeSelf);
+        Assert.Equal(3, c.level.status);
+        Host.Seconds(2f);
+        Assert.Null(c.zuan.transform.Find("zuanPrefab(Clone)"));
+        Assert.InRange(c.water.transform.localPosition.y, -2f, 0f); // rising again
+        Assert.Equal(12, c.Strips.Length);
+    }
+
+    [Fact]
+    public void Touches_on_the_UI_or_while_the_water_rises_do_not_boil_and_a_drill_stroke_let_go_midway_winds_back()
+    {
+        Image panel = null;
+        var c = Craft.Build(k =>
+        {
+            panel = new GameObject("panel").AddComponent<Image>();
+            panel.transform.SetParent(k.canvas, false);
+            panel.rectTransform.sizeDelta = new Vector2(4000, 4000);
+            panel.gameObject.SetActive(false);
+        });
+        Host.Step();
+        c.menu.unlock(GY_MENU.Level_B.zhu);
+        c.menu.items[(int)GY_MENU.Level_B.zhu].onClick.Invoke();
+        Host.TouchDown(0, new Vector2(540, 500));
+        Host.Seconds(2f);
+        Assert.Equal(0f, c.progress.GetComponent<CanvasGroup>().alpha); // the water is still rising
+        Host.TouchUp(0);
+        Host.Seconds(2.2f);
+        panel.gameObject.SetActive(true);
+        Host.TouchDown(0, new Vector2(540, 500));
+        Host.Seconds(2f);
+        Assert.True(Logged("Touched the UI"));
+        Assert.Equal(0f, c.progress.pImage.fillAmount);
+        Host.TouchUp(0);
+        panel.gameObject.SetActive(false);
+
+        c.menu.unlock(GY_MENU.Level_B.zuan);
+        c.menu.items[(int)GY_MENU.Level_B.zuan].onClick.Invoke();
+        Host.Seconds(8f);
+        var frame = c.zuan.transform.Find("zuanPrefab(Clone)/frame");
+        Transform bit = frame.GetChild(0), handle = frame.GetChild(1);
+        var rest = bit.localRotation;
+        Vector2 at = c.cam.WorldToScreenPoint(handle.position);
+        Host.TouchDown(0, at); Host.Step();
+        for (int i = 0; i < 20; i++) { at.y -= 10; Host.TouchMove(0, at); Host.Step(); }
+        Assert.True(Quaternion.Angle(rest, bit.localRotation) > 45f);
+        Host.TouchUp(0);
+        Host.Seconds(1.1f);
+        Assert.Equal(0.11f, handle.localPosition.y, 3);
+        Assert.True(Quaternion.Angle(rest, bit.localRotation) < 0.5f);
     }
 }
