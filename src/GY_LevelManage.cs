@@ -25,6 +25,9 @@ public class GY_LevelManage : MonoBehaviour {
 	public GY_BambooGrove bambooGrove;
 	public GY_KaiTong kaiTong;
 	public GY_KaiPian kaiPian;
+	public GY_Zhu zhu;
+	public GY_Shai shai;
+	public GY_Zuan zuanStep;
 	public GY_Pang pangStep;
 	public GY_Cuo cuoStep;
 	public GY_Kao kaoStep;
@@ -35,9 +38,12 @@ public class GY_LevelManage : MonoBehaviour {
 		_instance = this;
 	}
 
-	// Step entries, called by the steps: zuan() (GY_Zuan.playAnimation), zaoXing() (status 8,
-	// GY_Pang.initPang(true)), cuo() (GY_Cuo.initCuo(true)), kao() (GY_Kao.initKao), daMo() (GY_DaMo
-	// active), sGu() (GY_XiaoGu.initXiaoGu), qieMian() (GY_QieMian.initQieMian): added with those steps.
+	// Step entries, called by the steps; qieMian() (GY_QieMian.initQieMian) is added with that step.
+
+	public void zuan () {
+		zuanStep.gameObject.SetActive (true);
+		zuanStep.playAnimation ();
+	}
 
 	// No shaping script exists: shaping hands on to planing.
 	public void zaoXing () {
@@ -77,13 +83,14 @@ public class GY_LevelManage : MonoBehaviour {
 	public void next () {
 		switch ((GYStatus)status) {
 		case GYStatus.zhu:
-			// GY_Zhu.initZhu: added with GY_Zhu.
+			zhu.gameObject.SetActive (true);
+			zhu.initZhu ();
 			break;
 		case GYStatus.zuan:
-			// GY_Shai.toZuan: added with GY_Shai.
+			shai.toZuan ();
 			break;
 		case GYStatus.zaoxing:
-			// GY_Zuan.toZaoXing: added with GY_Zuan.
+			zuanStep.toZaoXing ();
 			break;
 		case GYStatus.cuo:
 			pangStep.toCuo ();
@@ -133,13 +140,18 @@ public class GY_LevelManage : MonoBehaviour {
 			kaiPian.begin ();
 			break;
 		case GY_MENU.Level_B.zhu:
-			// status zhu, GY_Zhu.initZhu: added with GY_Zhu.
+			status = (int)GYStatus.zhu;
+			zhu.gameObject.SetActive (true);
+			zhu.initZhu ();
 			break;
 		case GY_MENU.Level_B.shai:
-			// status shai, GY_Zhu.initShai: added with GY_Zhu.
+			status = (int)GYStatus.shai;
+			zhu.gameObject.SetActive (true);
+			zhu.initShai ();
 			break;
 		case GY_MENU.Level_B.zuan:
-			// status zuan, GY_Zuan.playAnimation: added with GY_Zuan.
+			status = (int)GYStatus.zuan;
+			zuan ();
 			break;
 		case GY_MENU.Level_B.zao_xing:
 			status = (int)GYStatus.pang;
@@ -195,6 +207,12 @@ public class GY_LevelManage : MonoBehaviour {
 		}
 		if (kaiPian.gameObject.activeSelf) {
 			kaiPian.reset ();
+		}
+		if (zhu.gameObject.activeSelf) {
+			zhu.reset ();
+		}
+		if (zuanStep.gameObject.activeSelf) {
+			zuanStep.reset ();
 		}
 		if (pangStep.gameObject.activeSelf) {
 			pangStep.reset ();

@@ -132,12 +132,17 @@ public class Later
 
     public bool Unlocked(GY_MENU.Level_B b) => c.menu.items[(int)b].interactable;
 
-    /// <summary>The state at the end of drilling (status 7, its text up): the grove is long gone.</summary>
-    public void AtDrillEnd()
+    /// <summary>The end of drilling as the user leaves it (the grove long gone, the drill in place, status 7, text 5),
+    /// then next.</summary>
+    public void NextAtDrillEnd()
     {
         c.grove.gameObject.SetActive(false);
         Host.Step();
-        c.level.zaoXing();
+        c.level.zuan();
+        Host.Seconds(8.3f);
+        c.level.status = 7;
+        c.text.showNextText(5);
+        c.next.onClick.Invoke();
     }
 }
 
@@ -148,7 +153,7 @@ public class CraftLaterTests : GameTest
     public void Planing_rasping_bending_and_grinding_each_finish_and_next_goes_on()
     {
         var l = Later.Build(); var c = l.c;
-        l.AtDrillEnd();
+        l.NextAtDrillEnd();
         Assert.Equal(8, c.level.status);
         Host.Seconds(6.1f);
         var plane = l.pang.pangObj.transform;
