@@ -5,7 +5,6 @@ using NORNETO.Status;
 /// The craft scene's manager: status is the step now current (numbered as GYStatus); the step
 /// entries start a step, next (the text panel's button) runs the finished step's hand-over, and
 /// menuJump starts an unlocked step from the menu.
-/// Each later step adds its object field, its entry, its next case and its menu case where marked.
 /// </summary>
 public class GY_LevelManage : MonoBehaviour {
 
@@ -25,14 +24,52 @@ public class GY_LevelManage : MonoBehaviour {
 	public GY_BambooGrove bambooGrove;
 	public GY_KaiTong kaiTong;
 	public GY_KaiPian kaiPian;
+	public GY_Zhu zhu;
+	public GY_Shai shai;
+	public GY_Zuan zuanStep;
+	public GY_Pang pangStep;
+	public GY_Cuo cuoStep;
+	public GY_Kao kaoStep;
+	public GY_DaMo daMoStep;
+	public GY_XiaoGu xiaoGuStep;
 
 	void Awake () {
 		_instance = this;
 	}
 
-	// Step entries, called by the steps: zuan() (GY_Zuan.playAnimation), zaoXing() (status 8,
-	// GY_Pang.initPang(true)), cuo() (GY_Cuo.initCuo(true)), kao() (GY_Kao.initKao), daMo() (GY_DaMo
-	// active), sGu() (GY_XiaoGu.initXiaoGu), qieMian() (GY_QieMian.initQieMian): added with those steps.
+	// Step entries, called by the steps.
+
+	public void zuan () {
+		zuanStep.gameObject.SetActive (true);
+		zuanStep.playAnimation ();
+	}
+
+	// No shaping script exists: shaping hands on to planing.
+	public void zaoXing () {
+		status = (int)GYStatus.pang;
+		pangStep.gameObject.SetActive (true);
+		pangStep.initPang (true);
+	}
+
+	public void cuo () {
+		cuoStep.gameObject.SetActive (true);
+		cuoStep.initCuo (true);
+	}
+
+	public void kao () {
+		kaoStep.gameObject.SetActive (true);
+		kaoStep.initKao ();
+	}
+
+	// GY_DaMo starts in OnEnable.
+	public void daMo () {
+		daMoStep.gameObject.SetActive (true);
+	}
+
+	public void sGu () {
+		xiaoGuStep.gameObject.SetActive (true);
+		xiaoGuStep.initXiaoGu ();
+	}
 
 	public void qieMian () {
 		qieMianObj.SetActive (true);
@@ -46,28 +83,29 @@ public class GY_LevelManage : MonoBehaviour {
 	public void next () {
 		switch ((GYStatus)status) {
 		case GYStatus.zhu:
-			// GY_Zhu.initZhu: added with GY_Zhu.
+			zhu.gameObject.SetActive (true);
+			zhu.initZhu ();
 			break;
 		case GYStatus.zuan:
-			// GY_Shai.toZuan: added with GY_Shai.
+			shai.toZuan ();
 			break;
 		case GYStatus.zaoxing:
-			// GY_Zuan.toZaoXing: added with GY_Zuan.
+			zuanStep.toZaoXing ();
 			break;
 		case GYStatus.cuo:
-			// GY_Pang.toCuo: added with GY_Pang.
+			pangStep.toCuo ();
 			break;
 		case GYStatus.kao:
-			// GY_Cuo.toKao: added with GY_Cuo.
+			cuoStep.toKao ();
 			break;
 		case GYStatus.damo:
-			// GY_Kao.toDaMo: added with GY_Kao.
+			kaoStep.toDaMo ();
 			break;
 		case GYStatus.xiaoshangu:
-			// GY_DaMo.toSGu: added with GY_DaMo.
+			daMoStep.toSGu ();
 			break;
 		case GYStatus.fanMian:
-			// GY_XiaoGu.toQieMian: added with GY_XiaoGu.
+			xiaoGuStep.toQieMian ();
 			break;
 		case GYStatus.liangmian:
 			qieMianObj.GetComponent<GY_QieMian> ().toAirFace ();
@@ -102,31 +140,47 @@ public class GY_LevelManage : MonoBehaviour {
 			kaiPian.begin ();
 			break;
 		case GY_MENU.Level_B.zhu:
-			// status zhu, GY_Zhu.initZhu: added with GY_Zhu.
+			status = (int)GYStatus.zhu;
+			zhu.gameObject.SetActive (true);
+			zhu.initZhu ();
 			break;
 		case GY_MENU.Level_B.shai:
-			// status shai, GY_Zhu.initShai: added with GY_Zhu.
+			status = (int)GYStatus.shai;
+			zhu.gameObject.SetActive (true);
+			zhu.initShai ();
 			break;
 		case GY_MENU.Level_B.zuan:
-			// status zuan, GY_Zuan.playAnimation: added with GY_Zuan.
+			status = (int)GYStatus.zuan;
+			zuan ();
 			break;
 		case GY_MENU.Level_B.zao_xing:
-			// status pang, GY_Pang.initPang(false): added with GY_Pang.
+			status = (int)GYStatus.pang;
+			pangStep.gameObject.SetActive (true);
+			pangStep.initPang (false);
 			break;
 		case GY_MENU.Level_B.cuo:
-			// status cuo, GY_Cuo.initCuo(false): added with GY_Cuo.
+			status = (int)GYStatus.cuo;
+			cuoStep.gameObject.SetActive (true);
+			cuoStep.initCuo (false);
 			break;
 		case GY_MENU.Level_B.kao:
-			// status kao, GY_Kao.initKao: added with GY_Kao.
+			status = (int)GYStatus.kao;
+			kaoStep.gameObject.SetActive (true);
+			kaoStep.initKao ();
 			break;
 		case GY_MENU.Level_B.damo:
-			// status damo, GY_DaMo active: added with GY_DaMo.
+			status = (int)GYStatus.damo;
+			daMoStep.gameObject.SetActive (true);
 			break;
 		case GY_MENU.Level_B.xiao_shan_gu:
-			// status xiaoshangu, GY_XiaoGu.initXiaoGu: added with GY_XiaoGu.
+			status = (int)GYStatus.xiaoshangu;
+			xiaoGuStep.gameObject.SetActive (true);
+			xiaoGuStep.initXiaoGu ();
 			break;
 		case GY_MENU.Level_B.tang_ding:
-			// status tangding, GY_XiaoGu.initTangDing: added with GY_XiaoGu.
+			status = (int)GYStatus.tangding;
+			xiaoGuStep.gameObject.SetActive (true);
+			xiaoGuStep.initTangDing ();
 			break;
 		case GY_MENU.Level_B.qie_mian:
 			status = (int)GYStatus.fanMian;
@@ -161,7 +215,27 @@ public class GY_LevelManage : MonoBehaviour {
 		if (kaiPian.gameObject.activeSelf) {
 			kaiPian.reset ();
 		}
-		// Later steps' reset() here.
+		if (zhu.gameObject.activeSelf) {
+			zhu.reset ();
+		}
+		if (zuanStep.gameObject.activeSelf) {
+			zuanStep.reset ();
+		}
+		if (pangStep.gameObject.activeSelf) {
+			pangStep.reset ();
+		}
+		if (cuoStep.gameObject.activeSelf) {
+			cuoStep.reset ();
+		}
+		if (kaoStep.gameObject.activeSelf) {
+			kaoStep.reset ();
+		}
+		if (daMoStep.gameObject.activeSelf) {
+			daMoStep.reset ();
+		}
+		if (xiaoGuStep.gameObject.activeSelf) {
+			xiaoGuStep.reset ();
+		}
 		if (qieMianObj.activeSelf) {
 			qieMianObj.GetComponent<GY_QieMian> ().reset ();
 		}

@@ -161,9 +161,20 @@ public class CraftFaceTests : GameTest
         c.grove.gameObject.SetActive(false); // grove and background are gone once a stalk is chosen
         c.grove.bgRender.gameObject.SetActive(false);
         Host.Step();
-        c.level.status = 14;
-        c.level.qieMian();
-        Host.Frames(2);
+        // The nail (from the menu): drag the tool onto the ribs and hold it 2 s; then next at status 14.
+        c.menu.unlock(GY_MENU.Level_B.tang_ding);
+        c.menu.items[(int)GY_MENU.Level_B.tang_ding].onClick.Invoke();
+        Host.Seconds(1.1f);
+        var p = c.later.At(c.later.xiaoGu.tangObj);
+        Host.TouchDown(0, p); Host.Step();
+        for (int i = 0; i < 6; i++) { p.x -= 60; Host.TouchMove(0, p); Host.Step(); }
+        Host.Seconds(2.1f);
+        Host.TouchUp(0);
+        Host.Seconds(2.1f);
+        Assert.Equal(14, c.level.status);
+        c.next.onClick.Invoke();
+        Host.Seconds(2.1f);
+        Assert.False(c.later.xiaoGu.gameObject.activeSelf);
         Assert.True(f.drawer.enabled);
 
         // Tracing: a stroke over 1, 2, 3 lights segments 1-2 and 2-3; one over 3, 4, 1 closes the outline.

@@ -7,12 +7,13 @@ using Xunit;
 
 /// <summary>The craft scene ("gongyi") as its scene file would hold it: services, menu, text panel, camera rig and the
 /// steps. Later steps add their objects through <c>more</c>, inside the same build.</summary>
-public class Craft
+public partial class Craft
 {
     public GY_LevelManage level; public GY_MENU menu; public GY_TextManage text; public GY_Background back;
     public GY_BambooGrove grove; public GY_KaiTong kaiTong; public GY_KaiPian kaiPian; public GY_KnifeLight knife;
     public Transform rig; public Camera cam; public TZ_ProgressBar progress; public GY_PointView points;
     public Button next, share; public Transform canvas; public GameObject[] stalks; public Material stalkMat;
+    public Later later; // steps 7-13 (CraftLaterTests.cs)
     public Face face; // steps 14-19 (CraftFaceTests.cs)
 
     /// <summary>Screen points of the stalks (x -2, 0, 2 at z 10), of the background beside them, and of the
@@ -33,7 +34,7 @@ public class Craft
     public static Craft Build(Action<Craft> more = null)
     {
         var c = new Craft();
-        Host.Build(() => { c.Make(); c.face = Face.Add(c); more?.Invoke(c); });
+        Host.Build(() => { c.Make(); c.later = Later.Add(c); c.face = Face.Add(c); more?.Invoke(c); });
         return c;
     }
 
@@ -132,6 +133,7 @@ public class Craft
         level.bambooGrove = grove;
         level.kaiTong = kaiTong;
         level.kaiPian = kaiPian;
+        Steps345();
     }
 
     /// <summary>Holds a finger on a stalk until the choice is done and the camera has turned (step 0 to status 1).</summary>
