@@ -73,42 +73,25 @@ namespace DG.Tweening
     public static class TweenSettingsExtensions
     {
         public static T SetId<T>(this T t, object id) where T : Tween { t.id = id; return t; }
-        public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target; return t; }
         public static T SetEase<T>(this T t, Ease e) where T : Tween { t.ease = e; return t; }
-        public static T SetEase<T>(this T t, Ease e, float overshoot) where T : Tween { t.ease = e; return t; }
         public static T SetDelay<T>(this T t, float d) where T : Tween { t.delay = d; t.delayLeft = d; return t; }
         public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops == 0 ? 1 : loops; return t; }
         public static T SetLoops<T>(this T t, int loops, LoopType type) where T : Tween { t.loops = loops == 0 ? 1 : loops; t.loopType = type; return t; }
-        public static T SetRelative<T>(this T t) where T : Tween { t.relative = true; return t; }
         public static T SetRelative<T>(this T t, bool rel) where T : Tween { t.relative = rel; return t; }
         public static T SetSpeedBased<T>(this T t) where T : Tween { t.speedBased = true; return t; }
-        public static T SetSpeedBased<T>(this T t, bool sb) where T : Tween { t.speedBased = sb; return t; }
-        public static T SetAutoKill<T>(this T t) where T : Tween { t.autoKill = true; return t; }
-        public static T SetAutoKill<T>(this T t, bool ak) where T : Tween { t.autoKill = ak; return t; }
-        public static T SetUpdate<T>(this T t, bool independent) where T : Tween => t;
-        public static T SetUpdate<T>(this T t, UpdateType u, bool independent = false) where T : Tween => t;
-        public static T SetRecyclable<T>(this T t, bool r) where T : Tween => t;
         public static T OnStart<T>(this T t, TweenCallback cb) where T : Tween { t.onStart = cb; return t; }
         public static T OnUpdate<T>(this T t, TweenCallback cb) where T : Tween { t.onUpdate = cb; return t; }
         public static T OnComplete<T>(this T t, TweenCallback cb) where T : Tween { t.onComplete = cb; return t; }
-        public static T OnKill<T>(this T t, TweenCallback cb) where T : Tween { t.onKill = cb; return t; }
-        public static T OnStepComplete<T>(this T t, TweenCallback cb) where T : Tween { t.onStepComplete = cb; return t; }
-        public static T OnPlay<T>(this T t, TweenCallback cb) where T : Tween { t.onPlay = cb; return t; }
-        public static T OnPause<T>(this T t, TweenCallback cb) where T : Tween { t.onPause = cb; return t; }
 
         /// <summary>The tween runs from the given value to the target's current value, and the target jumps to the
         /// given value now.</summary>
         public static TweenerCore<TV> From<TV>(this TweenerCore<TV> t) { t.MakeFrom(t.relative); return t; }
-        public static TweenerCore<TV> From<TV>(this TweenerCore<TV> t, bool isRelative) { t.relative = isRelative; t.MakeFrom(isRelative); return t; }
         public static Tweener From(this Tweener t) { if (t is IFrom f) f.MakeFrom(t.relative); return t; }
-        public static Tweener From(this Tweener t, bool isRelative) { t.relative = isRelative; if (t is IFrom f) f.MakeFrom(isRelative); return t; }
 
         public static Sequence Append(this Sequence s, Tween t) { s.Add(s.duration, t); return s; }
         public static Sequence Join(this Sequence s, Tween t) { s.Add(s.LastInsert, t); return s; }
-        public static Sequence Insert(this Sequence s, float at, Tween t) { s.Add(at, t); return s; }
         public static Sequence AppendInterval(this Sequence s, float d) { s.AddInterval(d); return s; }
         public static Sequence AppendCallback(this Sequence s, TweenCallback cb) { s.AddCallback(s.duration, cb); return s; }
-        public static Sequence InsertCallback(this Sequence s, float at, TweenCallback cb) { s.AddCallback(at, cb); return s; }
     }
 
     internal interface IFrom { void MakeFrom(bool relative); }
@@ -169,12 +152,8 @@ namespace DG.Tweening
         public static TweenerCore<float> DOLocalMoveZ(this Transform t, float end, float d, bool snapping = false) => Make(Lerps.Float(() => t.localPosition.z, z => { var p = t.localPosition; p.z = z; t.localPosition = p; }, end, d), t);
         public static Tweener DORotate(this Transform t, Vector3 end, float d, RotateMode m = RotateMode.Fast) => Rot(t, () => t.rotation, q => t.rotation = q, end, d, m);
         public static Tweener DOLocalRotate(this Transform t, Vector3 end, float d, RotateMode m = RotateMode.Fast) => Rot(t, () => t.localRotation, q => t.localRotation = q, end, d, m);
-        public static Tweener DORotateQuaternion(this Transform t, Quaternion end, float d) => Rot(t, () => t.rotation, q => t.rotation = q, end.eulerAngles, d, RotateMode.Fast);
-        public static Tweener DOLocalRotateQuaternion(this Transform t, Quaternion end, float d) => Rot(t, () => t.localRotation, q => t.localRotation = q, end.eulerAngles, d, RotateMode.Fast);
         public static TweenerCore<Vector3> DOScale(this Transform t, Vector3 end, float d) => Make(Lerps.V3(() => t.localScale, v => t.localScale = v, end, d), t);
         public static TweenerCore<Vector3> DOScale(this Transform t, float end, float d) => t.DOScale(new Vector3(end, end, end), d);
-        public static TweenerCore<float> DOScaleX(this Transform t, float end, float d) => Make(Lerps.Float(() => t.localScale.x, x => { var p = t.localScale; p.x = x; t.localScale = p; }, end, d), t);
-        public static TweenerCore<float> DOScaleY(this Transform t, float end, float d) => Make(Lerps.Float(() => t.localScale.y, y => { var p = t.localScale; p.y = y; t.localScale = p; }, end, d), t);
         /// <summary>Turns the transform to look at a point, keeping the axes that the constraint leaves out.</summary>
         public static Tweener DOLookAt(this Transform t, Vector3 towards, float d, AxisConstraint axis = AxisConstraint.None, Vector3? up = null)
         {
@@ -189,8 +168,6 @@ namespace DG.Tweening
 
         // RectTransform
         public static TweenerCore<Vector2> DOAnchorPos(this RectTransform t, Vector2 end, float d, bool snapping = false) => Make(Lerps.V2(() => t.anchoredPosition, v => t.anchoredPosition = v, end, d), t);
-        public static TweenerCore<float> DOAnchorPosX(this RectTransform t, float end, float d, bool snapping = false) => Make(Lerps.Float(() => t.anchoredPosition.x, x => t.anchoredPosition = new Vector2(x, t.anchoredPosition.y), end, d), t);
-        public static TweenerCore<float> DOAnchorPosY(this RectTransform t, float end, float d, bool snapping = false) => Make(Lerps.Float(() => t.anchoredPosition.y, y => t.anchoredPosition = new Vector2(t.anchoredPosition.x, y), end, d), t);
         public static TweenerCore<Vector2> DOSizeDelta(this RectTransform t, Vector2 end, float d, bool snapping = false) => Make(Lerps.V2(() => t.sizeDelta, v => t.sizeDelta = v, end, d), t);
 
         // UI and sprites
@@ -198,10 +175,7 @@ namespace DG.Tweening
         public static TweenerCore<Color> DOFade(this Graphic g, float end, float d) => Make(Lerps.Col(() => g.color, c => g.color = c, Alpha(g.color, end), d), g).AlphaOnly(() => g.color, end);
         public static TweenerCore<Color> DOColor(this Graphic g, Color end, float d) => Make(Lerps.Col(() => g.color, c => g.color = c, end, d), g);
         public static TweenerCore<Color> DOFade(this SpriteRenderer r, float end, float d) => Make(Lerps.Col(() => r.color, c => r.color = c, Alpha(r.color, end), d), r).AlphaOnly(() => r.color, end);
-        public static TweenerCore<Color> DOColor(this SpriteRenderer r, Color end, float d) => Make(Lerps.Col(() => r.color, c => r.color = c, end, d), r);
 
-        // Materials
-        public static TweenerCore<Color> DOColor(this Material m, Color end, float d) => m.DOColor(end, "_Color", d);
         public static TweenerCore<Color> DOColor(this Material m, Color end, string property, float d) => Make(Lerps.Col(() => m.GetColor(property), c => m.SetColor(property, c), end, d), m);
         public static TweenerCore<Color> DOFade(this Material m, float end, float d) => m.DOFade(end, "_Color", d);
         public static TweenerCore<Color> DOFade(this Material m, float end, string property, float d) => Make(Lerps.Col(() => m.GetColor(property), c => m.SetColor(property, c), Alpha(m.GetColor(property), end), d), m).AlphaOnly(() => m.GetColor(property), end);
@@ -209,9 +183,6 @@ namespace DG.Tweening
 
         // Lights, cameras, audio
         public static TweenerCore<float> DOIntensity(this Light l, float end, float d) => Make(Lerps.Float(() => l.intensity, v => l.intensity = v, end, d), l);
-        public static TweenerCore<Color> DOColor(this Light l, Color end, float d) => Make(Lerps.Col(() => l.color, c => l.color = c, end, d), l);
-        public static TweenerCore<float> DOFieldOfView(this Camera c, float end, float d) => Make(Lerps.Float(() => c.fieldOfView, v => c.fieldOfView = v, end, d), c);
-        public static TweenerCore<float> DOFade(this AudioSource a, float end, float d) => Make(Lerps.Float(() => a.volume, v => a.volume = v, end, d), a);
 
         static Color Alpha(Color c, float a) { c.a = a; return c; }
         /// <summary>A fade moves only the alpha: the other channels keep what they are when the fade starts.</summary>

@@ -18,7 +18,6 @@ namespace DG.Tweening.Core
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
-    public delegate void TweenCallback<in T>(T value);
 
     public enum Ease
     {
@@ -30,8 +29,6 @@ namespace DG.Tweening
     public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
     [Flags] public enum AxisConstraint { None = 0, X = 2, Y = 4, Z = 8, W = 16 }
     public enum UpdateType { Normal, Late, Fixed, Manual }
-    public enum PathType { Linear, CatmullRom }
-    public enum PathMode { Ignore, Full3D, TopDown2D, Sidescroller2D }
 
     public abstract class Tween
     {
@@ -50,7 +47,6 @@ namespace DG.Tweening
         internal Sequence parent;
         int lastLoop;
 
-        public bool isRelative => relative;
         internal float FullDuration => loops < 0 ? float.PositiveInfinity : duration * loops;
 
         internal abstract void Startup();
@@ -118,21 +114,9 @@ namespace DG.Tweening
             TweenManager.Remove(this);
         }
         public void Complete() { if (active && loops >= 0) Goto(FullDuration); }
-        public void Complete(bool withCallbacks) => Complete();
         public Tween Pause() { if (playing) { playing = false; Call(onPause); } return this; }
         public Tween Play() { if (!playing) { playing = true; Call(onPlay); } return this; }
-        public void PlayForward() => Play();
-        public void TogglePause() { if (playing) Pause(); else Play(); }
         public void Restart(bool includeDelay = true) { Rewind(); if (!includeDelay) delayLeft = 0; everUpdated = includeDelay ? false : true; playing = true; }
-        public void Goto(float to, bool andPlay) { Goto(to); playing = andPlay; }
-        public bool IsActive() => active;
-        public bool IsPlaying() => active && playing;
-        public bool IsComplete() => completed;
-        public float Duration(bool includeLoops = true) => includeLoops ? FullDuration : duration;
-        public float Elapsed(bool includeLoops = true) => includeLoops ? position : (duration > 0 ? position % duration : 0);
-        public float ElapsedPercentage(bool includeLoops = true) => FullDuration > 0 ? position / FullDuration : 1;
-        public int CompletedLoops() => duration > 0 ? (int)(position / duration) : 0;
-        public float Delay() => delay;
     }
 
     public abstract class Tweener : Tween { }
@@ -153,8 +137,6 @@ namespace DG.Tweening
         {
             getter = g; setter = s; endValue = givenEnd = end; duration = dur; this.lerp = lerp; this.add = add; this.distance = distance;
         }
-        public T StartValue => startValue;
-        public T EndValue => endValue;
 
         internal override void Startup()
         {
@@ -264,21 +246,10 @@ namespace DG.Tweening
 
     public static class DOTween
     {
-        public static Ease defaultEaseType = Ease.OutQuad;
-        public static bool useSafeMode = true;
-        public static LogBehaviour logBehaviour;
-        public static void Init() { }
-        public static void Init(bool? recycleAllByDefault = null, bool? useSafeMode = null, LogBehaviour? logBehaviour = null) { }
-        public static void SetTweensCapacity(int a, int b) { }
 
         public static Sequence Sequence() => TweenManager.Add(new Sequence());
 
         public static TweenerCore<float> To(DOGetter<float> g, DOSetter<float> s, float end, float dur) => TweenManager.Add(Lerps.Float(g, s, end, dur));
-        public static TweenerCore<int> To(DOGetter<int> g, DOSetter<int> s, int end, float dur) =>
-            TweenManager.Add(new TweenerCore<int>(g, s, end, dur, (a, b, t) => (int)Math.Round(a + (b - a) * t), (a, b) => a + b, (a, b) => Math.Abs(b - a)));
-        public static TweenerCore<Vector2> To(DOGetter<Vector2> g, DOSetter<Vector2> s, Vector2 end, float dur) => TweenManager.Add(Lerps.V2(g, s, end, dur));
-        public static TweenerCore<Vector3> To(DOGetter<Vector3> g, DOSetter<Vector3> s, Vector3 end, float dur) => TweenManager.Add(Lerps.V3(g, s, end, dur));
-        public static TweenerCore<Color> To(DOGetter<Color> g, DOSetter<Color> s, Color end, float dur) => TweenManager.Add(Lerps.Col(g, s, end, dur));
 
         static int Each(object idOrTarget, Action<Tween> a)
         {
@@ -287,20 +258,12 @@ namespace DG.Tweening
             return n;
         }
         public static int Kill(object idOrTarget, bool complete = false) => Each(idOrTarget, t => t.Kill(complete));
-        public static int KillAll(bool complete = false) { int n = 0; foreach (var t in TweenManager.Active) { t.Kill(complete); n++; } return n; }
         public static int Pause(object idOrTarget) => Each(idOrTarget, t => t.Pause());
         public static int Play(object idOrTarget) => Each(idOrTarget, t => t.Play());
-        public static int Complete(object idOrTarget, bool withCallbacks = false) => Each(idOrTarget, t => t.Complete());
-        public static int Restart(object idOrTarget, bool includeDelay = true) => Each(idOrTarget, t => t.Restart(includeDelay));
-        public static int Rewind(object idOrTarget, bool includeDelay = true) => Each(idOrTarget, t => t.Rewind());
-        public static int PauseAll() => TweenManager.Active.Count(t => { t.Pause(); return true; });
-        public static int PlayAll() => TweenManager.Active.Count(t => { t.Play(); return true; });
         /// <summary>True while a tween with this id or target is alive (not complete, not killed); with
         /// alsoCheckIfIsPlaying, only while it also plays.</summary>
         public static bool IsTweening(object idOrTarget, bool alsoCheckIfIsPlaying = false) =>
             TweenManager.Active.Any(t => TweenManager.Matches(t, idOrTarget) && !t.completed && (!alsoCheckIfIsPlaying || t.playing));
-        public static int TotalPlayingTweens() => TweenManager.Active.Count(t => t.playing);
-        public static List<Tween> TweensById(object id, bool playingOnly = false) => TweenManager.Active.Where(t => Equals(t.id, id) && (!playingOnly || t.playing)).ToList();
     }
     public enum LogBehaviour { Default, Verbose, ErrorsOnly }
 

@@ -26,7 +26,6 @@ namespace HedgehogTeam.EasyTouch
         public float twoFingerDistance;
 
         public Vector2 swipeVector => position - startPosition;
-        public float swipeLength => swipeVector.magnitude;
 
         /// <summary>The world point under the finger at the camera depth of the given world position.</summary>
         public Vector3 GetTouchToWorldPoint(Vector3 worldPosition)

@@ -64,20 +64,8 @@ public class JSONObject
         }
     }
 
-    public bool IsNull => type == Type.NULL;
-    public bool IsNumber => type == Type.NUMBER;
-    public bool IsString => type == Type.STRING;
-    public bool IsBool => type == Type.BOOL;
-    public bool IsArray => type == Type.ARRAY;
-    public bool IsObject => type == Type.OBJECT;
-    public int Count => list == null ? 0 : list.Count;
-    public int i => (int)n;
-    public long l => (long)n;
-    public float f => n;
 
     public void Add(float value) => Add(new JSONObject(value));
-    public void Add(bool value) => Add(new JSONObject(value));
-    public void Add(string value) => Add(StringObject(value));
     public void Add(JSONObject obj)
     {
         if (obj == null) return;
@@ -85,9 +73,7 @@ public class JSONObject
         list.Add(obj);
     }
 
-    public void AddField(string name, float value) => AddField(name, new JSONObject(value));
     public void AddField(string name, bool value) => AddField(name, new JSONObject(value));
-    public void AddField(string name, string value) => AddField(name, StringObject(value));
     public void AddField(string name, JSONObject obj)
     {
         if (obj == null) return;
@@ -95,8 +81,6 @@ public class JSONObject
         keys.Add(name); list.Add(obj);
     }
 
-    public bool HasField(string name) => type == Type.OBJECT && keys.Contains(name);
-    public JSONObject GetField(string name) => this[name];
 
     /// <summary>The field's value, null when absent (or not an object).</summary>
     public JSONObject this[string name]
@@ -108,7 +92,6 @@ public class JSONObject
             return k < 0 ? null : list[k];
         }
     }
-    public JSONObject this[int index] => list != null && index >= 0 && index < list.Count ? list[index] : null;
 
     public string Print(bool pretty = false)
     {

@@ -3,8 +3,6 @@ using UnityEngine;
 
 public class MegaBox3
 {
-    public Vector3 min;
-    public Vector3 max;
 }
 
 public class MegaModifiers : MonoBehaviour

@@ -10,15 +10,8 @@ namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
     [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int a, int b) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-    [AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string m) { } }
 
     public enum HideFlags { None = 0, HideAndDontSave = 61 }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -30,8 +23,6 @@ namespace UnityEngine
         internal bool destroyed;
         string _name = "";
         public virtual string name { get => _name; set => _name = value; }
-        public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
 
         static bool Dead(Object o) => o is null || o.destroyed;
         public static bool operator ==(Object a, Object b)
@@ -49,7 +40,6 @@ namespace UnityEngine
         public static void Destroy(Object o) { if (!Dead(o)) Host.DeferDestroy(o, 0); }
         public static void Destroy(Object o, float t) { if (!Dead(o)) Host.DeferDestroy(o, t); }
         public static void DestroyImmediate(Object o) { if (!Dead(o)) Host.DestroyNow(o); }
-        public static void DestroyImmediate(Object o, bool allowAssets) => DestroyImmediate(o);
         public static void DontDestroyOnLoad(Object o)
         {
             var go = o as GameObject ?? (o as Component)?.gameObject;
@@ -57,8 +47,6 @@ namespace UnityEngine
         }
 
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Clone(original, parent, worldPositionStays);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             var c = Cloner.Clone(original, null, false);
@@ -66,15 +54,7 @@ namespace UnityEngine
             if (t != null) { t.position = position; t.rotation = rotation; }
             return (T)c;
         }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            var c = Instantiate(original, position, rotation);
-            var t = (c as GameObject)?.transform ?? (c as Component)?.transform;
-            t?.SetParent(parent, true);
-            return c;
-        }
         public static Object Instantiate(Object original) => Cloner.Clone(original, null, false);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Instantiate<Object>(original, position, rotation);
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type t) => Host.AllComponents(false).FirstOrDefault(c => t.IsInstanceOfType(c) || (t == typeof(GameObject)));
@@ -86,11 +66,9 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfValue = true;
         internal bool dontDestroy;
-        internal bool awoken;
         public string tag = "Untagged";
         public int layer;
         public Transform transform { get; internal set; }
-        public GameObject gameObject => this;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) { this.name = name; transform = new Transform(); Attach(transform); Host.Register(this); }
@@ -100,8 +78,6 @@ namespace UnityEngine
 
         public bool activeSelf => activeSelfValue;
         public bool activeInHierarchy => !destroyed && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public bool isStatic { get; set; }
-        public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
 
         public void SetActive(bool value)
         {
@@ -160,14 +136,12 @@ namespace UnityEngine
             for (var t = transform; t != null; t = t.parent) any |= Messages.Send(t.gameObject, m, v);
             if (!any && o == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + m + " has no receiver!");
         }
-        public void SendMessageUpwards(string m, SendMessageOptions o) => SendMessageUpwards(m, null, o);
         public void BroadcastMessage(string m, object v = null, SendMessageOptions o = SendMessageOptions.RequireReceiver)
         {
             bool any = false;
             foreach (var t in transform.SelfAndDescendants()) if (t.gameObject.activeInHierarchy) any |= Messages.Send(t.gameObject, m, v);
             if (!any && o == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + m + " has no receiver!");
         }
-        public void BroadcastMessage(string m, SendMessageOptions o) => BroadcastMessage(m, null, o);
 
         /// <summary>The first active object with this name, or the object at this path ("a/b").</summary>
         public static GameObject Find(string name)
@@ -185,16 +159,7 @@ namespace UnityEngine
             }
             return Host.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => Host.AllObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Host.AllObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
-        public static GameObject CreatePrimitive(PrimitiveType type)
-        {
-            var g = new GameObject(type.ToString());
-            g.AddComponent<MeshFilter>(); g.AddComponent<MeshRenderer>();
-            if (type == PrimitiveType.Sphere) g.AddComponent<SphereCollider>(); else g.AddComponent<BoxCollider>();
-            return g;
-        }
     }
 
     public class Component : Object
@@ -205,20 +170,12 @@ namespace UnityEngine
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public bool CompareTag(string t) => gameObject.tag == t;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type t) => gameObject.GetComponent(t);
         public Component GetComponent(string t) => gameObject.GetComponent(t);
-        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public void SendMessage(string m) => gameObject.SendMessage(m);
-        public void SendMessage(string m, object v) => gameObject.SendMessage(m, v);
-        public void SendMessage(string m, object v, SendMessageOptions o) => gameObject.SendMessage(m, v, o);
-        public void SendMessage(string m, SendMessageOptions o) => gameObject.SendMessage(m, null, o);
         public void SendMessageUpwards(string m, object v = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => gameObject.SendMessageUpwards(m, v, o);
         public void SendMessageUpwards(string m, SendMessageOptions o) => gameObject.SendMessageUpwards(m, null, o);
         public void BroadcastMessage(string m, object v = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => gameObject.BroadcastMessage(m, v, o);
-        public void BroadcastMessage(string m, SendMessageOptions o) => gameObject.BroadcastMessage(m, null, o);
     }
 
     public class Behaviour : Component
@@ -248,18 +205,11 @@ namespace UnityEngine
 
     public class YieldInstruction { }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal readonly float seconds;
         internal float until = float.NaN;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float until;
-        public WaitForSecondsRealtime(float s) { until = Time.realtimeSinceStartup + s; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < until;
     }
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -268,40 +218,18 @@ namespace UnityEngine
         public bool MoveNext() => keepWaiting;
         public void Reset() { }
     }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> f;
-        public WaitUntil(Func<bool> f) { this.f = f; }
-        public override bool keepWaiting => !f();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> f;
-        public WaitWhile(Func<bool> f) { this.f = f; }
-        public override bool keepWaiting => f();
-    }
 
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, started;
         internal int order;
-        public bool useGUILayout { get; set; }
         public static void print(object message) => Debug.Log(message);
 
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
-        public Coroutine StartCoroutine(string method) => StartCoroutine((IEnumerator)Messages.Find(GetType(), method, 0).Invoke(this, null));
-        public Coroutine StartCoroutine(string method, object arg) => StartCoroutine((IEnumerator)Messages.Find(GetType(), method, 1).Invoke(this, new[] { arg }));
-        public void StopCoroutine(Coroutine c) { if (c != null) c.done = true; }
         public void StopCoroutine(IEnumerator r) => Host.StopCoroutines(this, c => c.routine == r);
-        public void StopCoroutine(string method) => Host.StopCoroutines(this, c => c.routine.GetType().Name.Contains("<" + method + ">"));
         public void StopAllCoroutines() => Host.StopCoroutines(this, c => true);
 
-        public void Invoke(string method, float time) => Host.AddInvoke(this, method, time, -1);
         public void InvokeRepeating(string method, float time, float repeatRate) => Host.AddInvoke(this, method, time, repeatRate);
-        public void CancelInvoke() => Host.CancelInvoke(this, null);
-        public void CancelInvoke(string method) => Host.CancelInvoke(this, method);
-        public bool IsInvoking(string method) => Host.IsInvoking(this, method);
-        public bool IsInvoking() => Host.IsInvoking(this, null);
     }
 
     /// <summary>Finds and calls a script's message methods (public or not) by name, as the engine does.</summary>

@@ -45,21 +45,6 @@ namespace UnityEngine
         public float time, value;
         public Keyframe(float t, float v) { time = t; value = v; }
     }
-    public class AnimationCurve
-    {
-        public Keyframe[] keys { get; set; }
-        public AnimationCurve(params Keyframe[] k) { keys = k; }
-        public float Evaluate(float t)
-        {
-            if (keys == null || keys.Length == 0) return 0;
-            if (t <= keys[0].time) return keys[0].value;
-            for (int i = 1; i < keys.Length; i++)
-                if (t <= keys[i].time) return Mathf.Lerp(keys[i - 1].value, keys[i].value, (t - keys[i - 1].time) / Mathf.Max(1e-6f, keys[i].time - keys[i - 1].time));
-            return keys[keys.Length - 1].value;
-        }
-        public static AnimationCurve Linear(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
-        public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) => Linear(t0, v0, t1, v1);
-    }
 
     public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
     public enum ParticleSystemGradientMode { Color, Gradient, TwoColors, TwoGradients, RandomColor }
@@ -91,7 +76,6 @@ namespace UnityEngine
             public float startSize { get; set; }
             public float remainingLifetime { get; set; }
             public float startLifetime { get; set; }
-            public float lifetime { get => remainingLifetime; set => remainingLifetime = value; }
         }
         /// <summary>A view on the system's main settings, as the engine's module struct is.</summary>
         public struct MainModule
@@ -99,19 +83,12 @@ namespace UnityEngine
             internal ParticleSystem ps;
             public MinMaxGradient startColor { get => ps.startColorValue; set => ps.startColorValue = value; }
             public MinMaxCurve startLifetime { get => ps.lifetime; set => ps.lifetime = value.constant; }
-            public MinMaxCurve startSize { get => ps.size; set => ps.size = value.constant; }
-            public MinMaxCurve startSpeed { get => ps.speed; set => ps.speed = value.constant; }
-            public float duration { get => ps.duration; set => ps.duration = value; }
-            public bool loop { get => ps.looping; set => ps.looping = value; }
-            public int maxParticles { get => ps.maxCount; set => ps.maxCount = value; }
-            public float simulationSpeed { get => ps.simSpeed; set => ps.simSpeed = value; }
             public bool playOnAwake { get => ps.playOnAwake; set => ps.playOnAwake = value; }
         }
         public struct EmissionModule
         {
             internal ParticleSystem ps;
             public bool enabled { get => ps.emitting; set => ps.emitting = value; }
-            public MinMaxCurve rateOverTime { get => ps.rate; set => ps.rate = value.constant; }
         }
 
         internal MinMaxGradient startColorValue = Color.white;
@@ -124,17 +101,8 @@ namespace UnityEngine
         public MainModule main => new MainModule { ps = this };
         public EmissionModule emission => new EmissionModule { ps = this };
         public bool isPlaying => playing;
-        public bool isStopped => !playing && alive.Count == 0;
         public bool isPaused { get; private set; }
-        public bool isEmitting => playing && emitting;
         public int particleCount => alive.Count;
-        public Color startColor { get => startColorValue.color; set => startColorValue = value; }
-        public float startLifetime { get => lifetime; set => lifetime = value; }
-        public float startSize { get => size; set => size = value; }
-        public bool loop { get => looping; set => looping = value; }
-        public bool enableEmission { get => emitting; set => emitting = value; }
-        public float emissionRate { get => rate; set => rate = value; }
-        public float time => playedFor;
 
         public void Play() => Play(true);
         public void Play(bool withChildren) { playing = true; isPaused = false; started = true; playedFor = 0; if (withChildren) foreach (var c in Children()) c.Play(false); }
@@ -144,9 +112,7 @@ namespace UnityEngine
             playing = false; if (b == ParticleSystemStopBehavior.StopEmittingAndClear) alive.Clear();
             if (withChildren) foreach (var c in Children()) c.Stop(false, b);
         }
-        public void Pause(bool withChildren = true) { playing = false; isPaused = true; }
         public void Clear(bool withChildren = true) { alive.Clear(); if (withChildren) foreach (var c in Children()) c.Clear(false); }
-        public void Simulate(float t, bool withChildren = true, bool restart = true) { if (restart) alive.Clear(); Tick(t, true); }
         public void Emit(int count) { for (int i = 0; i < count && alive.Count < maxCount; i++) alive.Add(NewParticle()); }
         public int GetParticles(Particle[] buffer)
         {
@@ -197,9 +163,7 @@ namespace UnityEngine
             catch (Exception e) { error = e.Message; bytes = new byte[0]; }
         }
         public bool isDone => true;
-        public float progress => 1f;
         public string text => System.Text.Encoding.UTF8.GetString(bytes);
-        public Texture2D texture => new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(url) };
         public void Dispose() { }
     }
 }

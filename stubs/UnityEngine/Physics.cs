@@ -15,20 +15,10 @@ namespace UnityEngine
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; } = Color.black;
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-        public RenderTexture targetTexture { get; set; }
         public float aspect => (float)Screen.width / Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         /// <summary>The first enabled camera tagged MainCamera on an active object.</summary>
         public static Camera main => Host.AllComponents(false).OfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
-        public static Camera[] allCameras => Host.AllComponents(false).OfType<Camera>().Where(c => c.enabled).ToArray();
 
         // Camera space: x right, y up, z forward, scaled so that a screen point maps to (sx * z, sy * z, z).
         Vector3 ViewDir(Vector2 screen)
@@ -70,10 +60,6 @@ namespace UnityEngine
             }
             return new Vector3((nx + 1f) * 0.5f * Screen.width, (ny + 1f) * 0.5f * Screen.height, l.z);
         }
-        public Vector3 ViewportToWorldPoint(Vector3 v) => ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z));
-        public Vector3 WorldToViewportPoint(Vector3 w) { var s = WorldToScreenPoint(w); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
-        public Vector3 ScreenToViewportPoint(Vector3 s) => new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
-        public Ray ViewportPointToRay(Vector3 v) => ScreenPointToRay(new Vector3(v.x * Screen.width, v.y * Screen.height, 0));
     }
 
     public struct RaycastHit
@@ -82,18 +68,8 @@ namespace UnityEngine
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
     }
 
-    public struct LayerMask
-    {
-        public int value;
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
-        public static int GetMask(params string[] names) => -1;
-        public static int NameToLayer(string n) => 0;
-    }
 
     public class PhysicMaterial : Object { public float bounciness { get; set; } public float dynamicFriction { get; set; } }
 
@@ -102,8 +78,6 @@ namespace UnityEngine
         bool on = true;
         public bool enabled { get => on; set => on = value; }
         public bool isTrigger { get; set; }
-        public PhysicMaterial material { get; set; }
-        public PhysicMaterial sharedMaterial { get; set; }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
         /// <summary>The collider's box in its transform's space.</summary>
         internal virtual Bounds LocalBox => new Bounds(Vector3.zero, Vector3.one);
@@ -119,7 +93,6 @@ namespace UnityEngine
                 return res;
             }
         }
-        public bool Raycast(Ray ray, out RaycastHit hit, float max) => Physics.Hit(this, ray, max, out hit);
         public Vector3 ClosestPoint(Vector3 p) { var b = bounds; return Vector3.Max(b.min, Vector3.Min(b.max, p)); }
     }
     public class BoxCollider : Collider
@@ -135,17 +108,9 @@ namespace UnityEngine
         internal override Bounds LocalBox => new Bounds(center, Vector3.one * radius * 2);
         internal override bool LocalSphere(out Vector3 c, out float r) { c = center; r = radius; return true; }
     }
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2;
-        internal override Bounds LocalBox => new Bounds(center, new Vector3(radius * 2, height, radius * 2));
-    }
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
-        public bool convex { get; set; }
         internal override Bounds LocalBox => sharedMesh != null ? sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.one);
     }
 
@@ -164,16 +129,8 @@ namespace UnityEngine
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
         public bool freezeRotation { get; set; }
-        public bool detectCollisions { get; set; } = true;
         public RigidbodyConstraints constraints { get; set; }
-        public RigidbodyInterpolation interpolation { get; set; }
-        public CollisionDetectionMode collisionDetectionMode { get; set; }
-        public Vector3 centerOfMass { get; set; }
-        public float maxAngularVelocity { get; set; } = 7;
-        public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
         public void AddForce(Vector3 f) => AddForce(f, ForceMode.Force);
-        public void AddForce(float x, float y, float z) => AddForce(new Vector3(x, y, z));
         public void AddForce(Vector3 f, ForceMode m)
         {
             if (isKinematic) return;
@@ -185,15 +142,7 @@ namespace UnityEngine
                 default: velocity += f; break;
             }
         }
-        public void AddRelativeForce(Vector3 f, ForceMode m = ForceMode.Force) => AddForce(transform.TransformDirection(f), m);
         public void AddTorque(Vector3 t, ForceMode m = ForceMode.Force) { if (!isKinematic) angularVelocity += m == ForceMode.Impulse ? t / mass : t * (Time.fixedDeltaTime / mass); }
-        public void AddTorque(float x, float y, float z) => AddTorque(new Vector3(x, y, z));
-        public void AddExplosionForce(float force, Vector3 pos, float radius) { var d = transform.position - pos; if (d.magnitude < radius) AddForce(d.normalized * force * (1 - d.magnitude / radius), ForceMode.Impulse); }
-        public void MovePosition(Vector3 p) => transform.position = p;
-        public void MoveRotation(Quaternion q) => transform.rotation = q;
-        public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-        public void WakeUp() { }
-        public bool IsSleeping() => velocity == Vector3.zero;
 
         internal void Integrate(float dt)
         {
@@ -225,12 +174,8 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
         public Vector3 relativeVelocity { get; internal set; }
         public ContactPoint[] contacts { get; internal set; } = new ContactPoint[0];
-        public ContactPoint GetContact(int i) => contacts[i];
-        public int contactCount => contacts.Length;
     }
 
     public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
@@ -250,7 +195,6 @@ namespace UnityEngine
         {
             if (ignore) { ignored.Add((a, b)); ignored.Add((b, a)); } else { ignored.Remove((a, b)); ignored.Remove((b, a)); }
         }
-        public static bool GetIgnoreCollision(Collider a, Collider b) => ignored.Contains((a, b));
 
         static IEnumerable<Collider> Colliders() => Host.AllComponents(false).OfType<Collider>().Where(c => c.enabled);
 
@@ -303,18 +247,12 @@ namespace UnityEngine
                 if ((queriesHitTriggers || !c.isTrigger) && Hit(c, ray, max, out var h)) hits.Add(h);
             return hits.OrderBy(h => h.distance).ToArray();
         }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 dir, float max = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => RaycastAll(new Ray(origin, dir), max, layerMask);
         public static bool Raycast(Ray ray, out RaycastHit hit, float max = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
         {
             var all = RaycastAll(ray, max, layerMask);
             hit = all.FirstOrDefault();
             return all.Length > 0;
         }
-        public static bool Raycast(Ray ray, float max = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(ray, out _, max, layerMask);
-        public static bool Raycast(Vector3 origin, Vector3 dir, out RaycastHit hit, float max = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(new Ray(origin, dir), out hit, max, layerMask);
-        public static bool Raycast(Vector3 origin, Vector3 dir, float max = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(new Ray(origin, dir), out _, max, layerMask);
-        public static Collider[] OverlapSphere(Vector3 p, float r, int layerMask = AllLayers) =>
-            Colliders().Where(c => { var q = c.ClosestPoint(p); return (q - p).sqrMagnitude <= r * r; }).ToArray();
 
         /// <summary>After each fixed step: integrates bodies and sends the enter, stay and exit messages of the pairs
         /// (one side with a Rigidbody) whose bounds overlap.</summary>

@@ -16,12 +16,7 @@ namespace UnityEngine
         public static float fixedDeltaTime = 0.02f;
         public static float time => now;
         public static float deltaTime => inFixed ? fixedDeltaTime : dt;
-        public static float unscaledDeltaTime => udt;
-        public static float unscaledTime => unscaled;
-        public static float smoothDeltaTime => dt;
         public static float realtimeSinceStartup => unscaled;
-        public static float timeSinceLevelLoad => now;
-        public static int frameCount => Host.Frame;
         internal static void Advance(float frame) { udt = frame; dt = frame * timeScale; unscaled += frame; now += dt; }
         internal static void Reset() { now = unscaled = dt = udt = fixedAccumulator = 0; timeScale = 1; fixedDeltaTime = 0.02f; inFixed = false; }
     }
@@ -30,13 +25,8 @@ namespace UnityEngine
     {
         public static int width = 1080;
         public static int height = 1920;
-        public static float dpi => 401f;
-        public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
     }
     public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
 
@@ -47,11 +37,7 @@ namespace UnityEngine
         public static int targetFrameRate = -1;
         /// <summary>How many times Quit was called (the host reads it).</summary>
         public static int quitCount;
-        public static bool isPlaying => true;
-        public static bool isEditor => platform == RuntimePlatform.LinuxEditor || platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor;
-        public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
         public static void Quit() { quitCount++; Debug.Log("[Application.Quit]"); }
-        public static void OpenURL(string url) => Debug.Log("[Application.OpenURL] " + url);
         static string streaming;
         /// <summary>The repository's StreamingAssets/ folder: beside the built program, or found above it.</summary>
         public static string streamingAssetsPath
@@ -67,12 +53,9 @@ namespace UnityEngine
                 return streaming = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
             }
         }
-        public static string dataPath => AppContext.BaseDirectory;
-        public static string persistentDataPath => Path.Combine(Path.GetTempPath(), "persistent");
         internal static void Reset() { platform = RuntimePlatform.LinuxEditor; targetFrameRate = -1; quitCount = 0; }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
 
     public static class Debug
     {
@@ -83,17 +66,9 @@ namespace UnityEngine
             if (Host.Echo) Console.WriteLine(line);
         }
         public static void Log(object m) => Add(m?.ToString() ?? "Null", false);
-        public static void Log(object m, Object ctx) => Log(m);
-        public static void LogFormat(string f, params object[] a) => Log(string.Format(f, a));
         public static void LogWarning(object m) => Add("Warning: " + m, false);
-        public static void LogWarning(object m, Object ctx) => LogWarning(m);
         public static void LogError(object m) => Add("Error: " + m, true);
-        public static void LogError(object m, Object ctx) => LogError(m);
-        public static void LogErrorFormat(string f, params object[] a) => LogError(string.Format(f, a));
         public static void LogException(Exception e) => Add("Exception: " + e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace, true);
-        public static void DrawLine(Vector3 a, Vector3 b, Color c = default, float d = 0) { }
-        public static void DrawRay(Vector3 a, Vector3 b, Color c = default, float d = 0) { }
-        public static void Assert(bool c) { if (!c) LogError("Assertion failed"); }
     }
 
     /// <summary>Kept in memory for the run.</summary>
@@ -102,14 +77,8 @@ namespace UnityEngine
         static readonly Dictionary<string, object> values = new Dictionary<string, object>();
         public static int GetInt(string k, int d = 0) => values.TryGetValue(k, out var v) && v is int i ? i : d;
         public static void SetInt(string k, int v) => values[k] = v;
-        public static float GetFloat(string k, float d = 0) => values.TryGetValue(k, out var v) && v is float f ? f : d;
-        public static void SetFloat(string k, float v) => values[k] = v;
-        public static string GetString(string k, string d = "") => values.TryGetValue(k, out var v) && v is string s ? s : d;
-        public static void SetString(string k, string v) => values[k] = v;
-        public static bool HasKey(string k) => values.ContainsKey(k);
         public static void DeleteKey(string k) => values.Remove(k);
         public static void DeleteAll() => values.Clear();
-        public static void Save() { }
     }
 
     /// <summary>Assets registered by the host under their path; a sprite nobody registered is a blank placeholder.</summary>
@@ -132,7 +101,6 @@ namespace UnityEngine
             return Host.resources.Where(kv => kv.Key.StartsWith(prefix) && kv.Value is T)
                 .OrderBy(kv => kv.Key, StringComparer.Ordinal).Select(kv => (T)kv.Value).ToArray();
         }
-        public static void UnloadUnusedAssets() { }
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -142,13 +110,10 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get => position; set { } }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
         public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
-        public TouchType type => TouchType.Direct;
-        public float pressure => 1f;
     }
 
     public enum KeyCode
@@ -165,10 +130,6 @@ namespace UnityEngine
         internal Vector3 gravityValue = new Vector3(0, -1, 0);
         public bool enabled { get; set; }
         public Vector3 gravity => gravityValue;
-        public Quaternion attitude { get; set; } = Quaternion.identity;
-        public Vector3 userAcceleration { get; set; }
-        public Vector3 rotationRate { get; set; }
-        public float updateInterval { get; set; }
     }
 
     /// <summary>Touches, keys, acceleration and gyro as the host feeds them. Each host touch becomes an engine
@@ -185,11 +146,6 @@ namespace UnityEngine
         static Vector3 mouse;
         static bool mouseDown, mouseUp, mouseHeld;
         public static readonly Gyroscope gyro = new Gyroscope();
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool simulateMouseWithTouches { get; set; } = true;
-        public static bool touchSupported => true;
-        public static bool anyKey => held.Count > 0 || touchCount > 0;
-        public static bool anyKeyDown => down.Count > 0;
 
         public static int touchCount => current.Length;
         public static Touch[] touches => (Touch[])current.Clone();
@@ -204,9 +160,6 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int b) => b == 0 && mouseUp;
         public static bool GetMouseButton(int b) => b == 0 && mouseHeld;
         public static bool GetKeyDown(KeyCode k) => down.Contains(k);
-        public static bool GetKeyUp(KeyCode k) => up.Contains(k);
-        public static bool GetKey(KeyCode k) => held.Contains(k);
-        public static float GetAxis(string name) => 0f;
 
         internal static void HostDown(int id, Vector2 pos)
         {
@@ -263,8 +216,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded => true;
-        public int buildIndex => 0;
     }
     public enum LoadSceneMode { Single, Additive }
 
@@ -278,7 +229,6 @@ namespace UnityEngine.SceneManagement
             if (!Host.SceneExists(name)) { Host.LoadScene(name); return; }
             Host.QueueScene(name);
         }
-        public static void LoadScene(string name, LoadSceneMode mode) => LoadScene(name);
         /// <summary>The scene loads at the end of the next frame; the operation's progress is then 1.</summary>
         public static AsyncOperation LoadSceneAsync(string name)
         {
@@ -287,7 +237,6 @@ namespace UnityEngine.SceneManagement
             Host.asyncLoads.Add(op);
             return op;
         }
-        public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode) => LoadSceneAsync(name);
     }
 
     internal sealed class AsyncOperationLoad : AsyncOperation
@@ -306,8 +255,6 @@ namespace UnityEngine
         internal bool done;
         public float progress => progressValue;
         public bool isDone => done;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 }
 

@@ -13,33 +13,23 @@ namespace UnityEngine
     {
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
-        public float scaleFactor { get; set; } = 1;
-        public float planeDistance { get; set; } = 100;
-        public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
-        public static void ForceUpdateCanvases() { }
     }
     public class CanvasGroup : Component
     {
         public float alpha { get; set; } = 1;
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
     }
     public class CanvasRenderer : Component
     {
         public float alpha { get; private set; } = 1;
         public void SetAlpha(float a) => alpha = a;
-        public float GetAlpha() => alpha;
         public Color color { get; private set; } = Color.white;
-        public void SetColor(Color c) => color = c;
-        public Color GetColor() => color;
     }
     public class Font : Object
     {
         public Font() { }
         public Font(string name) { this.name = name; }
-        public int fontSize { get; set; } = 14;
     }
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
     public enum HorizontalWrapMode { Wrap, Overflow }
@@ -55,14 +45,9 @@ namespace UnityEngine.UI
     {
         public virtual Color color { get; set; } = Color.white;
         public bool raycastTarget { get; set; } = true;
-        public virtual Material material { get; set; }
         public RectTransform rectTransform => (RectTransform)gameObject.AddComponent<RectTransform>();
         public Canvas canvas => GetComponentInParent<Canvas>();
         public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>();
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => canvasRenderer.SetAlpha(alpha);
-        public void CrossFadeColor(Color c, float duration, bool ignoreTimeScale, bool useAlpha) => color = c;
-        public virtual void SetAllDirty() { }
-        public virtual void SetVerticesDirty() { }
         public virtual void SetNativeSize() { }
     }
     public class MaskableGraphic : Graphic { public bool maskable { get; set; } = true; }
@@ -71,39 +56,21 @@ namespace UnityEngine.UI
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
         public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-        public enum Origin360 { Bottom, Right, Top, Left }
         public Sprite sprite { get; set; }
-        public Sprite overrideSprite { get => sprite; set => sprite = value; }
-        public Type type { get; set; }
-        public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
-        public int fillOrigin { get; set; }
-        public bool fillClockwise { get; set; } = true;
         public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
         float fill = 1;
-        public bool preserveAspect { get; set; }
         public override void SetNativeSize() { if (sprite != null) rectTransform.sizeDelta = sprite.rect.size; }
-    }
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture { get; set; }
-        public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
     }
     public class Text : MaskableGraphic
     {
         public string text { get; set; } = "";
         public Font font { get; set; }
         public int fontSize { get; set; } = 14;
-        public FontStyle fontStyle { get; set; }
         public float lineSpacing { get; set; } = 1;
-        public bool supportRichText { get; set; } = true;
         public TextAnchor alignment { get; set; }
         public HorizontalWrapMode horizontalOverflow { get; set; }
         public VerticalWrapMode verticalOverflow { get; set; }
-        public bool resizeTextForBestFit { get; set; }
-        public bool alignByGeometry { get; set; }
         /// <summary>A plain estimate: each character a font size wide, each line a font size high.</summary>
-        public float preferredWidth => (text ?? "").Split('\n').Max(l => l.Length) * fontSize;
-        public float preferredHeight => (text ?? "").Split('\n').Length * fontSize * lineSpacing;
     }
 
     public class Selectable : UIBehaviour
@@ -111,28 +78,11 @@ namespace UnityEngine.UI
         public bool interactable { get; set; } = true;
         public Graphic targetGraphic { get; set; }
         public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
-        public bool IsInteractable() => interactable && enabled;
     }
     public class Button : Selectable
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
-    }
-    public class Toggle : Selectable
-    {
-        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
-        public ToggleEvent onValueChanged = new ToggleEvent();
-        bool on;
-        public bool isOn { get => on; set { if (on == value) return; on = value; onValueChanged.Invoke(value); } }
-    }
-    public class Slider : Selectable
-    {
-        [Serializable] public class SliderEvent : UnityEvent<float> { }
-        public SliderEvent onValueChanged = new SliderEvent();
-        float v;
-        public float minValue { get; set; }
-        public float maxValue { get; set; } = 1;
-        public float value { get => v; set { var n = Mathf.Clamp(value, minValue, maxValue); if (n == v) return; v = n; onValueChanged.Invoke(n); } }
     }
 
     public class CanvasScaler : UIBehaviour
@@ -140,7 +90,6 @@ namespace UnityEngine.UI
         public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
         public enum ScreenMatchMode { MatchWidthOrHeight, Expand, Shrink }
         public ScaleMode uiScaleMode { get; set; }
-        public ScreenMatchMode screenMatchMode { get; set; }
         public Vector2 referenceResolution { get; set; } = new Vector2(800, 600);
         public float matchWidthOrHeight { get; set; }
         public float scaleFactor { get; set; } = 1;
@@ -155,11 +104,6 @@ namespace UnityEngine.UI
             }
         }
     }
-    public class GraphicRaycaster : UIBehaviour { }
-    public class Outline : UIBehaviour { public Color effectColor { get; set; } }
-    public class Shadow : UIBehaviour { public Color effectColor { get; set; } }
-    public class Mask : UIBehaviour { public bool showMaskGraphic { get; set; } = true; }
-    public class LayoutElement : UIBehaviour { }
 }
 
 namespace UnityEngine.EventSystems
@@ -173,9 +117,7 @@ namespace UnityEngine.EventSystems
         void OnEnable() => systems.Add(this);
         void OnDisable() => systems.Remove(this);
         public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject g) => currentSelectedGameObject = g;
 
-        public bool IsPointerOverGameObject() => IsPointerOverGameObject(-1);
         /// <summary>True while this pointer (a finger id; -1 the mouse) is over an active raycast-target graphic.</summary>
         public bool IsPointerOverGameObject(int pointerId)
         {
@@ -186,9 +128,7 @@ namespace UnityEngine.EventSystems
             return UI.Graphic.RaycastAll(pos.Value).Any();
         }
     }
-    public class StandaloneInputModule : UI.UIBehaviour { }
     public class BaseEventData { }
-    public class PointerEventData : BaseEventData { public Vector2 position { get; set; } public int pointerId { get; set; } }
 }
 
 namespace UnityEngine.UI
