@@ -28,7 +28,6 @@ namespace DG.Tweening
     public enum LoopType { Restart, Yoyo, Incremental }
     public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
     [Flags] public enum AxisConstraint { None = 0, X = 2, Y = 4, Z = 8, W = 16 }
-    public enum UpdateType { Normal, Late, Fixed, Manual }
 
     public abstract class Tween
     {
@@ -99,11 +98,6 @@ namespace DG.Tweening
             Goto(position + dt * timeScale);
         }
 
-        internal void Rewind()
-        {
-            position = 0; completed = false; lastLoop = 0; delayLeft = delay; everUpdated = false;
-            if (started) Apply(Easing.Evaluate(ease, 0), 0);
-        }
 
         public void Kill(bool complete = false)
         {
@@ -113,10 +107,8 @@ namespace DG.Tweening
             Call(onKill);
             TweenManager.Remove(this);
         }
-        public void Complete() { if (active && loops >= 0) Goto(FullDuration); }
         public Tween Pause() { if (playing) { playing = false; Call(onPause); } return this; }
         public Tween Play() { if (!playing) { playing = true; Call(onPlay); } return this; }
-        public void Restart(bool includeDelay = true) { Rewind(); if (!includeDelay) delayLeft = 0; everUpdated = includeDelay ? false : true; playing = true; }
     }
 
     public abstract class Tweener : Tween { }
@@ -265,7 +257,6 @@ namespace DG.Tweening
         public static bool IsTweening(object idOrTarget, bool alsoCheckIfIsPlaying = false) =>
             TweenManager.Active.Any(t => TweenManager.Matches(t, idOrTarget) && !t.completed && (!alsoCheckIfIsPlaying || t.playing));
     }
-    public enum LogBehaviour { Default, Verbose, ErrorsOnly }
 
     internal static class Lerps
     {

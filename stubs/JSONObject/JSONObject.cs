@@ -33,7 +33,6 @@ public class JSONObject
         From(token);
     }
 
-    public static JSONObject StringObject(string s) => new JSONObject { type = Type.STRING, str = s };
 
     void From(JToken token)
     {

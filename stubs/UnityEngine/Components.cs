@@ -18,22 +18,15 @@ namespace UnityEngine
         public virtual int width { get; set; } = 2;
         public virtual int height { get; set; } = 2;
     }
-    public enum TextureWrapMode { Repeat, Clamp }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureFormat { RGBA32 = 4, RGB24 = 3, ARGB32 = 5 }
     public class Texture2D : Texture
     {
         public Texture2D(int w, int h) { width = w; height = h; }
     }
-    public class RenderTexture : Texture { }
 
     public class Sprite : Object
     {
         public Texture2D texture { get; internal set; }
         public Rect rect { get; internal set; }
-        public float pixelsPerUnit { get; internal set; } = 100;
-        public Vector2 pivot { get; internal set; }
-        public static Sprite Create(Texture2D t, Rect r, Vector2 pivot, float ppu = 100) => new Sprite { texture = t, rect = r, pivot = pivot, pixelsPerUnit = ppu, name = t?.name ?? "" };
         /// <summary>A blank sprite standing in for missing art.</summary>
         internal static Sprite Placeholder(string path)
         {
@@ -63,27 +56,17 @@ namespace UnityEngine
         /// <summary>Colours are white until set, as a default tint is.</summary>
         public void SetColor(string n, Color c) => colors[n] = c;
         public Color GetColor(string n) => colors.TryGetValue(n, out var c) ? c : Color.white;
-        public void SetTexture(string n, Texture t) => textures[n] = t;
-        public Texture GetTexture(string n) => textures.TryGetValue(n, out var t) ? t : null;
-        public void SetTextureOffset(string n, Vector2 v) => offsets[n] = v;
-        public Vector2 GetTextureOffset(string n) => offsets.TryGetValue(n, out var v) ? v : Vector2.zero;
     }
 
     public class Mesh : Object
     {
-        public Vector3[] vertices { get; set; } = new Vector3[0];
         public Bounds bounds { get; set; } = new Bounds(Vector3.zero, Vector3.one);
-    }
-    public class MeshFilter : Component
-    {
-        public Mesh sharedMesh { get; set; }
     }
 
     public class Renderer : Component, IClonedComponent
     {
         Material shared;
         bool own;
-        public bool enabled { get; set; } = true;
         public Material sharedMaterial { get => shared ??= new Material((Shader)null) { name = "Default-Material" }; set { shared = value; own = false; } }
         /// <summary>The renderer's own copy of its shared material, made on first use as in the engine.</summary>
         public Material material
@@ -96,7 +79,6 @@ namespace UnityEngine
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer
     {
-        readonly Dictionary<int, float> weights = new Dictionary<int, float>();
     }
     public class SpriteRenderer : Renderer
     {
@@ -116,12 +98,9 @@ namespace UnityEngine
         public Color endColor { get; set; } = Color.white;
     }
 
-    public enum LightType { Spot, Directional, Point, Area }
-    public enum LightShadows { None, Hard, Soft }
     public class Light : Behaviour
     {
         public float intensity { get; set; } = 1;
-        public Color color { get; set; } = Color.white;
     }
 
     public class AudioClip : Object
@@ -149,7 +128,6 @@ namespace UnityEngine
     }
 
     public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
     public class AnimationClip : Object
     {
         public float length { get; set; } = 1;
@@ -223,10 +201,6 @@ namespace UnityEngine
         public AnimatorControllerParameterType type { get; set; }
         public int nameHash => Animator.StringToHash(name);
     }
-    public struct AnimatorStateInfo
-    {
-        internal int hash; internal float time, len;
-    }
     public class RuntimeAnimatorController : Object { public AnimationClip[] animationClips { get; set; } = new AnimationClip[0]; }
     /// <summary>Keeps the parameters (given by whoever builds the scene, as the controller would), their values,
     /// the state played and its time, which advances with the host's clock.</summary>
@@ -245,7 +219,6 @@ namespace UnityEngine
         public void SetFloat(int id, float v) => values[id] = v;
         public float GetFloat(string n) => GetFloat(StringToHash(n));
         public float GetFloat(int id) => values.TryGetValue(id, out var v) && v is float f ? f : 0;
-        public bool GetBool(int id) => values.TryGetValue(id, out var v) && v is bool b && b;
         public void Play(string n, int layer = -1, float normalizedTime = 0) { stateName = n; Play(StringToHash(n), layer, normalizedTime); stateName = n; }
         public void Play(int hash, int layer = -1, float normalizedTime = 0) { stateHash = hash; stateName = null; stateTime = normalizedTime * StateLength(); }
         float StateLength() => runtimeAnimatorController?.animationClips.FirstOrDefault(c => StringToHash(c.name) == stateHash)?.length ?? 1f;
@@ -256,5 +229,4 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 a);
-    public delegate void UnityAction<T0, T1>(T0 a, T1 b);
 
     [Serializable]
     public abstract class UnityEventBase

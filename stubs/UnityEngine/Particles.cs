@@ -40,11 +40,6 @@ namespace UnityEngine
         }
     }
 
-    public struct Keyframe
-    {
-        public float time, value;
-        public Keyframe(float t, float v) { time = t; value = v; }
-    }
 
     public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
     public enum ParticleSystemGradientMode { Color, Gradient, TwoColors, TwoGradients, RandomColor }

@@ -26,7 +26,6 @@ namespace UnityEngine
         public static int width = 1080;
         public static int height = 1920;
     }
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
 
@@ -104,7 +103,6 @@ namespace UnityEngine
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum TouchType { Direct, Indirect, Stylus }
 
     public struct Touch
     {
@@ -217,7 +215,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
     }
-    public enum LoadSceneMode { Single, Additive }
 
     public static class SceneManager
     {

@@ -71,7 +71,6 @@ namespace UnityEngine
         internal void DetachFromParent() { parentT?.children.Remove(this); parentT = null; }
 
         public Transform GetChild(int i) => children[i];
-        public void SetSiblingIndex(int i) { if (parentT == null) return; parentT.children.Remove(this); parentT.children.Insert(Mathf.Clamp(i, 0, parentT.children.Count), this); }
         public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
@@ -93,16 +92,6 @@ namespace UnityEngine
         {
             yield return this;
             foreach (var c in children.ToList()) foreach (var d in c.SelfAndDescendants()) yield return d;
-        }
-        public new T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            foreach (var t in SelfAndDescendants())
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                var c = t.gameObject.GetComponent<T>();
-                if (c != null && !(c is Object o && !o)) return c;
-            }
-            return default;
         }
         public new T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
             SelfAndDescendants().Where(t => includeInactive || t.gameObject.activeInHierarchy).SelectMany(t => t.gameObject.GetComponents<T>()).ToArray();
@@ -137,14 +126,12 @@ namespace UnityEngine
             if (s == Space.Self) localRotation = lr * Quaternion.AngleAxis(angle, axis);
             else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
         }
-        public void LookAt(Vector3 p, Vector3 up) { var d = p - position; if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, up); }
     }
 
     /// <summary>A UI transform. The anchored position is the local position (the anchors' reference point is
     /// taken at the parent's pivot); size, anchors and pivot are kept as set.</summary>
     public sealed class RectTransform : Transform
     {
-        public enum Axis { Horizontal, Vertical }
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
         public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);

@@ -22,9 +22,6 @@ namespace UnityEngine
     }
     public class CanvasRenderer : Component
     {
-        public float alpha { get; private set; } = 1;
-        public void SetAlpha(float a) => alpha = a;
-        public Color color { get; private set; } = Color.white;
     }
     public class Font : Object
     {
@@ -34,7 +31,6 @@ namespace UnityEngine
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
     public enum HorizontalWrapMode { Wrap, Overflow }
     public enum VerticalWrapMode { Truncate, Overflow }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 }
 
 namespace UnityEngine.UI
@@ -47,15 +43,12 @@ namespace UnityEngine.UI
         public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform => (RectTransform)gameObject.AddComponent<RectTransform>();
         public Canvas canvas => GetComponentInParent<Canvas>();
-        public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>();
         public virtual void SetNativeSize() { }
     }
-    public class MaskableGraphic : Graphic { public bool maskable { get; set; } = true; }
+    public class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
         public Sprite sprite { get; set; }
         public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
         float fill = 1;
@@ -88,7 +81,6 @@ namespace UnityEngine.UI
     public class CanvasScaler : UIBehaviour
     {
         public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-        public enum ScreenMatchMode { MatchWidthOrHeight, Expand, Shrink }
         public ScaleMode uiScaleMode { get; set; }
         public Vector2 referenceResolution { get; set; } = new Vector2(800, 600);
         public float matchWidthOrHeight { get; set; }
@@ -116,7 +108,6 @@ namespace UnityEngine.EventSystems
         public static EventSystem current => systems.LastOrDefault(s => s && s.isActiveAndEnabled);
         void OnEnable() => systems.Add(this);
         void OnDisable() => systems.Remove(this);
-        public GameObject currentSelectedGameObject { get; private set; }
 
         /// <summary>True while this pointer (a finger id; -1 the mouse) is over an active raycast-target graphic.</summary>
         public bool IsPointerOverGameObject(int pointerId)
@@ -128,7 +119,6 @@ namespace UnityEngine.EventSystems
             return UI.Graphic.RaycastAll(pos.Value).Any();
         }
     }
-    public class BaseEventData { }
 }
 
 namespace UnityEngine.UI
