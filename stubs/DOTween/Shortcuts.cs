@@ -176,6 +176,7 @@ namespace DG.Tweening
         public static TweenerCore<Color> DOColor(this Graphic g, Color end, float d) => Make(Lerps.Col(() => g.color, c => g.color = c, end, d), g);
         public static TweenerCore<Color> DOFade(this SpriteRenderer r, float end, float d) => Make(Lerps.Col(() => r.color, c => r.color = c, Alpha(r.color, end), d), r).AlphaOnly(() => r.color, end);
 
+        // Materials
         public static TweenerCore<Color> DOColor(this Material m, Color end, string property, float d) => Make(Lerps.Col(() => m.GetColor(property), c => m.SetColor(property, c), end, d), m);
         public static TweenerCore<Color> DOFade(this Material m, float end, float d) => m.DOFade(end, "_Color", d);
         public static TweenerCore<Color> DOFade(this Material m, float end, string property, float d) => Make(Lerps.Col(() => m.GetColor(property), c => m.SetColor(property, c), Alpha(m.GetColor(property), end), d), m).AlphaOnly(() => m.GetColor(property), end);

@@ -98,7 +98,6 @@ namespace DG.Tweening
             Goto(position + dt * timeScale);
         }
 
-
         public void Kill(bool complete = false)
         {
             if (!active) return;
@@ -238,7 +237,6 @@ namespace DG.Tweening
 
     public static class DOTween
     {
-
         public static Sequence Sequence() => TweenManager.Add(new Sequence());
 
         public static TweenerCore<float> To(DOGetter<float> g, DOSetter<float> s, float end, float dur) => TweenManager.Add(Lerps.Float(g, s, end, dur));

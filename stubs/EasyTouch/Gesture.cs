@@ -25,7 +25,6 @@ namespace HedgehogTeam.EasyTouch
         public float deltaPinch;
         public float twoFingerDistance;
 
-
         /// <summary>The world point under the finger at the camera depth of the given world position.</summary>
         public Vector3 GetTouchToWorldPoint(Vector3 worldPosition)
         {

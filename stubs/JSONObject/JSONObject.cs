@@ -33,7 +33,6 @@ public class JSONObject
         From(token);
     }
 
-
     void From(JToken token)
     {
         switch (token.Type)
@@ -63,7 +62,6 @@ public class JSONObject
         }
     }
 
-
     public void Add(float value) => Add(new JSONObject(value));
     public void Add(JSONObject obj)
     {
@@ -79,7 +77,6 @@ public class JSONObject
         if (type != Type.OBJECT) { type = Type.OBJECT; list = list ?? new List<JSONObject>(); keys = new List<string>(); list.Clear(); }
         keys.Add(name); list.Add(obj);
     }
-
 
     /// <summary>The field's value, null when absent (or not an object).</summary>
     public JSONObject this[string name]

@@ -48,7 +48,6 @@ public class MegaPointCacheAnimator : MonoBehaviour
 
     public void PlayClip(string name) => PlayClip(clips.FindIndex(c => c.name == name));
 
-
     /// <summary>Sets the time inside the current clip.</summary>
     public void SetTime(float time) { t = time; Apply(); }
 

@@ -69,8 +69,6 @@ namespace UnityEngine
         public float distance { get; internal set; }
     }
 
-
-
     public class Collider : Component
     {
         bool on = true;

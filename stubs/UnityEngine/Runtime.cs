@@ -55,7 +55,6 @@ namespace UnityEngine
         internal static void Reset() { platform = RuntimePlatform.LinuxEditor; targetFrameRate = -1; quitCount = 0; }
     }
 
-
     public static class Debug
     {
         static void Add(string line, bool error)
