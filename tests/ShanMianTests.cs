@@ -30,13 +30,8 @@ public class ShanMianTests : GameTest
         Host.Build(() =>
         {
             Scenes.Sound();
-            var camGo = Obj("Main Camera"); camGo.tag = "MainCamera"; camGo.AddComponent<Camera>();
-            camGo.transform.position = new Vector3(0, 0, -10);
-            cam = camGo.AddComponent<PageScrollCamera>();
-            cam.cameraPosArr = Enumerable.Range(0, 12).Select(i => i * 8f).ToArray();
-            cam.scrollDistance = 88; cam.TextPageInterval = 1242; cam.textMoveRatio = 1;
-            cam.textMove = Obj("textMove"); cam.textMove.AddComponent<RectTransform>();
-            cam.enabled = false;
+            cam = PagedScenes.Camera(Enumerable.Range(0, 12).Select(i => i * 8f).ToArray(), enabled: false);
+            var camGo = cam.gameObject;
 
             text = Add<SMTextEffectManage>("captions");
             var texts = Obj("Text", text.transform); texts.AddComponent<RectTransform>(); texts.AddComponent<CanvasGroup>().alpha = 0;
