@@ -91,8 +91,7 @@ namespace UnityEngine
             if (t == typeof(Texture2D) || t == typeof(Texture)) return new Texture2D(2, 2) { name = path };
             return null;
         }
-        /// <summary>The assets registered under this folder in name order; with none registered, placeholder sprites
-        /// for the folder's registered count or none.</summary>
+        /// <summary>The assets registered under this folder, in name order.</summary>
         public static T[] LoadAll<T>(string path) where T : Object
         {
             string prefix = path.TrimEnd('/') + "/";
