@@ -133,7 +133,7 @@ public class BootTests : GameTest
     public void Back_buttons_load_their_scene_once()
     {
         Start_menu.isLoaded = true;
-        Scenes.RegisterServices("menu", "xingzhi", "Menu");
+        Scenes.RegisterServices("menu", "xingzhi");
         Host.LoadScene("menu");
         BackToMenu back = null; CanvasGroup texts = null;
         TZ_BackButton tzBack = null;
@@ -160,11 +160,13 @@ public class BootTests : GameTest
         Host.Seconds(1.5f);
         Assert.Equal(2, Loads("menu"));
 
+        // TZ_HIS_Menu asks for "Menu": the engine finds the "menu" scene.
         Host.Build(() => new GameObject("his").AddComponent<TZ_HIS_Menu>().clickBack());
         Host.Step();
-        Assert.Equal(1, Loads("Menu"));
+        Assert.Equal(3, Loads("menu"));
+        Assert.Equal("menu", SceneManager.GetActiveScene().name);
         LoadingScene.instance.backClicked();
         Host.Step();
-        Assert.Equal(3, Loads("menu"));
+        Assert.Equal(4, Loads("menu"));
     }
 }

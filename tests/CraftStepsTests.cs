@@ -53,7 +53,7 @@ public partial class Craft
         foreach (var n in new[] { "kaipian", "zhu", "shai", "kong", "tuobian" }) Model(n, strip.transform, Mat(n));
         zhu.zpPrfab = strip;
 
-        // The wall, at the strips' depth: twelve guides (its first children) and a deep trigger per slot, named by slot.
+        // The wall, at the strips' depth: twelve guides (its first children) and a trigger per slot, named by slot.
         shai = Add<GY_Shai>("shai", zhu.transform, new Vector3(0, -1, 10.16f));
         zhu.shaiObj = shai.gameObject;
         zhu.plane.GetComponent<GY_ZhuPlane>().zhuObj = shai.gameObject;
@@ -65,7 +65,7 @@ public partial class Craft
             Model("guide" + i, shai.transform, i < 6 ? left : right, at).tag = i < 6 ? "SHAI_1" : "SHAI_2";
             slots[i] = Model((i / 3 + 1) * 10 + i % 3 + 1 + "", zhu.transform, trigger, new Vector3(0, -1, 10.16f) + at);
             var box = slots[i].AddComponent<BoxCollider>();
-            box.size = new Vector3(0.8f, 0.4f, 80);
+            box.size = new Vector3(0.8f, 0.4f, 0.5f);
             box.isTrigger = true;
         }
         shai.leftColliderObjs = slots.Take(6).ToArray();

@@ -233,8 +233,14 @@ public class XingzhiTests : GameTest
     [Fact]
     public void J8_intro_fades_the_language_text_in_and_a_press_then_release_dismisses_it_once()
     {
-        int clicks = 0; XZ_Intro intro = null;
-        Host.Build(() => intro = Intro(() => clicks++));
+        int clicks = 0; XZ_Intro intro = null; XZRotate model = null;
+        // As the hub scene wires it, the intro's onClick runs the model's showAnimation.
+        Host.Build(() =>
+        {
+            model = Model(out _);
+            model.startAngle = new Vector3(0, 70, 0);
+            intro = Intro(() => { clicks++; model.showAnimation(); });
+        });
         var text = intro.textContainer.Find("zh_hant").GetComponent<CanvasGroup>();
         Assert.True(intro.bg.raycastTarget);
         Host.Seconds(0.6f);
@@ -250,6 +256,11 @@ public class XingzhiTests : GameTest
         Host.Seconds(0.6f);
         Assert.Equal(0f, intro.bg.color.a, 3);
         Assert.Equal(0f, intro.textContainer.GetComponent<CanvasGroup>().alpha, 3);
+        // The model turns in from 70 degrees at 35 degrees a second: at rest after 2 s.
+        Assert.True(Quaternion.Angle(model.transform.rotation, Quaternion.identity) > 5);
+        Host.Seconds(1.5f);
+        Assert.True(Quaternion.Angle(model.transform.rotation, Quaternion.identity) < 0.01f);
+        Assert.Equal(Vector3.one, model.transform.localScale);
 
         Host.Tap(new Vector2(540, 960));
         Assert.Equal(1, clicks);

@@ -112,12 +112,15 @@ namespace DG.Tweening
         {
             if (!TargetAlive()) { Kill(); return; }
             startQ = get();
-            startEuler = startQ.eulerAngles;
-            if (from) return;
-            if (mode == RotateMode.WorldAxisAdd || mode == RotateMode.LocalAxisAdd) endEuler = givenEuler;
-            else if (relative) endEuler = startEuler + givenEuler;
-            else if (mode == RotateMode.FastBeyond360) endEuler = givenEuler;
-            else endEuler = startEuler + new Vector3(Mathf.DeltaAngle(startEuler.x, givenEuler.x), Mathf.DeltaAngle(startEuler.y, givenEuler.y), Mathf.DeltaAngle(startEuler.z, givenEuler.z));
+            if (!from)
+            {
+                startEuler = startQ.eulerAngles;
+                if (mode == RotateMode.WorldAxisAdd || mode == RotateMode.LocalAxisAdd) endEuler = givenEuler;
+                else if (relative) endEuler = startEuler + givenEuler;
+                else if (mode == RotateMode.FastBeyond360) endEuler = givenEuler;
+                else endEuler = startEuler + new Vector3(Mathf.DeltaAngle(startEuler.x, givenEuler.x), Mathf.DeltaAngle(startEuler.y, givenEuler.y), Mathf.DeltaAngle(startEuler.z, givenEuler.z));
+            }
+            // With From(), MakeFrom gave the start and end; a speed-based tween takes its duration from either.
             if (speedBased) duration = duration > 0 ? (mode >= RotateMode.WorldAxisAdd ? endEuler.magnitude : (endEuler - startEuler).magnitude) / duration : 0;
         }
         internal override void Apply(float e, int loop)

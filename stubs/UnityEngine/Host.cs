@@ -17,7 +17,7 @@ namespace UnityEngine
         static readonly List<(MonoBehaviour mb, string method, float at, float repeat)> invokes = new List<(MonoBehaviour, string, float, float)>();
         static readonly List<(Object obj, float at)> destroys = new List<(Object, float)>();
         static readonly HashSet<MonoBehaviour> live = new HashSet<MonoBehaviour>();
-        static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+        static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>(StringComparer.OrdinalIgnoreCase);
         internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
         static int deferDepth;
         static string pendingScene;
@@ -72,7 +72,8 @@ namespace UnityEngine
             try { build(); } finally { EndDefer(); }
         }
 
-        /// <summary>Loads a scene now: destroys the scene's objects but those kept by DontDestroyOnLoad, then runs its builder.</summary>
+        /// <summary>Loads a scene now (its name without regard to case): destroys the scene's objects but those kept by
+        /// DontDestroyOnLoad, then runs its builder.</summary>
         public static void LoadScene(string name)
         {
             if (!scenes.TryGetValue(name, out var build))
@@ -81,6 +82,7 @@ namespace UnityEngine
                 return;
             }
             foreach (var g in objects.Where(g => g.transform.parent == null && !g.dontDestroy).ToList()) DestroyNow(g);
+            name = scenes.Keys.First(k => string.Equals(k, name, StringComparison.OrdinalIgnoreCase));
             SceneManagement.SceneManager.activeName = name;
             Log.Add("[scene] " + name);
             if (Echo) Console.WriteLine("[scene] " + name);
