@@ -120,7 +120,7 @@ namespace DG.Tweening
                 else if (mode == RotateMode.FastBeyond360) endEuler = givenEuler;
                 else endEuler = startEuler + new Vector3(Mathf.DeltaAngle(startEuler.x, givenEuler.x), Mathf.DeltaAngle(startEuler.y, givenEuler.y), Mathf.DeltaAngle(startEuler.z, givenEuler.z));
             }
-            // With From(), MakeFrom gave the start and end; a speed-based tween takes its duration from either.
+            // With From(), MakeFrom set the start and end; a speed-based tween takes its duration from them either way.
             if (speedBased) duration = duration > 0 ? (mode >= RotateMode.WorldAxisAdd ? endEuler.magnitude : (endEuler - startEuler).magnitude) / duration : 0;
         }
         internal override void Apply(float e, int loop)
