@@ -34,7 +34,8 @@ public class ShanGuVerticalRotate : MonoBehaviour {
 				if (Physics.Raycast (ray, out hit)) {
 					string hitName = hit.collider.name;
 					if (hitName.Equals (name)) {
-						DOTween.Kill (name + "rotate");
+						// Completing the ease-out runs its callback, which ends the spin.
+						DOTween.Kill (name + "rotate", true);
 					}
 				}
 			}
@@ -49,6 +50,7 @@ public class ShanGuVerticalRotate : MonoBehaviour {
 					if (hitName.Equals (name)) {
 
 						isSelected = true;
+						isSpring = false;
 						//result - >可以滑动
 						DOTween.Kill (name + "rotate");
 						// One pixel of vertical drag turns the object by one degree.

@@ -207,9 +207,9 @@ public class SuShanMianEvent : MonoBehaviour {
 
         jiatiao.GetComponent<MeshRenderer>().material.DOColor(new Color(0.72f, 0.72f, 0.72f, 1), "_Color", 0.5f);
 
-        this.transform.DOLocalRotate(new Vector3(41,180,0), 1f).SetEase(Ease.OutCubic);
+        this.transform.DOLocalRotate(new Vector3(41,180,0), 1f).SetEase(Ease.OutCubic).SetId(showTag);
 
-        this.transform.DOLocalMove(new Vector3(0, -4.5f, -1), 1f).SetEase(Ease.OutCubic);
+        this.transform.DOLocalMove(new Vector3(0, -4.5f, -1), 1f).SetEase(Ease.OutCubic).SetId(showTag);
 
         Sequence s = DOTween.Sequence();
         s.SetId(showTag);

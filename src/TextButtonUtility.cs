@@ -26,6 +26,8 @@ public class TextButtonUtility : MonoBehaviour {
 	}
 
 	public void Show(bool transition = true) {
+		// A fade still running from Hide would take the alpha back to 0.
+		DOTween.Kill (cGroup);
 		if (transition) {
 			// A reveal already running is not restarted.
 			if (showCo == null) {
@@ -45,6 +47,7 @@ public class TextButtonUtility : MonoBehaviour {
 			showCo = null;
 		}
 		cGroup.blocksRaycasts = false;
+		DOTween.Kill (cGroup);
 		cGroup.DOFade (0, 0.5f);
 	}
 	private IEnumerator _show()

@@ -59,7 +59,8 @@ public class XianWeiManage : MonoBehaviour {
         if (Input.touchCount >= 2)
         {
             //停止动画播放
-            DOTween.Kill(animationTag);
+            // Completed, so a stage change still hides the previous character.
+            DOTween.Kill(animationTag, true);
 
             //获得触摸的两个点
             touch1 = Input.GetTouch(0);

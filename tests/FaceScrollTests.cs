@@ -157,6 +157,15 @@ public class FaceScrollTests : GameTest
         Assert.Equal(0f, textBg.alpha);
         Assert.Equal(1f, tip.alpha);
 
+        // Slowly out of the range and straight back in: the button shows again and takes clicks.
+        float px = 540;
+        Host.TouchDown(0, new Vector2(px, 960)); Host.Step();
+        while (cam.position.x >= 52) { Host.TouchMove(0, new Vector2(px += 4, 960)); Host.Step(); }
+        while (cam.position.x < 52) { Host.TouchMove(0, new Vector2(px -= 4, 960)); Host.Step(); }
+        Host.TouchUp(0); Host.Seconds(1.2f);
+        Assert.Equal(1f, tip.alpha);
+        Assert.True(tip.blocksRaycasts);
+
         Drag(1000);
         Host.Seconds(3);
         Assert.True(cam.transform.position.x < 52);
@@ -337,6 +346,13 @@ public class FaceScrollTests : GameTest
         Assert.Equal(315f, micro.GetChild(3).eulerAngles.z, 1);
         Assert.False(models.transform.GetChild(0).gameObject.activeSelf);
         Assert.True(models.transform.GetChild(1).gameObject.activeSelf);
+
+        // A new pinch before the next step ends: the step ends and only its model shows.
+        Pinch(400); Host.Seconds(0.2f);
+        Pinch(0); Host.Seconds(0.6f);
+        Assert.Equal(-6f, cam.transform.position.z, 3);
+        Assert.False(models.transform.GetChild(1).gameObject.activeSelf);
+        Assert.True(models.transform.GetChild(2).gameObject.activeSelf);
 
         fibreBack.onClick.Invoke();
         Host.Seconds(5);

@@ -202,10 +202,10 @@ public class ShanGuTests : GameTest
     static float CamX => Camera.main.transform.position.x;
     static RectTransform Strip(PageScrollCamera psc) => psc.textMove.GetComponent<RectTransform>();
 
-    PageScrollCamera ThreePages()
+    PageScrollCamera ThreePages(float step = 10)
     {
         PageScrollCamera psc = null;
-        Host.Build(() => { Scenes.Sound(); psc = PagedScenes.Camera(new float[] { 0, 10, 20 }); });
+        Host.Build(() => { Scenes.Sound(); psc = PagedScenes.Camera(new float[] { 0, step, 2 * step }); });
         Host.Step();
         return psc;
     }
@@ -263,6 +263,18 @@ public class ShanGuTests : GameTest
         Assert.Equal(10f, CamX, 3);
         Assert.Single(log, "willCome 1");
         Assert.DoesNotContain("willCome 2", log);
+    }
+
+    [Fact]
+    public void Paged_camera_dragged_from_the_second_page_past_the_first_pages_on_from_the_first()
+    {
+        ThreePages(8);
+        ShanGuScene.Flick(-1);
+        Host.Swipe(new Vector2(20, 900), new Vector2(1060, 900), 1f);
+        Host.Seconds(0.6f);
+        Assert.Equal(0f, CamX, 3);
+        ShanGuScene.Flick(-1);
+        Assert.Equal(8f, CamX, 3);
     }
 
     static readonly Vector2 Centre = new Vector2(540, 960);
@@ -466,6 +478,14 @@ public class ShanGuTests : GameTest
         Host.Seconds(0.5f);
         Assert.Equal(still, s.rib.transform.localEulerAngles.y);
         Assert.Equal(194f, CamX, 3);
+
+        // Grabbed again while it eases out, it stops and turns by the drag alone.
+        Host.Swipe(new Vector2(540, 800), new Vector2(540, 1100), 0.2f);
+        Host.Seconds(0.3f);
+        Host.TouchDown(0, new Vector2(540, 900)); Host.Step();
+        var held = s.rib.transform.localEulerAngles.y;
+        for (int i = 1; i <= 3; i++) { Host.TouchMove(0, new Vector2(540, 900 + 10 * i)); Host.Step(); }
+        Assert.Equal(30f, Mathf.DeltaAngle(held, s.rib.transform.localEulerAngles.y), 1);
     }
 
     [Fact]

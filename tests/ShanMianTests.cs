@@ -261,6 +261,27 @@ public class ShanMianTests : GameTest
     }
 
     [Fact]
+    public void On_a_120_Hz_screen_turning_to_page_2_and_straight_back_closes_the_structure()
+    {
+        Host.FrameTime = 1f / 120;
+        try
+        {
+            BuildScene(); Intro(); Page();
+            Host.TouchDown(0, new Vector2(900, 960)); Host.Step();
+            Host.TouchMove(0, new Vector2(400, 960)); Host.Step();
+            Host.TouchUp(0); Host.Step();
+            // The finger goes down while the camera snaps and flicks back as soon as it rests.
+            Host.TouchDown(0, new Vector2(300, 960)); Host.Seconds(0.46f);
+            Host.TouchMove(0, new Vector2(500, 960)); Host.Step();
+            Host.TouchMove(0, new Vector2(800, 960)); Host.TouchUp(0); Host.Step();
+            Host.Seconds(1.5f);
+            Assert.Equal(8f, cam.transform.position.x, 3);
+            Near(Vector3.zero, su.transform.localPosition);
+        }
+        finally { Host.FrameTime = 1f / 60; }
+    }
+
+    [Fact]
     public void A_second_leaf_cannot_open_while_one_is_open()
     {
         BuildScene(); Intro(); Pages(9);

@@ -89,10 +89,11 @@ namespace SJScroll{
                     onCamMove.Invoke(transform.position.x);
                 }
                 if (temTouch.phase == TouchPhase.Ended || temTouch.phase == TouchPhase.Canceled) {
-                    // Released past either end: springs back to the first or last page. The page
-                    // index is left unchanged here.
+                    // Released past either end: springs back to the first or last page, which
+                    // becomes the page index.
                     if (isDamping) {
                         if(transform.position.x + axisX <= 0) {
+                            caPosI = 0;
                             transform.DOMoveX(0f, 0.5f).SetId(Damping).OnUpdate(() =>
                                 {
                                     onCamMove.Invoke(transform.position.x);
@@ -102,6 +103,7 @@ namespace SJScroll{
                                 });
                             textMoveRT.DOAnchorPos(new Vector2(0, 0), 0.5f).SetId(Damping);
                         } else if (transform.position.x + axisX >= scrollDistance) {
+                            caPosI = cameraPosArr.Length - 1;
                             transform.DOMoveX(scrollDistance, 0.5f).SetId(Damping).OnUpdate(() =>
                                 {
                                     onCamMove.Invoke(transform.position.x);
