@@ -205,6 +205,7 @@ public class ColorShanMianEvent : MonoBehaviour
         seqChangeMian1.Join(hongShanMian.DOLocalRotate(Vector3.up * 110, 1f));
 
         // This tween only serves as a timer: the value runs from 0.8 to 0 and then calls TextShow.
+        textShowDelayTime = 0.8f;
         seqChangeMian1.Join(DOTween.To(() => textShowDelayTime, x => textShowDelayTime = x, 0f, textShowDelayTime).OnComplete(TextShow));
 
         // This sequence is the longest one (0.5 s delay plus 1 s), so it marks the end of the

@@ -21,6 +21,7 @@ public class Particle_birds : MonoBehaviour {
         if(index == 21) {
             if (isFlyed == false) {
                 birdsParticle.SetActive(true);
+                isFlyed = true;
                 // Tweens delayTime itself down to 0 and uses it only as a timer. After the first
                 // run delayTime stays 0.
                 DOTween.To(() => delayTime, (x) => delayTime = x, 0, delayTime).OnComplete(PlaySound);
@@ -29,7 +30,7 @@ public class Particle_birds : MonoBehaviour {
     }
 
     void PlaySound() {
-        // Once the sound plays, later arrivals never fire again.
+        // isFlyed was set when the timer started, so later arrivals never fire again.
         isFlyed = true;
         BGMController.PlaySoundEffect(fly_sound, 1f, false);
     }

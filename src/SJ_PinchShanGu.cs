@@ -163,6 +163,6 @@ public class SJ_PinchShanGu : MonoBehaviour {
 	{
 		print ("reset shangu status");
 		DOTween.Kill (animationTag);
-		mCameraTransform.DOMove (camOriginalPos, 0.5f);
+		mCameraTransform.DOMove (camOriginalPos, 0.5f).SetId(animationTag);
 	}
 }

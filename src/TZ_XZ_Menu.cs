@@ -93,8 +93,8 @@ public class TZ_XZ_Menu : MonoBehaviour {
     //隐藏按钮
     public void setMenuButtonHide(bool hide)
     {
-        // Hide fades are killed without completing, so their OnComplete cannot disable buttons
-        // that are being shown. Show fades have no id and are not killed here.
+        // Running fades are killed without completing, so a hide's OnComplete cannot disable
+        // buttons that are being shown, nor a show fade bring back buttons being hidden.
         DOTween.Kill("xz_button_fade" , false);
         if (hide)
         {
@@ -114,7 +114,7 @@ public class TZ_XZ_Menu : MonoBehaviour {
             for (int i = 0; i < 4; i++)
             {
                 // Fade-ins are staggered 0.1 s apart, but the buttons become clickable at once.
-                buttons[i].image.DOFade(1, 0.5f).SetDelay(i*0.1f);
+                buttons[i].image.DOFade(1, 0.5f).SetDelay(i*0.1f).SetId("xz_button_fade");
                 buttons[i].interactable = true;
             }
         }

@@ -33,7 +33,7 @@ public class XuanZhiEvent : MonoBehaviour {
 		xianweiImage2 = xianweiTR.GetChild(1).gameObject;
 		xianweiImage3 = xianweiTR.GetChild(2).gameObject;
 		xianweiMicro = xianweiTR.GetChild(3).gameObject;
-		xianweiBackbutton = xianweiTR.GetChild(3).gameObject;
+		xianweiBackbutton = xianweiTR.GetChild(4).gameObject;
 	}
 	
 	void Update () {

@@ -49,10 +49,10 @@ public class XuanZhiWaggle : MonoBehaviour {
 			}
 			
 			if(finger.phase == TouchPhase.Canceled || finger.phase == TouchPhase.Ended){
-				// Releasing after a pause or without moving keeps whatever spin state was set
-				// before.
+				// Releasing after a pause or without moving goes back to the steady spin.
 				if(axisX == 0 && axisY == 0){
 					isInertia = false;
+					isAutoRotate = true;
 				}else{
 					isInertia = true;
 					isOrignalState = false;

@@ -57,7 +57,7 @@ namespace Fan {
 				if (Input.GetTouch (0).phase == TouchPhase.Stationary) {
 					axisX = 0;
 				}
-				if (Input.GetTouch (0).phase == TouchPhase.Ended) {
+				if (Input.GetTouch (0).phase == TouchPhase.Ended || Input.GetTouch (0).phase == TouchPhase.Canceled) {
 					if (transform.position.x < 0) {
 						transform.DOMoveX (0, 0.5f).SetId (slideName).OnComplete (Reset);
 						container.DOAnchorPos (new Vector2(0, 0), 0.5f).SetId (slideName).OnComplete (Reset);

@@ -71,7 +71,7 @@ namespace Fan
 		}
 		public void SetCurrentPos(int x) {
 			caOldPosI = caPosI = x;
-			this.transform.DOLocalMoveX (interval * x, 0);
+			this.transform.DOMoveX (cameraPosArr[x], 0);
 		}
 
 		void OnTouchBegan(Vector2 touchPos) {
@@ -79,6 +79,8 @@ namespace Fan
 			lastPos = touchPos;
 			startTime = Time.time;
 			isPressed = true;
+			// A snap still running ends at its page, so it does not fight the drag.
+			DOTween.Kill (camTween, true);
 		}
 		void OnTouchDown(Vector2 touchPos) {
 			if (!isPressed) {
