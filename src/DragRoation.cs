@@ -12,8 +12,9 @@ public class DragRoation : MonoBehaviour {
         
         if(Input.touchCount > 0)
         {
-            // Touches that start over UI are ignored so that buttons do not also rotate the model.
-            if(EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
+            // Touches over UI are ignored so that buttons do not also rotate the model; a finger
+            // lifted over UI still lets the spin ease out.
+            if(EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId) && Input.GetTouch(0).phase != TouchPhase.Ended && Input.GetTouch(0).phase != TouchPhase.Canceled)
             {
                 Debug.Log("Touched the UI");
             }

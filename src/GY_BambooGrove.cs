@@ -138,9 +138,11 @@ public class GY_BambooGrove : MonoBehaviour
         {
             if (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled)
             {
+                // Only the stalk this press stopped sways again, once.
                 if (selectObj != null)
                 {
                     selectObj.GetComponent<GY_BamBooAnimation>().playAnimation();
+                    selectObj = null;
                 }
                 GetComponent<DragRoation>().enabled = true;
                 progressBar.show(false, 0);
@@ -221,8 +223,11 @@ public class GY_BambooGrove : MonoBehaviour
         done = false;
         bgRender.sharedMaterial.color = new Color(1, 1, 1, 1);
         GetComponent<DragRoation>().enabled = true;
+        // A hide fade still running is killed first, so it neither overrides these tints nor
+        // deactivates the stalks afterwards.
         for (int i = 0; i < maters.Length; i++)
         {
+            DOTween.Kill(maters[i]);
             maters[i].SetColor("_MainTint", new Color(1, 1, 1, 1));
         }
         foreach (GameObject ob in bamboos)
@@ -231,6 +236,7 @@ public class GY_BambooGrove : MonoBehaviour
         }
         for (int i = 0; i < particles.Length; i++)
         {
+            DOTween.Kill(particles[i].sharedMaterial);
             particles[i].sharedMaterial.SetColor("_TintColor",new Color(1,1,1));
         }
         particles[0].gameObject.transform.parent.gameObject.SetActive(false);

@@ -177,9 +177,9 @@ public class GY_Cuo : MonoBehaviour
                             GY_LevelManage.Instance.status = 10;
                         }, 2.5f));
                     }
-                    // Adds the absolute position rather than the distance moved, so progress
-                    // depends on how far from 0 the rasp sits.
-                    sum += Mathf.Abs(cuoObj.transform.localPosition.x);
+                    // Adds the distance moved since the last frame, so progress follows the
+                    // rasp's travel wherever it sits.
+                    sum += Mathf.Abs(cuoObj.transform.localPosition.x - lastX);
                 }
             }
             if (Input.GetTouch(0).phase == TouchPhase.Ended)

@@ -305,9 +305,9 @@ public class GY_Shai : MonoBehaviour {
 	}
 
 	public void dropDown(){
-		// Walks from the top slot down. Any placed piece whose row is no longer supported is
-		// released to fall.
-		for (int i = putObjs.Length-1; i >=0; i--) {
+		// Walks from the bottom slot up, so a row released here leaves the rows above it
+		// unsupported too. Any placed piece whose row is no longer supported is released to fall.
+		for (int i = 0; i < putObjs.Length; i++) {
 			if(status[i]){
 				int row = i/3+1;
 				if (!isPutIndex (row)) {

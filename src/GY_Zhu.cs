@@ -72,6 +72,9 @@ public class GY_Zhu : MonoBehaviour
                     waterAudio.Play();
                 }
                 BGMController.PlaySoundEffect(GY_Sound.getAudio(GY_Sound.AudioEffect.LongTouch), 1f, true);
+                // A drain still running from the last release stops here, so only the fill
+                // writes the progress.
+                DOTween.Kill(zhu_id, false);
                 TZ_ProgressBar.Instance.show(true);
                 TZ_ProgressBar.Instance.setPosition(new Vector2(Input.GetTouch(0).position.x, Input.GetTouch(0).position.y));
                 DOTween.To(() => mega_point_Cache.speed,
@@ -98,11 +101,11 @@ public class GY_Zhu : MonoBehaviour
                                 // Set before the pieces are released so GY_ZhuPlane starts
                                 // accepting pieces that touch the plane.
                                 done = true;
-                                // Only the first piece gets the colour animation, matching
-                                // createZhuPian, which sets status 3 on a single piece only.
-                                if (zpObjs[0] != null)
+                                // Only the last piece gets the colour animation, matching
+                                // createZhuPian, which sets status 3 on that piece only.
+                                if (zpObjs[zpCount - 1] != null)
                                 {
-                                    turnColor(zpObjs[0], 3, 1f, 0f);
+                                    turnColor(zpObjs[zpCount - 1], 3, 1f, 0f);
 
                                 }
 

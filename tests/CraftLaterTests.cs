@@ -343,6 +343,22 @@ public class CraftLaterRuleTests : GameTest
     }
 
     [Fact]
+    public void Rasping_counts_the_way_the_rasp_travels_not_where_it_sits()
+    {
+        var l = Scene(); var c = l.c;
+        c.menu.unlock(GY_MENU.Level_B.cuo);
+        c.menu.items[(int)GY_MENU.Level_B.cuo].onClick.Invoke();
+        Host.Seconds(4.2f);
+        var p = l.At(l.cuo.cuoObj);
+        Host.TouchDown(0, p); Host.Step();
+        for (int i = 0; i < 4; i++) { p.y -= 200; Host.TouchMove(0, p); Host.Step(); }
+        Assert.Equal(0.1f, l.cuo.cuoObj.transform.localPosition.x, 3);
+        for (int i = 0; i < 60; i++) { p.y += i % 2 == 0 ? 3 : -3; Host.TouchMove(0, p); Host.Step(); } // small moves at the end
+        Assert.False(l.Unlocked(GY_MENU.Level_B.kao));
+        Assert.InRange(c.progress.pImage.fillAmount, 0f, 0.1f);
+    }
+
+    [Fact]
     public void A_drag_beside_the_plane_moves_nothing_and_a_press_on_UI_does_not_heat()
     {
         var l = Scene(); var c = l.c;

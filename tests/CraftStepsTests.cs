@@ -208,6 +208,38 @@ public class CraftStepsTests : GameTest
     }
 
     [Fact]
+    public void A_hold_during_the_drain_takes_over_alone_and_the_strip_given_its_colour_stage_plays_it()
+    {
+        var c = Craft.AtStatus3();
+        c.next.onClick.Invoke();
+        Host.Seconds(4.1f);
+        Host.TouchDown(0, new Vector2(540, 500)); Host.Seconds(9f);
+        Host.TouchUp(0); Host.Seconds(0.5f);
+        Host.TouchDown(0, new Vector2(540, 500));
+        Host.Seconds(3.1f);
+        Assert.True(c.menu.items[(int)GY_MENU.Level_B.shai].interactable);
+        Assert.False(DG.Tweening.DOTween.IsTweening("zhu_id")); // the drain let go of the bar
+        Assert.False(c.Strips[11].Find("kaipian").gameObject.activeSelf); // createZhuPian set its stage 3
+    }
+
+    [Fact]
+    public void A_cleared_bottom_slot_lets_every_row_above_it_fall()
+    {
+        var c = Craft.Build();
+        Host.Step();
+        c.menu.unlock(GY_MENU.Level_B.shai);
+        c.menu.items[(int)GY_MENU.Level_B.shai].onClick.Invoke();
+        Host.Seconds(3.4f);
+        var free = c.Strips.Where(t => t.GetComponent<QuickDragSelf>() != null).ToArray();
+        for (int i = 2; i < 9; i++) c.shai.moveObjUp(free[i - 2].gameObject, i);
+        Host.Seconds(1.5f);
+        c.shai.setStatusIndex(11, false);
+        c.shai.dropDown();
+        Assert.True(free[0].GetComponent<Rigidbody>().isKinematic);
+        Assert.All(free.Skip(1).Take(6), t => Assert.False(t.GetComponent<Rigidbody>().isKinematic));
+    }
+
+    [Fact]
     public void Drying_takes_the_pieces_onto_the_wall_bottom_rows_first_then_hands_on_to_the_drill()
     {
         var c = Craft.AtStatus3();

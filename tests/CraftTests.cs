@@ -255,8 +255,34 @@ public class CraftTests : GameTest
         Assert.Equal(1, c.level.status);
         Assert.False(c.grove.gameObject.activeSelf);
         Host.Seconds(1f);
-        Assert.Equal(0f, c.stalkMat.GetColor("_MainTint").a);
-        Assert.False(c.stalks[0].activeSelf);
+        Assert.Equal(1f, c.stalkMat.GetColor("_MainTint").a); // the grove's hide fade does not undo reset
+        Assert.True(c.stalks[2].activeSelf);
+    }
+
+    [Fact]
+    public void Releases_restart_only_the_pressed_stalk_sway_once_and_a_turn_let_go_over_the_UI_eases_out()
+    {
+        var c = Craft.Build(k =>
+        {
+            var panel = new GameObject("panel").AddComponent<Image>(); // over x 340-740, y 1660-1860
+            panel.transform.SetParent(k.canvas, false);
+            panel.rectTransform.sizeDelta = new Vector2(400, 200);
+            panel.rectTransform.anchoredPosition = new Vector2(0, 800);
+        });
+        Host.Frames(2);
+        Host.TouchDown(0, Craft.Right); Host.Step();
+        Host.TouchUp(0); Host.Step();
+        for (int i = 0; i < 3; i++) Host.Swipe(new Vector2(260, 400), new Vector2(300, 400), 0.1f);
+        Assert.Equal(1, DG.Tweening.DOTween.Kill("Ani" + c.stalks[2].name));
+
+        Host.Seconds(1.1f);
+        Host.TouchDown(0, new Vector2(100, 1760)); Host.Step();
+        for (int x = 200; x <= 500; x += 100) { Host.TouchMove(0, new Vector2(x, 1760)); Host.Step(); }
+        Host.TouchUp(0);
+        Host.Seconds(1.2f);
+        float y = c.grove.transform.eulerAngles.y;
+        Host.Seconds(0.5f);
+        Assert.Equal(y, c.grove.transform.eulerAngles.y, 3);
     }
 
     [Fact]
