@@ -61,7 +61,8 @@ public class GY_DaMo : MonoBehaviour
         // step is done.
         if (Input.touchCount == 1 && !done && !b_animation)
         {
-            if (EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
+            // A finger lifted over UI still reaches the release below.
+            if (EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId) && Input.GetTouch(0).phase != TouchPhase.Ended && Input.GetTouch(0).phase != TouchPhase.Canceled)
             {
                 Debug.Log("Touched the UI");
                 return;

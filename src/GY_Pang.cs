@@ -66,7 +66,8 @@ public class GY_Pang : MonoBehaviour {
 		// so progress can only build once playAnimation's tween finishes.
 		if (Input.touchCount == 1 &&!b_animation&&!done)
 		{
-			if (EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
+			// A finger lifted over UI still reaches the release below.
+			if (EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId) && Input.GetTouch(0).phase != TouchPhase.Ended && Input.GetTouch(0).phase != TouchPhase.Canceled)
 			{
 				Debug.Log("Touched the UI");
 			} else

@@ -112,7 +112,8 @@ public class GY_PointView : MonoBehaviour {
 	}
 
 	public void removeSwipePionts(){
-		DOTween.Kill ("swipe");
+		// Completing the tweens runs their cleanup, which destroys the hints of every showSwip.
+		DOTween.Kill ("swipe", true);
 		for (int i = 0; i < swipPoints.Length; i++) {
 			if (swipPoints [i] != null) {
 				Destroy (swipPoints [i]);

@@ -145,6 +145,11 @@ public class GY_QieMian : MonoBehaviour {
 					BGMController.PlaySoundEffect(GY_Sound.getAudio(GY_Sound.AudioEffect.Drag));
 				}
 		}
+		// The lift ends the pinch, also one that took no step while an animation ran.
+		if(gesture.type == EasyTouch.EvtType.On_TouchUp2Fingers)
+		{
+			pinchType = PinchType.none;
+		}
 
 		if(GY_LevelManage.Instance.status == 14)
 		{

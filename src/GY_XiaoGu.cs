@@ -87,7 +87,8 @@ public class GY_XiaoGu : MonoBehaviour {
       
 
 
-        if (Input.GetKeyDown(KeyCode.A))
+        // Only before the clamps close, while the pieces still have their rigidbodies.
+        if (Input.GetKeyDown(KeyCode.A) && tdStatus == TangDingStatus.none)
         {
             tangDing();
             resetSGuPositiono();

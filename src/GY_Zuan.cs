@@ -116,9 +116,9 @@ public class GY_Zuan : MonoBehaviour {
 
         if (Input.touchCount > 0)
         {
-            // Touches over UI skip all drill handling, including release, so lifting a finger over
-            // UI leaves btouch set.
-            if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
+            // Touches over UI skip the drill handling, except a release, so lifting a finger over
+            // UI still clears btouch.
+            if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId) && Input.GetTouch(0).phase != TouchPhase.Ended && Input.GetTouch(0).phase != TouchPhase.Canceled)
             {
                 Debug.Log("Touched the UI");
                 return;
@@ -197,8 +197,8 @@ public class GY_Zuan : MonoBehaviour {
                         rotateVal += Mathf.Abs((yaGan.localPosition.y - yaganLastY) * (-onceAngle / 2 / Time.deltaTime * 0.5f));
 
                         progressBar.setProgressValue(rotateVal / doneVal);
-                        // This block can run on every further move frame while btouch stays true,
-                        // until the touch ends.
+                        // Runs once: it clears btouch and selectable, so no later touch drives the
+                        // drill again.
                         if (rotateVal > doneVal)
                         {
                             GY_MENU.Instance.setMainPageButtonHide(true);
@@ -207,6 +207,7 @@ public class GY_Zuan : MonoBehaviour {
                             BGMController.PlaySoundEffect(GY_Sound.getAudio(GY_Sound.AudioEffect.Done));
 
                             btouch = false;
+                            selectable = false;
                             progressBar.show(false);
                             GY_ModelHighlighting.hieghtlightObj(replaceObject.gameObject);
                             GY_ModelHighlighting.hieghtlightObj(superTran.gameObject);
