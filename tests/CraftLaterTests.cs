@@ -346,8 +346,7 @@ public class CraftLaterRuleTests : GameTest
     public void Rasping_counts_the_way_the_rasp_travels_not_where_it_sits()
     {
         var l = Scene(); var c = l.c;
-        c.menu.unlock(GY_MENU.Level_B.cuo);
-        c.menu.items[(int)GY_MENU.Level_B.cuo].onClick.Invoke();
+        c.Jump(GY_MENU.Level_B.cuo);
         Host.Seconds(4.2f);
         var p = l.At(l.cuo.cuoObj);
         Host.TouchDown(0, p); Host.Step();

@@ -227,8 +227,7 @@ public class CraftStepsTests : GameTest
     {
         var c = Craft.Build();
         Host.Step();
-        c.menu.unlock(GY_MENU.Level_B.shai);
-        c.menu.items[(int)GY_MENU.Level_B.shai].onClick.Invoke();
+        c.Jump(GY_MENU.Level_B.shai);
         Host.Seconds(3.4f);
         var free = c.Strips.Where(t => t.GetComponent<QuickDragSelf>() != null).ToArray();
         for (int i = 2; i < 9; i++) c.shai.moveObjUp(free[i - 2].gameObject, i);

@@ -145,6 +145,9 @@ public partial class Craft
         Host.Seconds(2.1f);
     }
 
+    /// <summary>Unlocks a step and picks it in the menu.</summary>
+    public void Jump(GY_MENU.Level_B step) { menu.unlock(step); menu.items[(int)step].onClick.Invoke(); }
+
     /// <summary>A finger swipes across the middle of the screen.</summary>
     public static void SwipeAcross() => Host.Swipe(new Vector2(300, 960), new Vector2(800, 960), 0.3f);
 }
