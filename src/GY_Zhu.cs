@@ -173,7 +173,7 @@ public class GY_Zhu : MonoBehaviour
                 popParicleEmission(false);
                 DOTween.To(() => zhu_progress_val,
                               x => zhu_progress_val = x,//值在发生改变时进行的操作
-                              0f, doneTime / 2).SetEase(Ease.Linear).SetId(zhu_id);
+                              0f, zhu_progress_val * doneTime / 2).SetEase(Ease.Linear).SetId(zhu_id);
                 TZ_ProgressBar.Instance.show(false);
                 BGMController.StopSoudEffect(GY_Sound.getAudio(GY_Sound.AudioEffect.LongTouch));
                 if (SDK.IsSoundOn())

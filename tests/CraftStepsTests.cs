@@ -180,13 +180,13 @@ public class CraftStepsTests : GameTest
         Assert.InRange(c.progress.pImage.fillAmount, 0.45f, 0.55f);
         Assert.True(c.zhu.GetComponent<AudioSource>().isPlaying);
         Host.TouchUp(0);
-        Host.Seconds(2.5f);
+        Host.Seconds(1.25f);
         Assert.Equal(0f, c.progress.GetComponent<CanvasGroup>().alpha);
         Assert.False(c.zhu.GetComponent<AudioSource>().isPlaying);
 
         Host.TouchDown(0, new Vector2(540, 500));
         Host.Seconds(0.1f);
-        Assert.InRange(c.progress.pImage.fillAmount, 0.24f, 0.28f); // drained to a half in 2.5 s
+        Assert.InRange(c.progress.pImage.fillAmount, 0.24f, 0.28f); // drained at twice the fill rate
         Host.Seconds(7.2f);
         Assert.False(c.menu.items[(int)GY_MENU.Level_B.shai].interactable);
         Host.Seconds(0.4f);
