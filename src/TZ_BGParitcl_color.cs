@@ -48,8 +48,8 @@ public class TZ_BGParitcl_color : MonoBehaviour
         {
             pGradient = new Gradient();
         }
-        // The buffer is sized once, from the particle count at Start.
-        particles = new ParticleSystem.Particle[my_particle.particleCount];
+        // The buffer is sized once, for the most particles the system can hold.
+        particles = new ParticleSystem.Particle[my_particle.main.maxParticles];
         this._mainModule = this.my_particle.main;
         // Every 0.02 s a random point on the gradient becomes the start colour, so new particles
         // spread across the palette.

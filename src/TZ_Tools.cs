@@ -12,20 +12,21 @@ public class TZ_Tools:MonoBehaviour{
         string path = string.Empty;
         string result = string.Empty;
         path = System.IO.Path.Combine(Application.streamingAssetsPath, name);
-        // Only iOS reads the file, blocking until WWW finishes. Every other platform returns an
-        // empty string.
-        if (Application.platform == RuntimePlatform.IPhonePlayer)
+        // iOS and Android read the file through WWW (Android keeps it inside the package), blocking
+        // until it finishes; the other platforms read it from disk.
+        if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android)
         {
             WWW www = new WWW(path);
             while(!www.isDone){
                 
             }
             result = www.text;
+            www.Dispose();
 
         }
         else
         {
-            print("android工艺文件解析错误");
+            result = System.IO.File.ReadAllText(path);
         }
         if( result.Length > 0 )
         {

@@ -207,6 +207,23 @@ public class ShowcaseTests : GameTest
     }
 
     [Fact]
+    public void Palette_reads_its_file_off_iOS_and_recolours_particles_born_after_start()
+    {
+        Host.Build(() =>
+        {
+            ps = Obj("particles").AddComponent<ParticleSystem>();
+            var main = ps.main;
+            main.startLifetime = 1000;
+            Obj("Main Camera").AddComponent<TZ_BGParitcl_color>().my_particle = ps;
+        });
+        Host.Step();
+        ps.Emit(5);
+        Host.KeyDown(KeyCode.C); Host.Step(); Host.KeyUp(KeyCode.C);
+        Host.Seconds(1.1f);
+        AssertColor("5B8C85", ParticleColor());
+    }
+
+    [Fact]
     public void Pinch_moves_the_camera_within_its_range_and_settles_at_the_near_or_default_depth()
     {
         Opened();

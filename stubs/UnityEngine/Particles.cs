@@ -78,6 +78,7 @@ namespace UnityEngine
             public MinMaxGradient startColor { get => ps.startColorValue; set => ps.startColorValue = value; }
             public MinMaxCurve startLifetime { get => ps.lifetime; set => ps.lifetime = value.constant; }
             public bool playOnAwake { get => ps.playOnAwake; set => ps.playOnAwake = value; }
+            public int maxParticles => ps.maxCount;
         }
         public struct EmissionModule
         {
