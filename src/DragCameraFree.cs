@@ -150,8 +150,8 @@ public class DragCameraFree : MonoBehaviour {
                     // Rounds toward the drag direction: moving right, a fractional position of 0.2
                     // or more goes to the next index; moving left, the fraction must fall below
                     // 0.8 to step back.
-                    orderindex = (int)(this.transform.position.x / distance % 1+0.8f*dir);
-                    orderindex = orderindex * dir + (int)(this.transform.position.x / distance);
+                    orderindex = (int)(this.transform.position.x / distance % 1+(dir > 0 ? 0.8f : 0.2f));
+                    orderindex = orderindex + (int)(this.transform.position.x / distance);
                     // An out-of-range result snaps to index 0, not to the nearest end.
                     if (orderindex>count-1||orderindex<0)
                     {
@@ -169,6 +169,12 @@ public class DragCameraFree : MonoBehaviour {
                 dragEndX = 0;
                 touchStartX = 0;
             }
+        }
+        else
+        {
+            // Without exactly one finger there is no drag delta, so LateUpdate must not keep
+            // applying the last one.
+            axisX = 0;
         }
 
         // Decelerating glide started by updatePosition; it runs for moveTime seconds and then

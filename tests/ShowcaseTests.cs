@@ -191,6 +191,24 @@ public class ShowcaseTests : GameTest
     }
 
     [Fact]
+    public void Closed_row_a_slight_drag_back_returns_to_its_fan_and_a_second_finger_stops_the_drag()
+    {
+        Closed();
+        Host.Swipe(new Vector2(700, 900), new Vector2(400, 900), 1f);
+        Host.Seconds(1.2f);
+        Host.Swipe(new Vector2(400, 900), new Vector2(460, 900), 1f);
+        Host.Seconds(1.2f);
+        Assert.Equal(7f, CamX, 2);
+
+        Drag(new Vector2(700, 900), new Vector2(650, 900), 0.2f);
+        Host.TouchDown(1, new Vector2(300, 900)); Host.Step();
+        float x = CamX;
+        Host.Seconds(1f);
+        Assert.Equal(x, CamX, 3);
+        Lift();
+    }
+
+    [Fact]
     public void Open_row_snaps_page_by_page_on_a_slow_drag_past_20_percent_or_a_quick_flick()
     {
         Opened();
