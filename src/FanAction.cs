@@ -14,10 +14,12 @@ public class FanAction : MonoBehaviour {
     string rotateID = "rotate_touch";
     public Vector3 defaultRotate = new Vector3(0, -90, 0);
 
+    /// <summary>
+    /// Keeps the press flag, so OnEnable can put back a fan left tilted.
+    /// </summary>
     void OnDisable()
     {
         DOTween.Kill(rotateID);
-        b_press = false;
         b_TapEnabled = true;
     }
 
@@ -31,7 +33,7 @@ public class FanAction : MonoBehaviour {
 
         if (b_press)
         {
-            targetTransform.DORotate(defaultRotate, 0);
+            targetTransform.DOLocalRotate(defaultRotate, 0);
         }
         b_press = false;
     }

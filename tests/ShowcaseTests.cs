@@ -295,5 +295,13 @@ public class ShowcaseTests : GameTest
         Host.Seconds(0.5f);
         Assert.Equal(0f, Part(0).localEulerAngles.x, 1);
         Assert.Equal(270f, Part(0).localEulerAngles.y, 1);
+
+        // A second finger that lands while the first one moves starts a pinch and turns the press off.
+        Host.TouchDown(0, p); Host.Seconds(1f);
+        Host.TouchMove(0, p + new Vector2(0, 20)); Host.TouchDown(1, Mid); Host.Step();
+        Host.TouchMove(1, Mid + new Vector2(0, 50)); Host.Step();
+        Lift();
+        Assert.Equal(0f, Part(0).localEulerAngles.x, 1);
+        Assert.Equal(270f, Part(0).localEulerAngles.y, 1);
     }
 }
