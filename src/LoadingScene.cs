@@ -64,8 +64,12 @@ public class LoadingScene : MonoBehaviour {
 		// The order of scenesArr must match the children of container, so index i picks overlay i.
 		int index = System.Array.IndexOf (scenesArr, sceneName);
 
-		if (index < 0)
+		// A name not listed loads nothing, so the fade-in is dropped and clicks get through again.
+		if (index < 0) {
+			mySequence.Kill ();
+			bgImg.raycastTarget = false;
 			return;
+		}
 
 		Transform targetTran = container.GetChild (index);
 		targetGroup = targetTran.GetComponent<CanvasGroup> ();

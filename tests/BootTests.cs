@@ -91,6 +91,8 @@ public class BootTests : GameTest
         Host.Seconds(3f);
         Assert.Equal(2, Loads("menu"));
         Assert.Equal(1, Loads("loading"));
+        Assert.Equal(0f, LoadingScene.instance.bgImg.color.a);
+        Assert.False(LoadingScene.instance.bgImg.raycastTarget);
     }
 
     [Fact]
