@@ -13,7 +13,8 @@ public class ObjectFollow : MonoBehaviour {
 		lastRealTime = Time.realtimeSinceStartup;
 	}
 
-	void FixedUpdate () {
+	// Each frame, as FixedUpdate stops while timeScale is zero.
+	void Update () {
 		float de = Time.deltaTime;
 		if (ignoreGameTime) {
 			// Real elapsed time keeps following even when timeScale is zero.
@@ -21,7 +22,7 @@ public class ObjectFollow : MonoBehaviour {
 			lastRealTime = Time.realtimeSinceStartup;
 		}
 		Vector3 targetCamPos = target.position + offset;
-		// With smoothing 5 and a 0.02 step, it closes 10% of the gap.
+		// With smoothing 5 and a 0.02 s frame, it closes 10% of the gap.
 		transform.position = Vector3.Lerp (transform.position, targetCamPos, smoothing * de);
 	}
 }

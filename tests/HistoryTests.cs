@@ -207,6 +207,22 @@ public class HelperScriptTests : GameTest
     }
 
     [Fact]
+    public void ObjectFollow_in_real_time_keeps_following_while_the_game_is_paused()
+    {
+        ObjectFollow follow = null;
+        Host.Build(() =>
+        {
+            follow = Obj("camera").AddComponent<ObjectFollow>();
+            follow.ignoreGameTime = true;
+            follow.target = Obj("fan").transform;
+            follow.target.position = new Vector3(10, 0, 0);
+        });
+        Time.timeScale = 0;
+        Host.Seconds(2);
+        Assert.Equal(10f, follow.transform.position.x, 1);
+    }
+
+    [Fact]
     public void TouchTrace_line_follows_the_touch_and_a_new_touch_starts_a_new_line()
     {
         LineRenderer line = null;
