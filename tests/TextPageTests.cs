@@ -82,7 +82,7 @@ public class TextPageTests : GameTest
         });
         var compose = Object.FindObjectOfType<Compose>();
         var container = compose.container;
-        Assert.Equal(2, container.childCount);
+        Assert.Equal(3, container.childCount);
 
         var title = container.Find("text6").GetComponent<Text>();
         Assert.Equal("扇", title.text);
@@ -98,15 +98,16 @@ public class TextPageTests : GameTest
         Assert.Equal(Color.red, body.color);
         Assert.Equal(HorizontalWrapMode.Overflow, body.horizontalOverflow);
 
-        var img = compose.transform.Find("image8").GetComponent<Image>();
+        var img = container.Find("image8").GetComponent<Image>();
         Assert.NotNull(img.sprite);
         Assert.Equal(new Vector2(300, 150), img.rectTransform.sizeDelta);
         Assert.Equal(new Vector2(900, -200), img.rectTransform.anchoredPosition);
         Assert.All(new Component[] { title, body, img }, g => Assert.Equal(0f, g.GetComponent<CanvasGroup>().alpha));
 
-        // Composing again replaces the texts.
+        // Composing again replaces the texts and the image.
         compose.Manual();
-        Assert.Equal(2, container.childCount);
+        Assert.Equal(3, container.childCount);
+        Assert.Single(Object.FindObjectsOfType<Image>());
     }
 
     [Fact]
@@ -131,7 +132,7 @@ public class TextPageTests : GameTest
         Assert.Equal(new Vector2(40, 50), ((RectTransform)body.GetChild(0)).sizeDelta);
         Assert.Equal("出", body.GetChild(10).GetComponent<Text>().text);
         Assert.Equal(new Vector2(1100 + 2 * 1242, -300), Pos(texts.Find("text5")));
-        var img = (RectTransform)c.transform.Find("image6");
+        var img = (RectTransform)texts.Find("image6");
         Assert.Equal(new Vector2(300, 150), img.sizeDelta);
         Assert.Equal(new Vector2(900, -200), img.anchoredPosition);
     }

@@ -299,7 +299,7 @@ namespace Fan
 			obj.AddComponent<CanvasRenderer> ();
 			Image image = obj.AddComponent<Image> ();
 			obj.name = "image" + id;
-			obj.transform.SetParent (base.gameObject.transform);
+			obj.transform.SetParent (container);
 
 			rectTransform.anchorMax = new Vector2 (0, 1);
 			rectTransform.anchorMin = new Vector2 (0, 1);

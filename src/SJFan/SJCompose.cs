@@ -246,9 +246,7 @@ namespace SJFan{
             imObj.AddComponent<CanvasRenderer>();
             var image = imObj.AddComponent<UnityEngine.UI.Image>();
             imObj.name = "image" + id.ToString();
-            // Images are parented to this object, not to container, so Manual does not remove
-            // them.
-            imObj.transform.SetParent(gameObject.transform);
+            imObj.transform.SetParent(container);
             rectTrans.anchorMax = new Vector2(0, 1);
             rectTrans.anchorMin = new Vector2(0, 1);
             rectTrans.pivot = Vector2.one;
