@@ -16,8 +16,8 @@ public class DragObject : MonoBehaviour {
 
     void LateUpdate()
     {
-        // Forces local x and z to zero every frame; dragMoveX is never applied here.
-        transform.localPosition = new Vector3(0, dragMoveY, 0);
+        // Keeps local x at zero; the sideways drag moves along local z.
+        transform.localPosition = new Vector3(0, dragMoveY, dragMoveX);
     }
 
     private float defaultY;

@@ -42,6 +42,7 @@ public class Menu_Fan : AMenuItem
         if (isFirst)
         {
             Sequence s = DOTween.Sequence();
+            s.id = enterTween;
             s.Append(transform.DOLocalMove(Vector3.zero, 1.5f).SetEase(Ease.OutCubic));
             s.Join(model.DOLocalRotate(new Vector3(-25, -180, 10), 1.5f));
             // The fan opens and the sound, particles and collider start 1 s into the 1.5 s move.

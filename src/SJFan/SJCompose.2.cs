@@ -45,14 +45,13 @@ namespace SJFan{
         //移动镜头（包括UI滚动和camera滚动）
         void moveCamera(int oldPos, int newPos) {
             if (oldPos != newPos) {
+                onCamWillGone.Invoke(oldPos);
+                onCamWillCome.Invoke(newPos);
                 // Text moves 1242 reference units per page, regardless of textMoveRatio.
                 textMoveRT.DOAnchorPos(new Vector2(-1242 * newPos, 0), 0.4f);
                 transform.gameObject.transform.DOMoveX(cameraPosArr[newPos], 0.5f).SetId(camTween).OnUpdate(() =>
                 {
                     onCamMove.Invoke(transform.position.x);
-                    // The will-go and will-come events fire on every tween update, not just once.
-                    onCamWillGone.Invoke(oldPos);
-                    onCamWillCome.Invoke(newPos);
                 }).OnComplete(() => {
                     onCamGone.Invoke(oldPos);
                     onCamCome.Invoke(newPos);
