@@ -191,6 +191,24 @@ public class ShowcaseTests : GameTest
     }
 
     [Fact]
+    public void Closed_row_a_slight_drag_back_returns_to_its_fan_and_a_second_finger_stops_the_drag()
+    {
+        Closed();
+        Host.Swipe(new Vector2(700, 900), new Vector2(400, 900), 1f);
+        Host.Seconds(1.2f);
+        Host.Swipe(new Vector2(400, 900), new Vector2(460, 900), 1f);
+        Host.Seconds(1.2f);
+        Assert.Equal(7f, CamX, 2);
+
+        Drag(new Vector2(700, 900), new Vector2(650, 900), 0.2f);
+        Host.TouchDown(1, new Vector2(300, 900)); Host.Step();
+        float x = CamX;
+        Host.Seconds(1f);
+        Assert.Equal(x, CamX, 3);
+        Lift();
+    }
+
+    [Fact]
     public void Open_row_snaps_page_by_page_on_a_slow_drag_past_20_percent_or_a_quick_flick()
     {
         Opened();
@@ -204,6 +222,23 @@ public class ShowcaseTests : GameTest
         Assert.Equal(56f, CamX, 2);
         Assert.Equal(2, si.currentIndex);
         AssertColor("C0392B", ParticleColor());
+    }
+
+    [Fact]
+    public void Palette_reads_its_file_off_iOS_and_recolours_particles_born_after_start()
+    {
+        Host.Build(() =>
+        {
+            ps = Obj("particles").AddComponent<ParticleSystem>();
+            var main = ps.main;
+            main.startLifetime = 1000;
+            Obj("Main Camera").AddComponent<TZ_BGParitcl_color>().my_particle = ps;
+        });
+        Host.Step();
+        ps.Emit(5);
+        Host.KeyDown(KeyCode.C); Host.Step(); Host.KeyUp(KeyCode.C);
+        Host.Seconds(1.1f);
+        AssertColor("5B8C85", ParticleColor());
     }
 
     [Fact]
@@ -258,6 +293,14 @@ public class ShowcaseTests : GameTest
         Assert.Equal(270f - angle / 2, Part(0).localEulerAngles.y, 0);
         Host.TouchUp(0); Host.Step();
         Host.Seconds(0.5f);
+        Assert.Equal(0f, Part(0).localEulerAngles.x, 1);
+        Assert.Equal(270f, Part(0).localEulerAngles.y, 1);
+
+        // A second finger that lands while the first one moves starts a pinch and turns the press off.
+        Host.TouchDown(0, p); Host.Seconds(1f);
+        Host.TouchMove(0, p + new Vector2(0, 20)); Host.TouchDown(1, Mid); Host.Step();
+        Host.TouchMove(1, Mid + new Vector2(0, 50)); Host.Step();
+        Lift();
         Assert.Equal(0f, Part(0).localEulerAngles.x, 1);
         Assert.Equal(270f, Part(0).localEulerAngles.y, 1);
     }
