@@ -182,7 +182,7 @@ public class ShowInteraction : MonoBehaviour
 
 					// Zoom speeds up as the camera moves forward: at z -56 the factor is 1; at -28
 					// it is 1.5.
-					scaleVal += __offset * Time.deltaTime * 1.8f * (1 + (camerazDefaultZ - transform.localPosition.z) / Mathf.Abs(camerazDefaultZ)) * offsetRate;
+					scaleVal += __offset * Time.deltaTime * 1.8f * (1 + (transform.localPosition.z - camerazDefaultZ) / Mathf.Abs(camerazDefaultZ)) * offsetRate;
 				}
 				oldPosition1 = nowPosition1;
 				oldPosition2 = nowPosition2;
