@@ -52,7 +52,7 @@ public class DragCamera : MonoBehaviour {
 	}
 
 	void Update(){
-		if(Input.touchCount == 1){
+		if(Input.touchCount > 0){
 			Touch finger = Input.GetTouch(0);
 			
 			if(finger.phase == TouchPhase.Began){
@@ -66,7 +66,7 @@ public class DragCamera : MonoBehaviour {
 				// Each touch pixel moves the camera 0.02 units, inverted.
 				axisX = -Input.GetTouch(0).deltaPosition.x*0.02f;
 				touchTime += Time.deltaTime;
-				// touchCount is 1 inside this block, so this branch never runs.
+				// A second finger stops the drag and marks the gesture as multi-touch.
 				if (Input.touchCount > 1) {
 					touchTime = 0;
 					multipleTouch = true;
