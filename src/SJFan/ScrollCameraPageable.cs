@@ -10,7 +10,7 @@ namespace SJFan{
     public class UnityEventInt : UnityEvent<int> { }
 
     //可滑动镜头类
-    public class ScrollCamerePagenalbe : MonoBehaviour {
+    public class ScrollCameraPageable : MonoBehaviour {
         public GameObject textMove;//文字移动层，用来存放所有UI
         RectTransform textMoveRT;
         public float textMoveRatio; //UIcanvas相对缩放系数
