@@ -23,7 +23,7 @@ public class HistoryCamera : MonoBehaviour
         _canvasGroup = container.GetComponent<CanvasGroup>();
         container.Find(SDK.GetLanguage().ToString()).gameObject.SetActive(true);
 
-        _oriPos = building.transform.localPosition;
+        _oriPos = building.localPosition;
 
         oldParent = building.parent;
 

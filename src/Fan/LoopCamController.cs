@@ -118,7 +118,7 @@ namespace Fan
 			}
 			// 让camera随鼠标移动
 			float dis = (touchPos - lastPos).x;
-			Vector3 tmp = gameObject.transform.position;
+			Vector3 tmp = transform.position;
 			// Finger travel is scaled so that a full screen-width drag moves one interval. For
 			// example, with interval 20 and a 1080 px screen, a 54 px drag moves the camera by 1
 			// unit, in the opposite direction to the finger.

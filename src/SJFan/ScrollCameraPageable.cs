@@ -49,7 +49,7 @@ namespace SJFan{
                 onCamWillCome.Invoke(newPos);
                 // Text moves 1242 reference units per page, regardless of textMoveRatio.
                 textMoveRT.DOAnchorPos(new Vector2(-1242 * newPos, 0), 0.4f);
-                transform.gameObject.transform.DOMoveX(cameraPosArr[newPos], 0.5f).SetId(camTween).OnUpdate(() =>
+                transform.DOMoveX(cameraPosArr[newPos], 0.5f).SetId(camTween).OnUpdate(() =>
                 {
                     onCamMove.Invoke(transform.position.x);
                 }).OnComplete(() => {
@@ -58,7 +58,7 @@ namespace SJFan{
                 });
             } else {
                 textMoveRT.DOAnchorPos(new Vector2(-1242 * newPos, 0), 0.4f);
-                transform.gameObject.transform.DOMoveX(cameraPosArr[newPos], 0.5f).SetId(camTween).OnUpdate(() =>
+                transform.DOMoveX(cameraPosArr[newPos], 0.5f).SetId(camTween).OnUpdate(() =>
                 {
                     onCamMove.Invoke(transform.position.x);
                 }).OnComplete(() =>
