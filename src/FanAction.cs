@@ -75,7 +75,7 @@ public class FanAction : MonoBehaviour {
         float y = screenVal_y - Screen.height / 3;
         // Yaw angle from the point one third up the screen; a touch exactly at that height divides
         // by zero, and Atan returns ±90 degrees.
-        float angle = (Mathf.Atan((float)x / (float)y) / Mathf.PI) * 180;
+        float angle = (Mathf.Atan(x / y) / Mathf.PI) * 180;
         // Half the angle is applied, with a fixed 20 degree tilt on x.
         targetTransform.DOLocalRotate(new Vector3(-20, defaultRotate.y - angle / 2, 0), 0.3f).SetId(rotateID);
     }

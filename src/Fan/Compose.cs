@@ -86,7 +86,7 @@ namespace Fan
 			int resolutionY = int.Parse (resolutions [1]);
 			// Only a third field of 0 selects horizontal text; a missing or other value means
 			// vertical.
-			bool vertical = (resolutions.Length >= 3 && (int)int.Parse (resolutions [2]) == 0) ? false : true;
+			bool vertical = (resolutions.Length >= 3 && int.Parse (resolutions [2]) == 0) ? false : true;
 
 			CanvasScaler cs = canvas.GetComponent<CanvasScaler> ();
 	
@@ -157,9 +157,9 @@ namespace Fan
 					// Optional fields override the style's colour, size, word spacing and line
 					// spacing, in that order.
 					string frontColor = (element.Length > 5) ? element [5].Trim () : defaultSettings [type] ["fontcolor"];
-					int fontSize = element.Length > 6 ? (int)int.Parse (element [6]) : (int)int.Parse (defaultSettings [type] ["fontsize"]);
-					int wordSpacing = element.Length > 7 ? (int)int.Parse (element [7]) : (int)int.Parse (defaultSettings [type] ["wordspacing"]);
-					float lineSpacing = element.Length > 8 ? (float)float.Parse (element [8]) : float.Parse (defaultSettings [type] ["linespacing"]);
+					int fontSize = element.Length > 6 ? int.Parse (element [6]) : int.Parse (defaultSettings [type] ["fontsize"]);
+					int wordSpacing = element.Length > 7 ? int.Parse (element [7]) : int.Parse (defaultSettings [type] ["wordspacing"]);
+					float lineSpacing = element.Length > 8 ? float.Parse (element [8]) : float.Parse (defaultSettings [type] ["linespacing"]);
 
 					GameObject go = null;
 					if (vertical) {
@@ -217,7 +217,7 @@ namespace Fan
 					ot1.transform.SetParent(obj.transform);
 					ot1.rectTransform.localScale = new Vector3(1, 1, 1);
 					ot1.font = font;
-					ot1.fontSize = (int)fontSize;
+					ot1.fontSize = fontSize;
 					ot1.rectTransform.sizeDelta = new Vector2(fontSize, fontSize*1.3f);
 					ot1.text = c.ToString();
 					ot1.rectTransform.anchoredPosition = new Vector2(_x,_y);
