@@ -69,10 +69,8 @@ public class FanAction : MonoBehaviour {
         b_press = true;
 
         DOTween.Kill(rotateID); 
-        float screenVal_x = point.x;
-        float screenVal_y = point.y;
-        float x = screenVal_x - Screen.width / 2;
-        float y = screenVal_y - Screen.height / 3;
+        float x = point.x - Screen.width / 2;
+        float y = point.y - Screen.height / 3;
         // Yaw angle from the point one third up the screen; a touch exactly at that height divides
         // by zero, and Atan returns ±90 degrees.
         float angle = (Mathf.Atan(x / y) / Mathf.PI) * 180;

@@ -66,9 +66,8 @@ public class Menu_FanBox : AMenuItem
     public override void Leave(Menu_Camera.Direction dir)
     {
         DOTween.Kill(enterTween);
-        Vector3 v = dir == Menu_Camera.Direction.left ?
+        model.localEulerAngles = dir == Menu_Camera.Direction.left ?
                     new Vector3(25, 230) : new Vector3(25, 140);
-        model.localEulerAngles = v;
 
         upper.localPosition = oriPos[0];
         lower.localPosition = oriPos[1];

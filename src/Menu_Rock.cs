@@ -100,8 +100,7 @@ public class Menu_Rock : AMenuItem {
         s.Append(model.DOLocalRotate(new Vector3(-25, 190), 1));
         for (int i = 0; i < manArr.Length; i++)
         {
-            Transform t = manArr[i];
-            s.Join(t.DOLocalRotate(Vector3.zero, 1));
+            s.Join(manArr[i].DOLocalRotate(Vector3.zero, 1));
         }
     }
 
@@ -111,10 +110,9 @@ public class Menu_Rock : AMenuItem {
         {
             for (int i = 0; i < stoneTr.childCount; i++)
             {
-                Transform t = stoneTr.GetChild(i);
                 // Turns each stone by rotateSpeed degrees per frame, so the speed depends on the
                 // frame rate.
-                t.Rotate(Vector3.up * rotateSpeed, Space.Self);
+                stoneTr.GetChild(i).Rotate(Vector3.up * rotateSpeed, Space.Self);
             }
             yield return null;
         }

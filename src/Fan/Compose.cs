@@ -310,7 +310,7 @@ namespace Fan
 
 			image.sprite = sprite;
 
-			CanvasGroup gg = obj.AddComponent<CanvasGroup>();
+			obj.AddComponent<CanvasGroup>();
 
 			return obj;
 		}
