@@ -7,7 +7,7 @@ using DG.Tweening;
 public class DragCamera : MonoBehaviour {
 	public float distance;
 	private float axisX;
-	private float touchBeighX;
+	private float touchBeginX;
 	private float touchEndX;
 	private float touchTime;
 	public int _currentIndex;
@@ -45,7 +45,7 @@ public class DragCamera : MonoBehaviour {
 	}
 	void OnEnable(){
 		touchTime = 0;
-		touchBeighX = 0;
+		touchBeginX = 0;
 		touchEndX = 0;
 		DOTween.Kill("movex",false);
 		multipleTouch = true;
@@ -56,7 +56,7 @@ public class DragCamera : MonoBehaviour {
 			Touch finger = Input.GetTouch(0);
 			
 			if(finger.phase == TouchPhase.Began){
-				touchBeighX = Input.GetTouch(0).position.x;
+				touchBeginX = Input.GetTouch(0).position.x;
 				
 				multipleTouch = false;
 			}
@@ -96,7 +96,7 @@ public class DragCamera : MonoBehaviour {
 		}else if(transform.position.x - _currentIndex * distance < -distance * 0.2f){
 			CurrentIndex --;
 		}else if (touchTime < 0.22f) {
-			float deltaX = touchEndX-touchBeighX;
+			float deltaX = touchEndX-touchBeginX;
 			if (Mathf.Abs(deltaX)>150) {
 				if (deltaX<0) {
 					CurrentIndex ++;
