@@ -156,7 +156,7 @@ namespace Fan
 				} else {
 					// Optional fields override the style's colour, size, word spacing and line
 					// spacing, in that order.
-					string frontColor = (element.Length > 5) ? element [5].Trim () : defaultSettings [type] ["fontcolor"];
+					string fontColor = (element.Length > 5) ? element [5].Trim () : defaultSettings [type] ["fontcolor"];
 					int fontSize = element.Length > 6 ? int.Parse (element [6]) : int.Parse (defaultSettings [type] ["fontsize"]);
 					int wordSpacing = element.Length > 7 ? int.Parse (element [7]) : int.Parse (defaultSettings [type] ["wordspacing"]);
 					float lineSpacing = element.Length > 8 ? float.Parse (element [8]) : float.Parse (defaultSettings [type] ["linespacing"]);
@@ -165,9 +165,9 @@ namespace Fan
 					if (vertical) {
 						// containerX counts screens from 1: screen 2 at width 1080 shifts x by
 						// 1080.
-						go = PutTextVertical (i + 1, value, fontSize, x + (containerX - 1) * resolutionX, y, frontColor, wordSpacing, lineSpacing);
+						go = PutTextVertical (i + 1, value, fontSize, x + (containerX - 1) * resolutionX, y, fontColor, wordSpacing, lineSpacing);
 					} else {
-						go = PutTextHorizontal (i + 1, value, fontSize, x + (containerX - 1) * resolutionX, y, frontColor, wordSpacing, lineSpacing, type=="title");
+						go = PutTextHorizontal (i + 1, value, fontSize, x + (containerX - 1) * resolutionX, y, fontColor, wordSpacing, lineSpacing, type=="title");
 					}
 					if(hideAtFirst)go.GetComponent<CanvasGroup>().alpha = 0;
 
