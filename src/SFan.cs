@@ -8,11 +8,11 @@ public class SFan : MonoBehaviour {
     public GameObject prefadObj;
 
     void Start () {
-	    for(int i = 0; i < 12; i++)
+	    for(int i = 0; i < Global.Fancount; i++)
         {
             GameObject obj = Instantiate(prefadObj);
             // Spacing is 28 units, so the row spans 0 to 308 on x.
-            obj.transform.localPosition = new Vector3(i * 28, 0, 0);
+            obj.transform.localPosition = new Vector3(i * Global.maxDistance, 0, 0);
         }
     }
 
