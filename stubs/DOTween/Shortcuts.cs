@@ -13,7 +13,7 @@ namespace DG.Tweening
         const float Back = 1.70158f;
         internal static float Evaluate(Ease e, float t)
         {
-            if (t <= 0) return e == Ease.Unset ? 0 : 0;
+            if (t <= 0) return 0;
             if (t >= 1) return 1;
             switch (e)
             {

@@ -226,7 +226,3 @@ namespace UnityEngine
         internal void Tick(float dt) { if (enabled && gameObject.activeInHierarchy) stateTime += dt * speed; }
     }
 }
-
-namespace UnityEngine.Rendering
-{
-}

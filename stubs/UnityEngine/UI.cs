@@ -63,7 +63,6 @@ namespace UnityEngine.UI
         public TextAnchor alignment { get; set; }
         public HorizontalWrapMode horizontalOverflow { get; set; }
         public VerticalWrapMode verticalOverflow { get; set; }
-        /// <summary>A plain estimate: each character a font size wide, each line a font size high.</summary>
     }
 
     public class Selectable : UIBehaviour
