@@ -60,7 +60,7 @@ public class SFanAction : MonoBehaviour
             interaction.setState(true);
             transform.parent.GetChild(1).GetComponent<MeshCollider>().enabled = true;
         });
-        transform.DOLocalRotate(new Vector3(0, -90), 0.5f).SetEase<Tweener>(Ease.InQuad);
+        transform.DOLocalRotate(new Vector3(0, -90), 0.5f).SetEase(Ease.InQuad);
         // After 0.4 s, partway into the 0.5 s turn, the fold starts and the camera backs away.
         timer_transform.DOMoveX(1, 0.4f).OnComplete(delegate ()
         {
