@@ -2,6 +2,7 @@ using DG.Tweening;
 using HedgehogTeam.EasyTouch;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using NORNETO.Status;
 
 /// <summary>
 /// Long-press selector for a bamboo grove: holding a stalk tagged XUAN_ZHU fills a progress bar
@@ -204,7 +205,7 @@ public class GY_BambooGrove : MonoBehaviour
                     GetComponent<DragRoation>().enabled = false;
                     superCameraObj.transform.DOLookAt(ob.transform.position, 1, AxisConstraint.Y).OnComplete(delegate () {
                         GY_TextManage.Instance.showNextText(0);
-                        GY_LevelManage.Instance.status = 1;
+                        GY_LevelManage.Instance.status = (int)GYStatus.kaitong;
                         // reset clears done and deactivates this object, so Update stops until
                         // initXuanZhu is called on reactivation.
                         reset();

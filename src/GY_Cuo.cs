@@ -1,6 +1,7 @@
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.EventSystems;
+using NORNETO.Status;
 
 /// <summary>
 /// Rasp step: after an intro animation, vertical drags slide cuoObj along local X between minVal
@@ -174,7 +175,7 @@ public class GY_Cuo : MonoBehaviour
 
                         StartCoroutine(Delay.run(delegate () {
                             GY_TextManage.Instance.showNextText(9);
-                            GY_LevelManage.Instance.status = 10;
+                            GY_LevelManage.Instance.status = (int)GYStatus.kao;
                         }, 2.5f));
                     }
                     // Adds the distance moved since the last frame, so progress follows the

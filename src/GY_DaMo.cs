@@ -3,6 +3,7 @@ using DG.Tweening;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System;
+using NORNETO.Status;
 
 /// <summary>
 /// Touch-driven grinding step: the learner drags mzcObj up and down between minVal and maxVal, and
@@ -168,7 +169,7 @@ public class GY_DaMo : MonoBehaviour
                             StartCoroutine(Delay.run(() =>
                             {
                                 GY_TextManage.Instance.showNextText(11);
-                                GY_LevelManage.Instance.status = 12;
+                                GY_LevelManage.Instance.status = (int)GYStatus.xiaoshangu;
                             }, 2));
                         }
 

@@ -1,6 +1,7 @@
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using NORNETO.Status;
 
 /// <summary>
 /// Splitting step: a swipe across a KAI_PIAN collider swaps the whole piece for loose physics
@@ -83,7 +84,7 @@ public class GY_KaiPian : MonoBehaviour
     public void begin()
     {
         transform.DOLocalMoveY(0, 0.5f).SetDelay(1).SetEase(Ease.OutBack).OnComplete(()=> {
-            GY_LevelManage.Instance.status = 2;
+            GY_LevelManage.Instance.status = (int)GYStatus.kaipian;
             tzTouc.bTouch = true;
             GY_LevelManage.Instance.KnifeLight.playKaiPian(1f);
         });
@@ -115,7 +116,7 @@ public class GY_KaiPian : MonoBehaviour
 
             reset();
             GY_TextManage.Instance.showNextText(1);
-            GY_LevelManage.Instance.status = 3;
+            GY_LevelManage.Instance.status = (int)GYStatus.zhu;
 
             tzTouc.bTouch = false;
         });

@@ -1,6 +1,7 @@
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.EventSystems;
+using NORNETO.Status;
 
 /// <summary>
 /// Heating step: holding one finger bends both fan ribs toward angle 10 over 10 seconds; lifting it
@@ -170,7 +171,7 @@ public class GY_Kao : MonoBehaviour {
 
 		StartCoroutine(Delay.run(delegate() {
 			GY_TextManage.Instance.showNextText (10);
-			GY_LevelManage.Instance.status=11;
+			GY_LevelManage.Instance.status=(int)GYStatus.damo;
 		},2.0f));
 	}
 

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using System;
+using NORNETO.Status;
 
 public class GY_Pang : MonoBehaviour {
 
@@ -149,7 +150,7 @@ public class GY_Pang : MonoBehaviour {
 								BGMController.PlaySoundEffect(GY_Sound.getAudio(GY_Sound.AudioEffect.Done),1f,false);
 								StartCoroutine(Delay.run(delegate {
 									GY_TextManage.Instance.showNextText(8);
-									GY_LevelManage.Instance.status=9;
+									GY_LevelManage.Instance.status=(int)GYStatus.cuo;
 								},2));
 							}
 							// Adds the absolute local Y, not the distance moved, so a part resting

@@ -3,6 +3,7 @@ using System;
 using DG.Tweening;
 using UnityEngine.EventSystems;
 using HedgehogTeam.EasyTouch;
+using NORNETO.Status;
 
 /// <summary>
 /// Drives the fan lesson stages by GY_LevelManage status: 14 tracing, 15 after tracing, 16 to 18
@@ -121,7 +122,7 @@ public class GY_QieMian : MonoBehaviour {
 			deltaPinch = 0;
 				// The same gesture drives three stages: 16 folds the face, 17 plays the break and
 				// 18 fits the ribs.
-				if(GY_LevelManage.Instance.status == 16)
+				if(GY_LevelManage.Instance.status == (int)GYStatus.humian)
 				{
 					GY_PointView.Instance.removeSwipePionts();
 					keepTime=0;
@@ -129,14 +130,14 @@ public class GY_QieMian : MonoBehaviour {
 					zheMian();
 					
 				}
-				else if(GY_LevelManage.Instance.status == 17)
+				else if(GY_LevelManage.Instance.status == (int)GYStatus.zhemian)
 				{
 					GY_PointView.Instance.removeSwipePionts();
 					keepTime=0;
 					BGMController.PlaySoundEffect(GY_Sound.getAudio(GY_Sound.AudioEffect.Drag));
 					zheMianObj.GetComponent<GY_ZheMianAnimation>().playBreak();
 				}
-				else if(GY_LevelManage.Instance.status == 18)
+				else if(GY_LevelManage.Instance.status == (int)GYStatus.shangmian)
 				{
 					GY_PointView.Instance.removeSwipePionts();
 					keepTime=0;
@@ -151,7 +152,7 @@ public class GY_QieMian : MonoBehaviour {
 			pinchType = PinchType.none;
 		}
 
-		if(GY_LevelManage.Instance.status == 14)
+		if(GY_LevelManage.Instance.status == (int)GYStatus.fanMian)
 		{
 			if(Input.touchCount == 1)
 			{
@@ -277,7 +278,7 @@ public class GY_QieMian : MonoBehaviour {
 			});
 			StartCoroutine (Delay.run (() =>{
 				GY_TextManage.Instance.showNextText(14);
-				GY_LevelManage.Instance.status=15;
+				GY_LevelManage.Instance.status=(int)GYStatus.liangmian;
 			}, 2f));
 
 		}
@@ -343,7 +344,7 @@ public class GY_QieMian : MonoBehaviour {
 			// Face 0 settles at y 0 and face 1 at y 0.43. Both completions set status 16, so the
 			// stage opens once the 2 s drop ends.
 			obj.transform.DOLocalMoveY(0.43f*i,2).OnComplete(()=>{
-				GY_LevelManage.Instance.status=16;
+				GY_LevelManage.Instance.status=(int)GYStatus.humian;
 			});
 			// sharedMaterial edits apply to every renderer that uses this material, not just this
 			// instance.
@@ -423,7 +424,7 @@ public class GY_QieMian : MonoBehaviour {
 
 		
 
-		GY_LevelManage.Instance.status=18;
+		GY_LevelManage.Instance.status=(int)GYStatus.shangmian;
 	}
 	public void toAirFace()
 	{
@@ -552,7 +553,7 @@ public class GY_QieMian : MonoBehaviour {
 			obj.transform.DOLocalMove(new Vector3(tmp.x,tmp.y+0.1f,tmp.z),1+i*0.02f).SetDelay(0.5f+i*0.02f);
 		}
 		// Unlike initHuMian, status 16 is set at once here rather than when the faces land.
-		GY_LevelManage.Instance.status=16;
+		GY_LevelManage.Instance.status=(int)GYStatus.humian;
 		b_keep = true;
 	}
 	public void zheMian()
@@ -594,7 +595,7 @@ public class GY_QieMian : MonoBehaviour {
 				zheMianObj.GetComponent<GY_ZheMianAnimation>().playPrefab();
 				// Status 17 is reached only after the 2 s delay plus the 2 s rotation, so pinching
 				// earlier does nothing.
-				GY_LevelManage.Instance.status=17;
+				GY_LevelManage.Instance.status=(int)GYStatus.zhemian;
 				_animation = false;
 			});
 			Camera.main.transform.DOLocalMove(new Vector3(0,0f,7.25f),1.5f).SetEase(Ease.Linear);
@@ -641,7 +642,7 @@ public class GY_QieMian : MonoBehaviour {
 		fanBone.GetComponent<GY_SM_ShanGu>().close();
 
 			fanBone.transform.DOLocalMove(new Vector3(0,-0.5f,7.89f),2).OnComplete(()=>{
-				GY_LevelManage.Instance.status=18;
+				GY_LevelManage.Instance.status=(int)GYStatus.shangmian;
 				_animation = false;
 			});
 
@@ -658,7 +659,7 @@ public class GY_QieMian : MonoBehaviour {
 			// Status 19 follows one second after the 2 s bone drop ends.
 			StartCoroutine (Delay.run (() =>{
 				GY_TextManage.Instance.showNextText(18);
-				GY_LevelManage.Instance.status=19;
+				GY_LevelManage.Instance.status=(int)GYStatus.done;
 			}, 1f));
 			BGMController.PlaySoundEffect(GY_Sound.getAudio(GY_Sound.AudioEffect.Done));
 		});
@@ -678,7 +679,7 @@ public class GY_QieMian : MonoBehaviour {
 		// Status 16 is set one second after the highlight so the next text shows first.
 		StartCoroutine (Delay.run (() =>{
 			GY_TextManage.Instance.showNextText(15);
-			GY_LevelManage.Instance.status=16;
+			GY_LevelManage.Instance.status=(int)GYStatus.humian;
 		}, 1f));
 	}
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using DG.Tweening;
 using HedgehogTeam.EasyTouch;
 using System;
+using NORNETO.Status;
 
 /// <summary>
 /// Drag-and-drop wall game with twelve pieces in four rows of three. A piece can only be placed
@@ -86,7 +87,7 @@ public class GY_Shai : MonoBehaviour {
 			}
 			StartCoroutine(Delay.run (()=> {
 				GY_TextManage.Instance.showNextText(4);
-				GY_LevelManage.Instance.status=5;
+				GY_LevelManage.Instance.status=(int)GYStatus.zuan;
 			},1f));
 		}
 	}
@@ -235,7 +236,7 @@ public class GY_Shai : MonoBehaviour {
 								BGMController.PlaySoundEffect(GY_Sound.getAudio (GY_Sound.AudioEffect.Done));
 								StartCoroutine(Delay.run(()=>{
 									GY_TextManage.Instance.showNextText(4);
-									GY_LevelManage.Instance.status=5;
+									GY_LevelManage.Instance.status=(int)GYStatus.zuan;
 								},1f));
 							},7f));
 

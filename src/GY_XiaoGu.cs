@@ -3,6 +3,7 @@ using HedgehogTeam.EasyTouch;
 using DG.Tweening;
 using UnityEngine.SceneManagement;
 using System;
+using NORNETO.Status;
 
 public class GY_XiaoGu : MonoBehaviour {
 	private enum PinchType
@@ -418,7 +419,7 @@ public class GY_XiaoGu : MonoBehaviour {
                 StartCoroutine(Delay.run(() =>
                 {
                     GY_TextManage.Instance.showNextText(12);
-                    GY_LevelManage.Instance.status = 13;
+                    GY_LevelManage.Instance.status = (int)GYStatus.tangding;
                     var drag = tangObj.AddComponent<GY_DragMove>();
                     drag.minVal = 0.13f;
                     drag.maxVal = 0.189f;
@@ -472,7 +473,7 @@ public class GY_XiaoGu : MonoBehaviour {
             fanDoneObj.transform.DOLocalRotate(new Vector3(4.5f, 90, 0), 0.5f);
         
             GY_TextManage.Instance.showNextText(13);
-            GY_LevelManage.Instance.status = 14;
+            GY_LevelManage.Instance.status = (int)GYStatus.fanMian;
 
         }, 1));
 
@@ -521,7 +522,7 @@ public class GY_XiaoGu : MonoBehaviour {
 
               
                tdStatus = TangDingStatus.middle;
-                GY_LevelManage.Instance.status = 13;
+                GY_LevelManage.Instance.status = (int)GYStatus.tangding;
                 var drag = tangObj.AddComponent<GY_DragMove>();
                 drag.minVal = 0.13f;
                 drag.maxVal = 0.189f;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
+using NORNETO.Status;
 /// <summary>
 /// Drives the two point-cache models in lockstep through an intro, six break steps and a reset.
 /// bAnimation blocks input while a step is running.
@@ -90,7 +91,7 @@ public class GY_ZheMianAnimation : MonoBehaviour
             GY_LevelManage.Instance.qieMianObj.GetComponent<GY_QieMian>()._animation = true;
             StartCoroutine(Delay.run(()=> {
                 GY_TextManage.Instance.showNextText(16);
-                GY_LevelManage.Instance.status = 18;
+                GY_LevelManage.Instance.status = (int)GYStatus.shangmian;
 
                 breakIndex = 0;
             },1));

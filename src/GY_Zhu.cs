@@ -1,5 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
+using NORNETO.Status;
 
 /// <summary>
 /// Soaking step: holding a touch fills progress over doneTime seconds, releasing drains it at twice
@@ -136,7 +137,7 @@ public class GY_Zhu : MonoBehaviour
                                     waterObj.transform.DOLocalMoveY(-3.5f, 4f).SetEase(Ease.Linear).OnComplete(() =>
                                     {
                                         GY_TextManage.Instance.showNextText(3);
-                                        GY_LevelManage.Instance.status = 4;
+                                        GY_LevelManage.Instance.status = (int)GYStatus.shai;
                                         for (int i = 0; i < zpCount; i++)
                                         {
                                             if (zpObjs[i] != null)

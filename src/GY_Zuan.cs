@@ -1,5 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
+using NORNETO.Status;
 
 /// <summary>
 /// Drives the drill stage: the user drags the handle up and down to spin the bit, filling the
@@ -213,7 +214,7 @@ public class GY_Zuan : MonoBehaviour {
                             GY_ModelHighlighting.hieghtlightObj(superTran.gameObject);
                             StartCoroutine(Delay.run(() => {
                                 GY_TextManage.Instance.showNextText(5);
-                                GY_LevelManage.Instance.status = 7;
+                                GY_LevelManage.Instance.status = (int)GYStatus.zaoxing;
                             }, 1f));
 
                         }
