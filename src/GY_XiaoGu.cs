@@ -270,7 +270,7 @@ public class GY_XiaoGu : MonoBehaviour {
         float x = -count / 2 * dis * 2;
         for (int i = 0; i < count; i++)
         {
-            var s_obj = Instantiate(sGu) as GameObject;
+            var s_obj = Instantiate(sGu);
             s_obj.transform.parent = spuer.transform;
             s_obj.transform.localPosition = new Vector3(x + i * dis * 2, 1,UnityEngine.Random.Range(-5f,1f));
             s_obj.transform.localRotation = Quaternion.Euler(UnityEngine.Random.Range(0, 300), UnityEngine.Random.Range(0, 300), UnityEngine.Random.Range(0, 300));

@@ -32,13 +32,13 @@ public class TZ_ProgressBar : MonoBehaviour {
     void Start () {
         GetComponent<CanvasGroup>().alpha = 0;
         rectTransfrom = GetComponent<RectTransform>();
-        halfScreenWidth = (float)Global.TargetScreenWidth / 2;
-        halfScreenHeight = (float)Global.TargetScreenHeight / 2;
+        halfScreenWidth = Global.TargetScreenWidth / 2;
+        halfScreenHeight = Global.TargetScreenHeight / 2;
 
         // Ratios of design resolution to actual screen. For example, target width 1080 on a
         // 540-pixel screen gives r_w = 2.
-        r_w = (float)Global.TargetScreenWidth / (float)Screen.width;
-        r_h = (float)Global.TargetScreenHeight / (float)Screen.height;
+        r_w = Global.TargetScreenWidth / Screen.width;
+        r_h = Global.TargetScreenHeight / Screen.height;
         print("w = "+Screen.width);
     }
 
