@@ -68,7 +68,7 @@ public class GY_BambooGrove : MonoBehaviour
         select_val = 0;
         // The particles' shared parent is toggled as a group, so particles must hold at least one
         // entry.
-        particles[0].gameObject.transform.parent.gameObject.SetActive(true);
+        particles[0].transform.parent.gameObject.SetActive(true);
         bambooGroveHide(false);
         // sharedMaterial changes the material asset itself, so every renderer using it turns
         // opaque as well.
@@ -240,7 +240,7 @@ public class GY_BambooGrove : MonoBehaviour
             DOTween.Kill(particles[i].sharedMaterial);
             particles[i].sharedMaterial.SetColor("_TintColor",new Color(1,1,1));
         }
-        particles[0].gameObject.transform.parent.gameObject.SetActive(false);
+        particles[0].transform.parent.gameObject.SetActive(false);
         gameObject.SetActive(false);
     }
 
@@ -288,7 +288,7 @@ public class GY_BambooGrove : MonoBehaviour
             {
                 ob.SetActive(true);
             }
-            particles[0].gameObject.transform.parent.gameObject.SetActive(true);
+            particles[0].transform.parent.gameObject.SetActive(true);
             for (int i = 0; i < particles.Length; i++)
             {
                 particles[i].sharedMaterial.DOFade(1, "_TintColor", 0.1F);

@@ -332,7 +332,7 @@ public class GY_XiaoGu : MonoBehaviour {
         bool t = false;
         for(int i = 0; i < count;i++)
         {
-            var eu = sGuTrans[i].transform.eulerAngles;
+            var eu = sGuTrans[i].eulerAngles;
             // Each angle is truncated to int, so an angle just under 360 such as 359.9 counts as
             // not aligned; the loop stops at the first misaligned piece, and the result stays
             // false when count is 0.
@@ -346,7 +346,7 @@ public class GY_XiaoGu : MonoBehaviour {
                 print(i + "false");
                 break;
             }
-            Debug.Log("i=" + i + "--------- v = " + sGuTrans[i].transform.eulerAngles);
+            Debug.Log("i=" + i + "--------- v = " + sGuTrans[i].eulerAngles);
         }
         return t;
     }
@@ -386,12 +386,12 @@ public class GY_XiaoGu : MonoBehaviour {
             // the first piece's current x.
             float d = dis / 8;
 
-            float xx = sGuTrans[0].transform.localPosition.x;
+            float xx = sGuTrans[0].localPosition.x;
             for (int i = 0; i < count; i++)
             {
 
 
-                sGuTrans[i].transform.DOLocalMoveX(xx + d * i, 0.5f);
+                sGuTrans[i].DOLocalMoveX(xx + d * i, 0.5f);
             }
             shanDingObj.transform.DOLocalMoveX(-0.155f, 0.7f);
             tangObj.transform.DOLocalMoveX(0.189f, 0.7f).OnComplete(() =>
@@ -510,11 +510,11 @@ public class GY_XiaoGu : MonoBehaviour {
         {
             float d = dis / 8;
 
-            float xx = sGuTrans[0].transform.localPosition.x;
+            float xx = sGuTrans[0].localPosition.x;
             for (int i = 0; i < count; i++)
             {
                 Destroy(sGuTrans[i].GetComponent<Rigidbody>());
-                sGuTrans[i].transform.DOLocalMoveX(xx + d * i, 0.5f);
+                sGuTrans[i].DOLocalMoveX(xx + d * i, 0.5f);
             }
             shanDingObj.transform.DOLocalMoveX(-0.155f, 0.5f);
             tangObj.transform.DOLocalMoveX(0.189f, 0.5f).OnComplete(() =>

@@ -38,7 +38,7 @@ public class GY_ZheMianAnimation : MonoBehaviour
     {
         bAnimation = true;
 
-        Transform breakParent = breakMa.gameObject.transform.parent;
+        Transform breakParent = breakMa.transform.parent;
         // The break model starts offset from its parent origin and slides to its origin before the
         // clips start.
         breakParent.localPosition = new Vector3(1f,0.5f,-1);
@@ -116,7 +116,7 @@ public class GY_ZheMianAnimation : MonoBehaviour
     public void setPlane()
     {
 
-        Transform breakParent = breakMa.gameObject.transform.parent;
+        Transform breakParent = breakMa.transform.parent;
         breakParent.localPosition = new Vector3(1f, 0.5f, -1);
         breakParent.gameObject.SetActive(true);
 

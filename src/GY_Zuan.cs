@@ -304,8 +304,8 @@ public class GY_Zuan : MonoBehaviour {
         replaceObject.fadeToObjs2(1.0f);
 
         GY_LevelManage.Instance.zaoXing();
-        replaceObject.gameObject.transform.DOLocalMove(new Vector3(-0.1414f, -0.4415f, -0.0447f), 2f);
-        replaceObject.gameObject.transform.DOLocalRotate(new Vector3(-14.096f, 71.6f, -39.072f), 2).OnComplete(() =>
+        replaceObject.transform.DOLocalMove(new Vector3(-0.1414f, -0.4415f, -0.0447f), 2f);
+        replaceObject.transform.DOLocalRotate(new Vector3(-14.096f, 71.6f, -39.072f), 2).OnComplete(() =>
         {
 
             reset();
