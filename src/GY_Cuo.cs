@@ -62,8 +62,7 @@ public class GY_Cuo : MonoBehaviour
             back.setMaskHeight(1080 * Global.ratio_h, false, 1);
         }
 
-        GY_ReplaceObject ree = shanGu.GetComponent<GY_ReplaceObject>();
-        ree.showObjs1();
+        shanGu.GetComponent<GY_ReplaceObject>().showObjs1();
     }
 
     void playAnimation()
@@ -164,8 +163,7 @@ public class GY_Cuo : MonoBehaviour
                         GY_MENU.Instance.unlock(GY_MENU.Level_B.kao);
                         GY_ModelHighlighting.hieghtlightObj(shanGu);
                         GY_ModelHighlighting.hieghtlightObj(cuoObj);
-                        GY_ReplaceObject ree = shanGu.GetComponent<GY_ReplaceObject>();
-                        ree.fadeToObjs2(1);
+                        shanGu.GetComponent<GY_ReplaceObject>().fadeToObjs2(1);
 
                         BGMController.PlaySoundEffect(GY_Sound.getAudio(GY_Sound.AudioEffect.Done));
 

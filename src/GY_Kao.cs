@@ -108,14 +108,12 @@ public class GY_Kao : MonoBehaviour {
 			// still changes the system.
 			ParticleSystem.EmissionModule emi = pariticle.emission;
 			if (!emi.enabled) {
-				ParticleSystem.EmissionModule mone = pariticle.emission;
-				mone.enabled = true;
+				emi.enabled = true;
 			}
 		} else {
 			ParticleSystem.EmissionModule emi = pariticle.emission;
 			if (emi.enabled) {
-				ParticleSystem.EmissionModule mone = pariticle.emission;
-				mone.enabled = false;
+				emi.enabled = false;
 			}
 		}
 	}

@@ -188,16 +188,14 @@ public class GY_Pang : MonoBehaviour {
 		if (enab) {
 			ParticleSystem.EmissionModule first = pariticles [0].emission;
 			if (first.enabled == false) {
-				ParticleSystem.EmissionModule firstOn = pariticles [0].emission;
-				firstOn.enabled = true;
+				first.enabled = true;
 				ParticleSystem.EmissionModule secondOn = pariticles [1].emission;
 				secondOn.enabled = true;
 			}
 		} else {
 			ParticleSystem.EmissionModule first = pariticles [0].emission;
 			if (first.enabled == true) {
-				ParticleSystem.EmissionModule firstOff = pariticles [0].emission;
-				firstOff.enabled = false;
+				first.enabled = false;
 				ParticleSystem.EmissionModule secondOff = pariticles [1].emission;
 				secondOff.enabled = false;
 			}

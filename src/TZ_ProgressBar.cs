@@ -80,8 +80,7 @@ public class TZ_ProgressBar : MonoBehaviour {
     {
         // Screen pixels become an offset from the centre in design units. With r_w 2 and width
         // 1080, pos.x 270 gives 0.
-        Vector2 positon = new Vector2(pos.x * r_w - halfScreenWidth, pos.y * r_h - halfScreenHeight);
-        rectTransfrom.anchoredPosition = positon;
+        rectTransfrom.anchoredPosition = new Vector2(pos.x * r_w - halfScreenWidth, pos.y * r_h - halfScreenHeight);
     }
 
 }
