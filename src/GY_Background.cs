@@ -134,14 +134,14 @@ public class GY_Background : MonoBehaviour {
         // One shared id covers moves of all backgrounds, so moving one background stops an
         // in-flight move of another.
         stopMoveAnimation();
-        RectTransform maskRectTransform = obj.GetComponent<RectTransform>();
+        RectTransform objRectTransform = obj.GetComponent<RectTransform>();
         if (animation)
         {
-            maskRectTransform.DOAnchorPos(pos, time, false).SetId("bg_move");
+            objRectTransform.DOAnchorPos(pos, time, false).SetId("bg_move");
         }
         else
         {
-            maskRectTransform.anchoredPosition = pos;
+            objRectTransform.anchoredPosition = pos;
         }
     }
 
@@ -177,15 +177,15 @@ public class GY_Background : MonoBehaviour {
         {
             return;
         }
-        RectTransform maskRectTransform = obj.GetComponent<RectTransform>();
+        RectTransform objRectTransform = obj.GetComponent<RectTransform>();
         if (animation)
         {
             // Size tweens have no id, so overlapping calls are not cancelled.
-            maskRectTransform.DOSizeDelta(size, time, false);
+            objRectTransform.DOSizeDelta(size, time, false);
         }
         else
         {
-            maskRectTransform.sizeDelta = size;
+            objRectTransform.sizeDelta = size;
         }
     }
 
