@@ -114,34 +114,34 @@ public class GY_Cuo : MonoBehaviour
                 {
                     // The vertical finger delta drives horizontal motion; each change of sign
                     // plays the drag sound once.
-                    float f = Input.GetTouch(0).deltaPosition.y * 0.01f;
-                    if (f > 0 && dragDirection != 1)
+                    float delta = Input.GetTouch(0).deltaPosition.y * 0.01f;
+                    if (delta > 0 && dragDirection != 1)
                     {
                         dragDirection = 1;
                         BGMController.PlaySoundEffect(GY_Sound.getAudio(GY_Sound.AudioEffect.Drag));
                     }
-                    else if (f < 0 && dragDirection != -1)
+                    else if (delta < 0 && dragDirection != -1)
                     {
                         dragDirection = -1;
                         BGMController.PlaySoundEffect(GY_Sound.getAudio(GY_Sound.AudioEffect.Drag));
                     }
                     // Caps the step at 2; with 1.2 per unit and 60 fps, one frame moves at most 2
                     // * 1.2 / 60 = 0.04.
-                    if (Mathf.Abs(f) > 2)
+                    if (Mathf.Abs(delta) > 2)
                     {
-                        if (f > 0)
+                        if (delta > 0)
                         {
-                            f = 2;
+                            delta = 2;
                         }
                         else
                         {
-                            f = -2;
+                            delta = -2;
                         }
                     }
 
                     // Dragging up moves toward minVal and dragging down toward maxVal, clamped to
                     // that range.
-                    float x = cuoObj.transform.localPosition.x - f * Time.deltaTime * 1.2F;
+                    float x = cuoObj.transform.localPosition.x - delta * Time.deltaTime * 1.2F;
                     if (x > maxVal)
                     {
                         x = maxVal;
@@ -230,11 +230,11 @@ public class GY_Cuo : MonoBehaviour
     {
         superCuoObj.transform.DOMoveX(1, 2);
         superCuoObj.transform.DOLocalRotate(new Vector3(0, 104.2F, -90), 2);
-        GY_ReplaceObject ree = shanGu.GetComponent<GY_ReplaceObject>();
-        ree.objs2[0].transform.DOLocalMove(new Vector3(0.5059F, -0.024F, 0.3565F), 2);
-        ree.objs2[0].transform.DOLocalRotate(Vector3.zero, 2);
-        ree.objs2[1].transform.DOLocalMove(new Vector3(0.2259F, -0.024F, 0.3565F), 2);
-        ree.objs2[1].transform.DOLocalRotate(new Vector3(0, 180, 0), 2).OnComplete(delegate (){
+        GY_ReplaceObject replaceObject = shanGu.GetComponent<GY_ReplaceObject>();
+        replaceObject.objs2[0].transform.DOLocalMove(new Vector3(0.5059F, -0.024F, 0.3565F), 2);
+        replaceObject.objs2[0].transform.DOLocalRotate(Vector3.zero, 2);
+        replaceObject.objs2[1].transform.DOLocalMove(new Vector3(0.2259F, -0.024F, 0.3565F), 2);
+        replaceObject.objs2[1].transform.DOLocalRotate(new Vector3(0, 180, 0), 2).OnComplete(delegate (){
             GY_LevelManage.Instance.kao();
             reset();
         });
@@ -246,17 +246,17 @@ public class GY_Cuo : MonoBehaviour
         superCuoObj.transform.localRotation = Quaternion.Euler(0, 104.2F, -90);
         cuoObj.transform.localPosition = new Vector3(0, -0.033F, 0.079F);
 
-        GY_ReplaceObject ree = shanGu.GetComponent<GY_ReplaceObject>();
+        GY_ReplaceObject replaceObject = shanGu.GetComponent<GY_ReplaceObject>();
         // Without the component the method returns early, leaving sum, done and the active state
         // as they were.
-        if (ree == null)
+        if (replaceObject == null)
         {
             return;
         }
-        ree.objs2[0].transform.localPosition = new Vector3(-0.02F, 0, -0.269F);
-        ree.objs2[0].transform.localRotation = Quaternion.Euler(-90, 90, 0);
-        ree.objs2[1].transform.localPosition = new Vector3(-0.02F, 0, -0.256F);
-        ree.objs2[1].transform.localRotation = Quaternion.Euler(90, -90, 0);
+        replaceObject.objs2[0].transform.localPosition = new Vector3(-0.02F, 0, -0.269F);
+        replaceObject.objs2[0].transform.localRotation = Quaternion.Euler(-90, 90, 0);
+        replaceObject.objs2[1].transform.localPosition = new Vector3(-0.02F, 0, -0.256F);
+        replaceObject.objs2[1].transform.localRotation = Quaternion.Euler(90, -90, 0);
         shanGu.SetActive(false);
         sum = 0;
         done = false;

@@ -86,8 +86,8 @@ public class GY_QieMian : MonoBehaviour {
 	void OnEnable () {
 		// Drawing is switched back on each time the page is shown, because reset turns it off
 		// before deactivating this object.
-		DrawLinesMouse tmp = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
-		tmp.enabled = true;
+		DrawLinesMouse lineDrawer = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
+		lineDrawer.enabled = true;
 	}
 
 	// Update is called once per frame
@@ -249,8 +249,8 @@ public class GY_QieMian : MonoBehaviour {
 		// nothing stays on screen.
 		if(b)
 		{
-			DrawLinesMouse tmp = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
-			tmp.Clear ();
+			DrawLinesMouse lineDrawer = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
+			lineDrawer.Clear ();
 		}
 
 		bdone = done();
@@ -260,9 +260,9 @@ public class GY_QieMian : MonoBehaviour {
 		{
 			GY_MENU.Instance.unlock(GY_MENU.Level_B.liang_mian);
 			GY_MENU.Instance.setMainPageButtonHide(true,0f);
-			DrawLinesMouse tmp = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
-			tmp.Clear ();
-			tmp.enabled = false;
+			DrawLinesMouse lineDrawer = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
+			lineDrawer.Clear ();
+			lineDrawer.enabled = false;
 			backSp.DOFade(0,1f);
 			for(int i=0;i<superLine.transform.childCount;i++)
 			{
@@ -297,8 +297,8 @@ public class GY_QieMian : MonoBehaviour {
 	public void initAirFace()
 	{
 		LineCollider.SetActive(false);
-		DrawLinesMouse tmp = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
-		tmp.enabled = false;
+		DrawLinesMouse lineDrawer = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
+		lineDrawer.enabled = false;
 		backSp.DOFade(0,0.1f);
 		superDottedLine.SetActive(false);
 		superLine.SetActive(false);
@@ -320,8 +320,8 @@ public class GY_QieMian : MonoBehaviour {
 		ins.setMaskHeight(1080*Global.ratio_h,false,1f);
 
 		LineCollider.SetActive(false);
-		DrawLinesMouse tmp = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
-		tmp.enabled = false;
+		DrawLinesMouse lineDrawer = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
+		lineDrawer.enabled = false;
 		backSp.DOFade(0,0.1f);
 		superDottedLine.SetActive(false);
 		superLine.SetActive(false);
@@ -362,10 +362,10 @@ public class GY_QieMian : MonoBehaviour {
 			obj.transform.localPosition = new Vector3(fanFaceObj.transform.GetChild(i).localPosition.x + UnityEngine.Random.Range(-0.9f,0.9f),3f,fanFaceObj.transform.GetChild(i).localPosition.z);
 			obj.transform.localRotation = fanFaceObj.transform.GetChild(i).localRotation;
 			jiaTiao[i]=obj;
-			Vector3 t = fanFaceObj.transform.GetChild(i).localPosition;
+			Vector3 anchor = fanFaceObj.transform.GetChild(i).localPosition;
 			// Each rib drops from y 3 to 0.1 above its anchor, staggered by 0.02 s. For example,
 			// rib 14 waits 0.78 s and then moves for 1.28 s.
-			obj.transform.DOLocalMove(new Vector3(t.x,t.y+0.1f,t.z),1+i*0.02f).SetDelay(0.5f+i*0.02f);
+			obj.transform.DOLocalMove(new Vector3(anchor.x,anchor.y+0.1f,anchor.z),1+i*0.02f).SetDelay(0.5f+i*0.02f);
 
 		}
 	}
@@ -384,28 +384,28 @@ public class GY_QieMian : MonoBehaviour {
 		GY_CameraManage.Instance.SetCameraPositionZ(0,7.25f,60*1,false);
 		Camera.main.transform.localPosition = new Vector3(0,0,7.25f);
 		Camera.main.transform.localRotation = Quaternion.Euler(new Vector3(0,0,0));
-		DrawLinesMouse tmp = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
-		tmp.enabled = false;
+		DrawLinesMouse lineDrawer = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
+		lineDrawer.enabled = false;
 		backSp.DOFade(0,0.1f);
 		superDottedLine.SetActive(false);
 		superLine.SetActive(false);
 		zheMianObj.SetActive(true);
 
-		GY_ZheMianAnimation gThe = zheMianObj.GetComponent<GY_ZheMianAnimation>();
+		GY_ZheMianAnimation zheMianAnimation = zheMianObj.GetComponent<GY_ZheMianAnimation>();
 		// Without the animation component this returns before status 18 is set, leaving the stage
 		// where it was.
-		if(gThe == null)
+		if(zheMianAnimation == null)
 		{
 			return;
 		}
-		gThe.breakMa.transform.parent.gameObject.SetActive(false);
-		gThe.ma.transform.parent.gameObject.SetActive(true);
+		zheMianAnimation.breakMa.transform.parent.gameObject.SetActive(false);
+		zheMianAnimation.ma.transform.parent.gameObject.SetActive(true);
 
 		// The closed face state and its opaque tint are applied one coroutine step later rather
 		// than immediately.
 		StartCoroutine(Delay.run(()=>{
-			gThe.setFaceClose();
-			gThe.ma.GetComponent<MeshRenderer>().sharedMaterial.SetColor("_MainTint",new Color(1,1,1,1));
+			zheMianAnimation.setFaceClose();
+			zheMianAnimation.ma.GetComponent<MeshRenderer>().sharedMaterial.SetColor("_MainTint",new Color(1,1,1,1));
 		},0.01f));
 
 		Transform zheTransform = zheMianObj.transform.parent;
@@ -549,8 +549,8 @@ public class GY_QieMian : MonoBehaviour {
 			obj.transform.localPosition = new Vector3(fanFaceObj.transform.GetChild(i).localPosition.x + UnityEngine.Random.Range(-0.9f,0.9f),3f,fanFaceObj.transform.GetChild(i).localPosition.z);
 			obj.transform.localRotation = fanFaceObj.transform.GetChild(i).localRotation;
 			jiaTiao[i]=obj;
-			Vector3 tmp = fanFaceObj.transform.GetChild(i).localPosition;
-			obj.transform.DOLocalMove(new Vector3(tmp.x,tmp.y+0.1f,tmp.z),1+i*0.02f).SetDelay(0.5f+i*0.02f);
+			Vector3 anchor = fanFaceObj.transform.GetChild(i).localPosition;
+			obj.transform.DOLocalMove(new Vector3(anchor.x,anchor.y+0.1f,anchor.z),1+i*0.02f).SetDelay(0.5f+i*0.02f);
 		}
 		// Unlike initHuMian, status 16 is set at once here rather than when the faces land.
 		GY_LevelManage.Instance.status=(int)GYStatus.humian;
@@ -623,16 +623,16 @@ public class GY_QieMian : MonoBehaviour {
 	public void toShangMian()
 	{
 		fan.GetComponent<GY_SM_FAN>().setStatusClose();
-		GY_ZheMianAnimation gThe = zheMianObj.GetComponent<GY_ZheMianAnimation>();
-		if(gThe == null)
+		GY_ZheMianAnimation zheMianAnimation = zheMianObj.GetComponent<GY_ZheMianAnimation>();
+		if(zheMianAnimation == null)
 		{
 			return;
 		}
 		// The broken piece slides away before the closed face plays its "close" clip.
-		gThe.breakMa.transform.parent.DOLocalMoveX(0.5f,2).OnComplete(()=>
+		zheMianAnimation.breakMa.transform.parent.DOLocalMoveX(0.5f,2).OnComplete(()=>
 		    {
-				gThe.breakMa.transform.parent.gameObject.SetActive(false);
-				gThe.ma.PlayClip("close");
+				zheMianAnimation.breakMa.transform.parent.gameObject.SetActive(false);
+				zheMianAnimation.ma.PlayClip("close");
 			}
 		);
 		zheMianObj.transform.parent.DOLocalRotate (new Vector3 (-14.16f, -90.94f, -95.6f), 2);
@@ -761,8 +761,8 @@ public class GY_QieMian : MonoBehaviour {
 		fanBone.SetActive(false);
 		fan.transform.localPosition = new Vector3(0,-8f,7.89f);
 		fan.transform.localRotation = Quaternion.Euler(new Vector3(0,180,0));
-		DrawLinesMouse tmp = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
-		tmp.enabled = false;
+		DrawLinesMouse lineDrawer = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
+		lineDrawer.enabled = false;
 		keepTime = 0;
 		helpTime = 10;
 		b_keep = false;

@@ -461,12 +461,12 @@ public class GY_XiaoGu : MonoBehaviour {
         StartCoroutine(Delay.run(() =>
         {
 
-            var vv = fanDoneObj.transform.Find("bone");
-            for (int i = 0; i < vv.childCount; i++)
+            var bone = fanDoneObj.transform.Find("bone");
+            for (int i = 0; i < bone.childCount; i++)
             {
                 // Fans the children from -45 degrees in 5 degree steps; child i gets -45 + 5i, so
                 // the 10th child (i = 9) is at 0.
-                vv.GetChild(i).DOLocalRotate(new Vector3(-45 + i * 5,0, 0), 1f).SetEase(Ease.OutBack);
+                bone.GetChild(i).DOLocalRotate(new Vector3(-45 + i * 5,0, 0), 1f).SetEase(Ease.OutBack);
             }
             
             fanDoneObj.transform.DOLocalMove(new Vector3(0,0,2), 0.5f);
@@ -587,11 +587,11 @@ public class GY_XiaoGu : MonoBehaviour {
         fanDoneObj.transform.localPosition = new Vector3(-0.13f, 0, -1.6f);
         fanDoneObj.transform.localRotation = Quaternion.identity;
         fanDoneObj.SetActive(false);
-        var vv = fanDoneObj.transform.Find("bone");
-        for (int i = 0; i < vv.childCount; i++)
+        var bone = fanDoneObj.transform.Find("bone");
+        for (int i = 0; i < bone.childCount; i++)
         {
             // Undoes the fan rotation so the next fanBoneDone animates from flat again.
-            vv.GetChild(i).localRotation = Quaternion.identity;
+            bone.GetChild(i).localRotation = Quaternion.identity;
         }
 
         tangTime = 0;

@@ -253,13 +253,13 @@ public class GY_Zhu : MonoBehaviour
         gBack.setMaskPos(new Vector2(0, 348 * Global.ratio_h));
         gBack.setMaskHeight(600 * Global.ratio_h);
 
-        GY_Shai pt = shaiObj.GetComponent<GY_Shai>();
-        if (pt == null)
+        GY_Shai shai = shaiObj.GetComponent<GY_Shai>();
+        if (shai == null)
         {
             // Without a GY_Shai on shaiObj, pieces are left unconverted.
             return;
         }
-        pt.initData();
+        shai.initData();
         float delay = 0;
         if (b_delay)
         {
@@ -289,7 +289,7 @@ public class GY_Zhu : MonoBehaviour
                 // 1.
                 if (zpObjs[i].tag.Equals(Global.SHAI_1) && index < 2)
                 {
-                    pt.moveObjUp(zpObjs[i], index);
+                    shai.moveObjUp(zpObjs[i], index);
                     index++;
                 }
             }
@@ -304,16 +304,16 @@ public class GY_Zhu : MonoBehaviour
             ParticleSystem.EmissionModule em = popPs[i].emission;
             em.enabled = emi;
 
-            float f = 0.5f;
+            float alpha = 0.5f;
             if (!emi)
             {
-                f = 0f;
+                alpha = 0f;
             }
             ParticleSystemRenderer prenderer = popPs[i].gameObject.GetComponent<ParticleSystemRenderer>();
             // sharedMaterial is faded, so every renderer using this material fades too, and the
             // change persists on the asset while playing.
             Material mat = prenderer.sharedMaterial;
-            mat.DOFade(f, "_TintColor", 0.5f);
+            mat.DOFade(alpha, "_TintColor", 0.5f);
         }
     }
 
@@ -342,10 +342,10 @@ public class GY_Zhu : MonoBehaviour
             zpPian.transform.localPosition = new Vector3(Random.Range(-0.5f, 0.5f), -0.48f, -3.84f);
             zpPian.transform.localRotation = Quaternion.Euler(Random.Range(10, 90), Random.Range(10, 90), Random.Range(10, 90));
             zpPian.transform.localScale = Vector3.one * 1.5f;
-            BuoyancyForce f = zpPian.AddComponent<BuoyancyForce>();
-            f.WeightFactor = 2f;
-            f.Quality = BuoyancyQuality.Medium;
-            f.BuoyancyCollider = f.GetComponent<BoxCollider>();
+            BuoyancyForce buoyancy = zpPian.AddComponent<BuoyancyForce>();
+            buoyancy.WeightFactor = 2f;
+            buoyancy.Quality = BuoyancyQuality.Medium;
+            buoyancy.BuoyancyCollider = buoyancy.GetComponent<BoxCollider>();
             // Ends holding the last piece created, which is the one returned and given status 3.
             zp = zpPian;
             zpObjs[i] = zpPian;
