@@ -381,7 +381,7 @@ public class GY_QieMian : MonoBehaviour {
 		face_mid.SetActive(false);
 
 		LineCollider.SetActive(false);
-		GY_CameraManage.Instance.SetCameraPositionZ(0,7.25f,60*1,false);
+		GY_CameraManage.Instance.SetCameraPositionZ(0,7.25f,60,false);
 		Camera.main.transform.localPosition = new Vector3(0,0,7.25f);
 		Camera.main.transform.localRotation = Quaternion.Euler(new Vector3(0,0,0));
 		DrawLinesMouse lineDrawer = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
