@@ -326,17 +326,17 @@ public class GY_Shai : MonoBehaviour {
 			if(putObjs[i] != null){
 				GY_TurnColor ct = putObjs[i].GetComponent<GY_TurnColor>();
 				if(ct != null){
-					ct.setStatus(4);
+					ct.setStatus((int)GYStatus.shai);
 				}
 			}
 		}
 
 		GY_TurnColor ct1 = putObjs[0].GetComponent<GY_TurnColor>();
 		if(ct1 != null){
-			ct1.setStatus(4);
+			ct1.setStatus((int)GYStatus.shai);
 		}
 		// This is called even when ct1 is null, so slot 0 must always carry GY_TurnColor.
-		ct1.playAnimationFroStatus(4,5f,1f);
+		ct1.playAnimationFroStatus((int)GYStatus.shai,5f,1f);
 	}
 
 	/// <summary>

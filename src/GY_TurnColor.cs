@@ -1,5 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
+using NORNETO.Status;
 
 /// <summary>
 /// Each piece has child models named by stage. A stage number from 3 to 6 shows one model fully and
@@ -16,17 +17,17 @@ public class GY_TurnColor : MonoBehaviour {
 	public void setStatus(int status){
 		hideAllObj ();
 		switch(status){
-		case 3:
+		case (int)GYStatus.zhu:
 			setNowStatusFro(kaipian,zhu);
 			break;
 		// Stage 4 shows zhu and keeps shai at zero alpha.
-		case 4:
+		case (int)GYStatus.shai:
 			setNowStatusFro(zhu,shai);
 			break;
-		case 5:
+		case (int)GYStatus.zuan:
 			setNowStatusFro(shai,kong);
 			break;
-		case 6:
+		case (int)GYStatus.tuobian:
 			setNowStatusFro(kong,tuobian);
 			break;
 		}
@@ -34,23 +35,23 @@ public class GY_TurnColor : MonoBehaviour {
 	
 	public void playAnimationFroStatus(int status,float time = 5f,float delay=0f){
 		switch(status){
-		case 3:
+		case (int)GYStatus.zhu:
 			setStatus(status);
 			animationStatusFor(kaipian,zhu,time,delay);
 			break;
-		case 4:
+		case (int)GYStatus.shai:
 			setStatus(status);
 			animationStatusFor(zhu,shai,time,delay);
 			break;
-		case 5:
+		case (int)GYStatus.zuan:
 			setStatus(status);
 			animationStatusFor(shai,kong,time,delay);
 			break;
-		case 6:
+		case (int)GYStatus.tuobian:
 			setStatus(status);
 			animationStatusFor(kong,tuobian,time,delay);
 			break;
-		case 8:
+		case (int)GYStatus.pang:
 			// Stage 8 only fades out the tuobian child and does not hide the other models.
 			GameObject tuo = this.transform.Find(tuobian).gameObject;
 			tuo.GetComponent<MeshRenderer>().sharedMaterial.DOFade(0f,shaderColorName,time).SetDelay(delay).SetEase(Ease.Linear).OnComplete(()=>{

@@ -106,7 +106,7 @@ public class GY_Zhu : MonoBehaviour
                                 // createZhuPian, which sets status 3 on that piece only.
                                 if (zpObjs[zpCount - 1] != null)
                                 {
-                                    turnColor(zpObjs[zpCount - 1], 3, 1f, 0f);
+                                    turnColor(zpObjs[zpCount - 1], (int)GYStatus.zhu, 1f, 0f);
 
                                 }
 
@@ -223,7 +223,7 @@ public class GY_Zhu : MonoBehaviour
         // Zero duration places the water at once instead of animating it.
         waterObj.transform.DOLocalMoveY(0.95f, 0f, false);
         GameObject zp = createZhuPian();
-        turnColor(zp, 3, 0.1f, 0f);
+        turnColor(zp, (int)GYStatus.zhu, 0.1f, 0f);
         GY_CameraManage.Instance.SetCameraPositionZ(0, -12f, 10);
         droppingCollider.SetActive(false);
         waterObj.transform.GetChild(0).gameObject.SetActive(false);
@@ -351,7 +351,7 @@ public class GY_Zhu : MonoBehaviour
             zpObjs[i] = zpPian;
         }
         GY_TurnColor gc = zp.GetComponent<GY_TurnColor>();
-        gc.setStatus(3);
+        gc.setStatus((int)GYStatus.zhu);
 
         return zp;
     }
