@@ -242,7 +242,7 @@ public class GY_Cuo : MonoBehaviour
 
     public void reset()
     {
-        superCuoObj.transform.localPosition = new Vector3(0.055F, -0.135F, -1.242F);
+        superCuoObj.transform.localPosition = new Vector3(0.055F, showY, -1.242F);
         superCuoObj.transform.localRotation = Quaternion.Euler(0, 104.2F, -90);
         cuoObj.transform.localPosition = new Vector3(0, -0.033F, 0.079F);
 
