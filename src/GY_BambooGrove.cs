@@ -2,6 +2,7 @@ using DG.Tweening;
 using HedgehogTeam.EasyTouch;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using NORNETO.Status;
 
 /// <summary>
 /// Long-press selector for a bamboo grove: holding a stalk tagged XUAN_ZHU fills a progress bar
@@ -67,7 +68,7 @@ public class GY_BambooGrove : MonoBehaviour
         select_val = 0;
         // The particles' shared parent is toggled as a group, so particles must hold at least one
         // entry.
-        particles[0].gameObject.transform.parent.gameObject.SetActive(true);
+        particles[0].transform.parent.gameObject.SetActive(true);
         bambooGroveHide(false);
         // sharedMaterial changes the material asset itself, so every renderer using it turns
         // opaque as well.
@@ -204,7 +205,7 @@ public class GY_BambooGrove : MonoBehaviour
                     GetComponent<DragRoation>().enabled = false;
                     superCameraObj.transform.DOLookAt(ob.transform.position, 1, AxisConstraint.Y).OnComplete(delegate () {
                         GY_TextManage.Instance.showNextText(0);
-                        GY_LevelManage.Instance.status = 1;
+                        GY_LevelManage.Instance.status = (int)GYStatus.kaitong;
                         // reset clears done and deactivates this object, so Update stops until
                         // initXuanZhu is called on reactivation.
                         reset();
@@ -239,7 +240,7 @@ public class GY_BambooGrove : MonoBehaviour
             DOTween.Kill(particles[i].sharedMaterial);
             particles[i].sharedMaterial.SetColor("_TintColor",new Color(1,1,1));
         }
-        particles[0].gameObject.transform.parent.gameObject.SetActive(false);
+        particles[0].transform.parent.gameObject.SetActive(false);
         gameObject.SetActive(false);
     }
 
@@ -287,7 +288,7 @@ public class GY_BambooGrove : MonoBehaviour
             {
                 ob.SetActive(true);
             }
-            particles[0].gameObject.transform.parent.gameObject.SetActive(true);
+            particles[0].transform.parent.gameObject.SetActive(true);
             for (int i = 0; i < particles.Length; i++)
             {
                 particles[i].sharedMaterial.DOFade(1, "_TintColor", 0.1F);

@@ -3,6 +3,7 @@ using System;
 using DG.Tweening;
 using UnityEngine.EventSystems;
 using HedgehogTeam.EasyTouch;
+using NORNETO.Status;
 
 /// <summary>
 /// Drives the fan lesson stages by GY_LevelManage status: 14 tracing, 15 after tracing, 16 to 18
@@ -85,8 +86,8 @@ public class GY_QieMian : MonoBehaviour {
 	void OnEnable () {
 		// Drawing is switched back on each time the page is shown, because reset turns it off
 		// before deactivating this object.
-		DrawLinesMouse tmp = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
-		tmp.enabled = true;
+		DrawLinesMouse lineDrawer = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
+		lineDrawer.enabled = true;
 	}
 
 	// Update is called once per frame
@@ -121,7 +122,7 @@ public class GY_QieMian : MonoBehaviour {
 			deltaPinch = 0;
 				// The same gesture drives three stages: 16 folds the face, 17 plays the break and
 				// 18 fits the ribs.
-				if(GY_LevelManage.Instance.status == 16)
+				if(GY_LevelManage.Instance.status == (int)GYStatus.humian)
 				{
 					GY_PointView.Instance.removeSwipePionts();
 					keepTime=0;
@@ -129,14 +130,14 @@ public class GY_QieMian : MonoBehaviour {
 					zheMian();
 					
 				}
-				else if(GY_LevelManage.Instance.status == 17)
+				else if(GY_LevelManage.Instance.status == (int)GYStatus.zhemian)
 				{
 					GY_PointView.Instance.removeSwipePionts();
 					keepTime=0;
 					BGMController.PlaySoundEffect(GY_Sound.getAudio(GY_Sound.AudioEffect.Drag));
 					zheMianObj.GetComponent<GY_ZheMianAnimation>().playBreak();
 				}
-				else if(GY_LevelManage.Instance.status == 18)
+				else if(GY_LevelManage.Instance.status == (int)GYStatus.shangmian)
 				{
 					GY_PointView.Instance.removeSwipePionts();
 					keepTime=0;
@@ -151,7 +152,7 @@ public class GY_QieMian : MonoBehaviour {
 			pinchType = PinchType.none;
 		}
 
-		if(GY_LevelManage.Instance.status == 14)
+		if(GY_LevelManage.Instance.status == (int)GYStatus.fanMian)
 		{
 			if(Input.touchCount == 1)
 			{
@@ -248,8 +249,8 @@ public class GY_QieMian : MonoBehaviour {
 		// nothing stays on screen.
 		if(b)
 		{
-			DrawLinesMouse tmp = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
-			tmp.Clear ();
+			DrawLinesMouse lineDrawer = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
+			lineDrawer.Clear ();
 		}
 
 		bdone = done();
@@ -259,9 +260,9 @@ public class GY_QieMian : MonoBehaviour {
 		{
 			GY_MENU.Instance.unlock(GY_MENU.Level_B.liang_mian);
 			GY_MENU.Instance.setMainPageButtonHide(true,0f);
-			DrawLinesMouse tmp = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
-			tmp.Clear ();
-			tmp.enabled = false;
+			DrawLinesMouse lineDrawer = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
+			lineDrawer.Clear ();
+			lineDrawer.enabled = false;
 			backSp.DOFade(0,1f);
 			for(int i=0;i<superLine.transform.childCount;i++)
 			{
@@ -277,7 +278,7 @@ public class GY_QieMian : MonoBehaviour {
 			});
 			StartCoroutine (Delay.run (() =>{
 				GY_TextManage.Instance.showNextText(14);
-				GY_LevelManage.Instance.status=15;
+				GY_LevelManage.Instance.status=(int)GYStatus.liangmian;
 			}, 2f));
 
 		}
@@ -296,8 +297,8 @@ public class GY_QieMian : MonoBehaviour {
 	public void initAirFace()
 	{
 		LineCollider.SetActive(false);
-		DrawLinesMouse tmp = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
-		tmp.enabled = false;
+		DrawLinesMouse lineDrawer = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
+		lineDrawer.enabled = false;
 		backSp.DOFade(0,0.1f);
 		superDottedLine.SetActive(false);
 		superLine.SetActive(false);
@@ -319,8 +320,8 @@ public class GY_QieMian : MonoBehaviour {
 		ins.setMaskHeight(1080*Global.ratio_h,false,1f);
 
 		LineCollider.SetActive(false);
-		DrawLinesMouse tmp = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
-		tmp.enabled = false;
+		DrawLinesMouse lineDrawer = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
+		lineDrawer.enabled = false;
 		backSp.DOFade(0,0.1f);
 		superDottedLine.SetActive(false);
 		superLine.SetActive(false);
@@ -343,7 +344,7 @@ public class GY_QieMian : MonoBehaviour {
 			// Face 0 settles at y 0 and face 1 at y 0.43. Both completions set status 16, so the
 			// stage opens once the 2 s drop ends.
 			obj.transform.DOLocalMoveY(0.43f*i,2).OnComplete(()=>{
-				GY_LevelManage.Instance.status=16;
+				GY_LevelManage.Instance.status=(int)GYStatus.humian;
 			});
 			// sharedMaterial edits apply to every renderer that uses this material, not just this
 			// instance.
@@ -361,10 +362,10 @@ public class GY_QieMian : MonoBehaviour {
 			obj.transform.localPosition = new Vector3(fanFaceObj.transform.GetChild(i).localPosition.x + UnityEngine.Random.Range(-0.9f,0.9f),3f,fanFaceObj.transform.GetChild(i).localPosition.z);
 			obj.transform.localRotation = fanFaceObj.transform.GetChild(i).localRotation;
 			jiaTiao[i]=obj;
-			Vector3 t = fanFaceObj.transform.GetChild(i).localPosition;
+			Vector3 anchor = fanFaceObj.transform.GetChild(i).localPosition;
 			// Each rib drops from y 3 to 0.1 above its anchor, staggered by 0.02 s. For example,
 			// rib 14 waits 0.78 s and then moves for 1.28 s.
-			obj.transform.DOLocalMove(new Vector3(t.x,t.y+0.1f,t.z),1+i*0.02f).SetDelay(0.5f+i*0.02f);
+			obj.transform.DOLocalMove(new Vector3(anchor.x,anchor.y+0.1f,anchor.z),1+i*0.02f).SetDelay(0.5f+i*0.02f);
 
 		}
 	}
@@ -380,31 +381,31 @@ public class GY_QieMian : MonoBehaviour {
 		face_mid.SetActive(false);
 
 		LineCollider.SetActive(false);
-		GY_CameraManage.Instance.SetCameraPositionZ(0,7.25f,60*1,false);
+		GY_CameraManage.Instance.SetCameraPositionZ(0,7.25f,60,false);
 		Camera.main.transform.localPosition = new Vector3(0,0,7.25f);
 		Camera.main.transform.localRotation = Quaternion.Euler(new Vector3(0,0,0));
-		DrawLinesMouse tmp = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
-		tmp.enabled = false;
+		DrawLinesMouse lineDrawer = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
+		lineDrawer.enabled = false;
 		backSp.DOFade(0,0.1f);
 		superDottedLine.SetActive(false);
 		superLine.SetActive(false);
 		zheMianObj.SetActive(true);
 
-		GY_ZheMianAnimation gThe = zheMianObj.GetComponent<GY_ZheMianAnimation>();
+		GY_ZheMianAnimation zheMianAnimation = zheMianObj.GetComponent<GY_ZheMianAnimation>();
 		// Without the animation component this returns before status 18 is set, leaving the stage
 		// where it was.
-		if(gThe == null)
+		if(zheMianAnimation == null)
 		{
 			return;
 		}
-		gThe.breakMa.transform.parent.gameObject.SetActive(false);
-		gThe.ma.transform.parent.gameObject.SetActive(true);
+		zheMianAnimation.breakMa.transform.parent.gameObject.SetActive(false);
+		zheMianAnimation.ma.transform.parent.gameObject.SetActive(true);
 
 		// The closed face state and its opaque tint are applied one coroutine step later rather
 		// than immediately.
 		StartCoroutine(Delay.run(()=>{
-			gThe.setFaceClose();
-			gThe.ma.GetComponent<MeshRenderer>().sharedMaterial.SetColor("_MainTint",new Color(1,1,1,1));
+			zheMianAnimation.setFaceClose();
+			zheMianAnimation.ma.GetComponent<MeshRenderer>().sharedMaterial.SetColor("_MainTint",new Color(1,1,1,1));
 		},0.01f));
 
 		Transform zheTransform = zheMianObj.transform.parent;
@@ -423,7 +424,7 @@ public class GY_QieMian : MonoBehaviour {
 
 		
 
-		GY_LevelManage.Instance.status=18;
+		GY_LevelManage.Instance.status=(int)GYStatus.shangmian;
 	}
 	public void toAirFace()
 	{
@@ -548,11 +549,11 @@ public class GY_QieMian : MonoBehaviour {
 			obj.transform.localPosition = new Vector3(fanFaceObj.transform.GetChild(i).localPosition.x + UnityEngine.Random.Range(-0.9f,0.9f),3f,fanFaceObj.transform.GetChild(i).localPosition.z);
 			obj.transform.localRotation = fanFaceObj.transform.GetChild(i).localRotation;
 			jiaTiao[i]=obj;
-			Vector3 tmp = fanFaceObj.transform.GetChild(i).localPosition;
-			obj.transform.DOLocalMove(new Vector3(tmp.x,tmp.y+0.1f,tmp.z),1+i*0.02f).SetDelay(0.5f+i*0.02f);
+			Vector3 anchor = fanFaceObj.transform.GetChild(i).localPosition;
+			obj.transform.DOLocalMove(new Vector3(anchor.x,anchor.y+0.1f,anchor.z),1+i*0.02f).SetDelay(0.5f+i*0.02f);
 		}
 		// Unlike initHuMian, status 16 is set at once here rather than when the faces land.
-		GY_LevelManage.Instance.status=16;
+		GY_LevelManage.Instance.status=(int)GYStatus.humian;
 		b_keep = true;
 	}
 	public void zheMian()
@@ -594,7 +595,7 @@ public class GY_QieMian : MonoBehaviour {
 				zheMianObj.GetComponent<GY_ZheMianAnimation>().playPrefab();
 				// Status 17 is reached only after the 2 s delay plus the 2 s rotation, so pinching
 				// earlier does nothing.
-				GY_LevelManage.Instance.status=17;
+				GY_LevelManage.Instance.status=(int)GYStatus.zhemian;
 				_animation = false;
 			});
 			Camera.main.transform.DOLocalMove(new Vector3(0,0f,7.25f),1.5f).SetEase(Ease.Linear);
@@ -622,16 +623,16 @@ public class GY_QieMian : MonoBehaviour {
 	public void toShangMian()
 	{
 		fan.GetComponent<GY_SM_FAN>().setStatusClose();
-		GY_ZheMianAnimation gThe = zheMianObj.GetComponent<GY_ZheMianAnimation>();
-		if(gThe == null)
+		GY_ZheMianAnimation zheMianAnimation = zheMianObj.GetComponent<GY_ZheMianAnimation>();
+		if(zheMianAnimation == null)
 		{
 			return;
 		}
 		// The broken piece slides away before the closed face plays its "close" clip.
-		gThe.breakMa.transform.parent.DOLocalMoveX(0.5f,2).OnComplete(()=>
+		zheMianAnimation.breakMa.transform.parent.DOLocalMoveX(0.5f,2).OnComplete(()=>
 		    {
-				gThe.breakMa.transform.parent.gameObject.SetActive(false);
-				gThe.ma.PlayClip("close");
+				zheMianAnimation.breakMa.transform.parent.gameObject.SetActive(false);
+				zheMianAnimation.ma.PlayClip("close");
 			}
 		);
 		zheMianObj.transform.parent.DOLocalRotate (new Vector3 (-14.16f, -90.94f, -95.6f), 2);
@@ -641,7 +642,7 @@ public class GY_QieMian : MonoBehaviour {
 		fanBone.GetComponent<GY_SM_ShanGu>().close();
 
 			fanBone.transform.DOLocalMove(new Vector3(0,-0.5f,7.89f),2).OnComplete(()=>{
-				GY_LevelManage.Instance.status=18;
+				GY_LevelManage.Instance.status=(int)GYStatus.shangmian;
 				_animation = false;
 			});
 
@@ -658,7 +659,7 @@ public class GY_QieMian : MonoBehaviour {
 			// Status 19 follows one second after the 2 s bone drop ends.
 			StartCoroutine (Delay.run (() =>{
 				GY_TextManage.Instance.showNextText(18);
-				GY_LevelManage.Instance.status=19;
+				GY_LevelManage.Instance.status=(int)GYStatus.done;
 			}, 1f));
 			BGMController.PlaySoundEffect(GY_Sound.getAudio(GY_Sound.AudioEffect.Done));
 		});
@@ -678,7 +679,7 @@ public class GY_QieMian : MonoBehaviour {
 		// Status 16 is set one second after the highlight so the next text shows first.
 		StartCoroutine (Delay.run (() =>{
 			GY_TextManage.Instance.showNextText(15);
-			GY_LevelManage.Instance.status=16;
+			GY_LevelManage.Instance.status=(int)GYStatus.humian;
 		}, 1f));
 	}
 
@@ -760,8 +761,8 @@ public class GY_QieMian : MonoBehaviour {
 		fanBone.SetActive(false);
 		fan.transform.localPosition = new Vector3(0,-8f,7.89f);
 		fan.transform.localRotation = Quaternion.Euler(new Vector3(0,180,0));
-		DrawLinesMouse tmp = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
-		tmp.enabled = false;
+		DrawLinesMouse lineDrawer = (DrawLinesMouse)Camera.main.GetComponent ("DrawLinesMouse");
+		lineDrawer.enabled = false;
 		keepTime = 0;
 		helpTime = 10;
 		b_keep = false;

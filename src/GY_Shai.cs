@@ -2,6 +2,7 @@ using UnityEngine;
 using DG.Tweening;
 using HedgehogTeam.EasyTouch;
 using System;
+using NORNETO.Status;
 
 /// <summary>
 /// Drag-and-drop wall game with twelve pieces in four rows of three. A piece can only be placed
@@ -86,7 +87,7 @@ public class GY_Shai : MonoBehaviour {
 			}
 			StartCoroutine(Delay.run (()=> {
 				GY_TextManage.Instance.showNextText(4);
-				GY_LevelManage.Instance.status=5;
+				GY_LevelManage.Instance.status=(int)GYStatus.zuan;
 			},1f));
 		}
 	}
@@ -235,7 +236,7 @@ public class GY_Shai : MonoBehaviour {
 								BGMController.PlaySoundEffect(GY_Sound.getAudio (GY_Sound.AudioEffect.Done));
 								StartCoroutine(Delay.run(()=>{
 									GY_TextManage.Instance.showNextText(4);
-									GY_LevelManage.Instance.status=5;
+									GY_LevelManage.Instance.status=(int)GYStatus.zuan;
 								},1f));
 							},7f));
 
@@ -325,17 +326,17 @@ public class GY_Shai : MonoBehaviour {
 			if(putObjs[i] != null){
 				GY_TurnColor ct = putObjs[i].GetComponent<GY_TurnColor>();
 				if(ct != null){
-					ct.setStatus(4);
+					ct.setStatus((int)GYStatus.shai);
 				}
 			}
 		}
 
 		GY_TurnColor ct1 = putObjs[0].GetComponent<GY_TurnColor>();
 		if(ct1 != null){
-			ct1.setStatus(4);
+			ct1.setStatus((int)GYStatus.shai);
 		}
 		// This is called even when ct1 is null, so slot 0 must always carry GY_TurnColor.
-		ct1.playAnimationFroStatus(4,5f,1f);
+		ct1.playAnimationFroStatus((int)GYStatus.shai,5f,1f);
 	}
 
 	/// <summary>

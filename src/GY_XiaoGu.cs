@@ -3,6 +3,7 @@ using HedgehogTeam.EasyTouch;
 using DG.Tweening;
 using UnityEngine.SceneManagement;
 using System;
+using NORNETO.Status;
 
 public class GY_XiaoGu : MonoBehaviour {
 	private enum PinchType
@@ -269,7 +270,7 @@ public class GY_XiaoGu : MonoBehaviour {
         float x = -count / 2 * dis * 2;
         for (int i = 0; i < count; i++)
         {
-            var s_obj = Instantiate(sGu) as GameObject;
+            var s_obj = Instantiate(sGu);
             s_obj.transform.parent = spuer.transform;
             s_obj.transform.localPosition = new Vector3(x + i * dis * 2, 1,UnityEngine.Random.Range(-5f,1f));
             s_obj.transform.localRotation = Quaternion.Euler(UnityEngine.Random.Range(0, 300), UnityEngine.Random.Range(0, 300), UnityEngine.Random.Range(0, 300));
@@ -331,7 +332,7 @@ public class GY_XiaoGu : MonoBehaviour {
         bool t = false;
         for(int i = 0; i < count;i++)
         {
-            var eu = sGuTrans[i].transform.eulerAngles;
+            var eu = sGuTrans[i].eulerAngles;
             // Each angle is truncated to int, so an angle just under 360 such as 359.9 counts as
             // not aligned; the loop stops at the first misaligned piece, and the result stays
             // false when count is 0.
@@ -345,7 +346,7 @@ public class GY_XiaoGu : MonoBehaviour {
                 print(i + "false");
                 break;
             }
-            Debug.Log("i=" + i + "--------- v = " + sGuTrans[i].transform.eulerAngles);
+            Debug.Log("i=" + i + "--------- v = " + sGuTrans[i].eulerAngles);
         }
         return t;
     }
@@ -385,12 +386,12 @@ public class GY_XiaoGu : MonoBehaviour {
             // the first piece's current x.
             float d = dis / 8;
 
-            float xx = sGuTrans[0].transform.localPosition.x;
+            float xx = sGuTrans[0].localPosition.x;
             for (int i = 0; i < count; i++)
             {
 
 
-                sGuTrans[i].transform.DOLocalMoveX(xx + d * i, 0.5f);
+                sGuTrans[i].DOLocalMoveX(xx + d * i, 0.5f);
             }
             shanDingObj.transform.DOLocalMoveX(-0.155f, 0.7f);
             tangObj.transform.DOLocalMoveX(0.189f, 0.7f).OnComplete(() =>
@@ -418,7 +419,7 @@ public class GY_XiaoGu : MonoBehaviour {
                 StartCoroutine(Delay.run(() =>
                 {
                     GY_TextManage.Instance.showNextText(12);
-                    GY_LevelManage.Instance.status = 13;
+                    GY_LevelManage.Instance.status = (int)GYStatus.tangding;
                     var drag = tangObj.AddComponent<GY_DragMove>();
                     drag.minVal = 0.13f;
                     drag.maxVal = 0.189f;
@@ -460,19 +461,19 @@ public class GY_XiaoGu : MonoBehaviour {
         StartCoroutine(Delay.run(() =>
         {
 
-            var vv = fanDoneObj.transform.Find("bone");
-            for (int i = 0; i < vv.childCount; i++)
+            var bone = fanDoneObj.transform.Find("bone");
+            for (int i = 0; i < bone.childCount; i++)
             {
                 // Fans the children from -45 degrees in 5 degree steps; child i gets -45 + 5i, so
                 // the 10th child (i = 9) is at 0.
-                vv.GetChild(i).DOLocalRotate(new Vector3(-45 + i * 5,0, 0), 1f).SetEase(Ease.OutBack);
+                bone.GetChild(i).DOLocalRotate(new Vector3(-45 + i * 5,0, 0), 1f).SetEase(Ease.OutBack);
             }
             
             fanDoneObj.transform.DOLocalMove(new Vector3(0,0,2), 0.5f);
             fanDoneObj.transform.DOLocalRotate(new Vector3(4.5f, 90, 0), 0.5f);
         
             GY_TextManage.Instance.showNextText(13);
-            GY_LevelManage.Instance.status = 14;
+            GY_LevelManage.Instance.status = (int)GYStatus.fanMian;
 
         }, 1));
 
@@ -509,11 +510,11 @@ public class GY_XiaoGu : MonoBehaviour {
         {
             float d = dis / 8;
 
-            float xx = sGuTrans[0].transform.localPosition.x;
+            float xx = sGuTrans[0].localPosition.x;
             for (int i = 0; i < count; i++)
             {
                 Destroy(sGuTrans[i].GetComponent<Rigidbody>());
-                sGuTrans[i].transform.DOLocalMoveX(xx + d * i, 0.5f);
+                sGuTrans[i].DOLocalMoveX(xx + d * i, 0.5f);
             }
             shanDingObj.transform.DOLocalMoveX(-0.155f, 0.5f);
             tangObj.transform.DOLocalMoveX(0.189f, 0.5f).OnComplete(() =>
@@ -521,7 +522,7 @@ public class GY_XiaoGu : MonoBehaviour {
 
               
                tdStatus = TangDingStatus.middle;
-                GY_LevelManage.Instance.status = 13;
+                GY_LevelManage.Instance.status = (int)GYStatus.tangding;
                 var drag = tangObj.AddComponent<GY_DragMove>();
                 drag.minVal = 0.13f;
                 drag.maxVal = 0.189f;
@@ -586,11 +587,11 @@ public class GY_XiaoGu : MonoBehaviour {
         fanDoneObj.transform.localPosition = new Vector3(-0.13f, 0, -1.6f);
         fanDoneObj.transform.localRotation = Quaternion.identity;
         fanDoneObj.SetActive(false);
-        var vv = fanDoneObj.transform.Find("bone");
-        for (int i = 0; i < vv.childCount; i++)
+        var bone = fanDoneObj.transform.Find("bone");
+        for (int i = 0; i < bone.childCount; i++)
         {
             // Undoes the fan rotation so the next fanBoneDone animates from flat again.
-            vv.GetChild(i).localRotation = Quaternion.identity;
+            bone.GetChild(i).localRotation = Quaternion.identity;
         }
 
         tangTime = 0;

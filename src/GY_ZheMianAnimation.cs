@@ -1,5 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
+using NORNETO.Status;
 /// <summary>
 /// Drives the two point-cache models in lockstep through an intro, six break steps and a reset.
 /// bAnimation blocks input while a step is running.
@@ -37,7 +38,7 @@ public class GY_ZheMianAnimation : MonoBehaviour
     {
         bAnimation = true;
 
-        Transform breakParent = breakMa.gameObject.transform.parent;
+        Transform breakParent = breakMa.transform.parent;
         // The break model starts offset from its parent origin and slides to its origin before the
         // clips start.
         breakParent.localPosition = new Vector3(1f,0.5f,-1);
@@ -90,7 +91,7 @@ public class GY_ZheMianAnimation : MonoBehaviour
             GY_LevelManage.Instance.qieMianObj.GetComponent<GY_QieMian>()._animation = true;
             StartCoroutine(Delay.run(()=> {
                 GY_TextManage.Instance.showNextText(16);
-                GY_LevelManage.Instance.status = 18;
+                GY_LevelManage.Instance.status = (int)GYStatus.shangmian;
 
                 breakIndex = 0;
             },1));
@@ -115,7 +116,7 @@ public class GY_ZheMianAnimation : MonoBehaviour
     public void setPlane()
     {
 
-        Transform breakParent = breakMa.gameObject.transform.parent;
+        Transform breakParent = breakMa.transform.parent;
         breakParent.localPosition = new Vector3(1f, 0.5f, -1);
         breakParent.gameObject.SetActive(true);
 

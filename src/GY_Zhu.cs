@@ -1,5 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
+using NORNETO.Status;
 
 /// <summary>
 /// Soaking step: holding a touch fills progress over doneTime seconds, releasing drains it at twice
@@ -105,7 +106,7 @@ public class GY_Zhu : MonoBehaviour
                                 // createZhuPian, which sets status 3 on that piece only.
                                 if (zpObjs[zpCount - 1] != null)
                                 {
-                                    turnColor(zpObjs[zpCount - 1], 3, 1f, 0f);
+                                    turnColor(zpObjs[zpCount - 1], (int)GYStatus.zhu, 1f, 0f);
 
                                 }
 
@@ -136,7 +137,7 @@ public class GY_Zhu : MonoBehaviour
                                     waterObj.transform.DOLocalMoveY(-3.5f, 4f).SetEase(Ease.Linear).OnComplete(() =>
                                     {
                                         GY_TextManage.Instance.showNextText(3);
-                                        GY_LevelManage.Instance.status = 4;
+                                        GY_LevelManage.Instance.status = (int)GYStatus.shai;
                                         for (int i = 0; i < zpCount; i++)
                                         {
                                             if (zpObjs[i] != null)
@@ -222,7 +223,7 @@ public class GY_Zhu : MonoBehaviour
         // Zero duration places the water at once instead of animating it.
         waterObj.transform.DOLocalMoveY(0.95f, 0f, false);
         GameObject zp = createZhuPian();
-        turnColor(zp, 3, 0.1f, 0f);
+        turnColor(zp, (int)GYStatus.zhu, 0.1f, 0f);
         GY_CameraManage.Instance.SetCameraPositionZ(0, -12f, 10);
         droppingCollider.SetActive(false);
         waterObj.transform.GetChild(0).gameObject.SetActive(false);
@@ -252,13 +253,13 @@ public class GY_Zhu : MonoBehaviour
         gBack.setMaskPos(new Vector2(0, 348 * Global.ratio_h));
         gBack.setMaskHeight(600 * Global.ratio_h);
 
-        GY_Shai pt = shaiObj.GetComponent<GY_Shai>();
-        if (pt == null)
+        GY_Shai shai = shaiObj.GetComponent<GY_Shai>();
+        if (shai == null)
         {
             // Without a GY_Shai on shaiObj, pieces are left unconverted.
             return;
         }
-        pt.initData();
+        shai.initData();
         float delay = 0;
         if (b_delay)
         {
@@ -288,7 +289,7 @@ public class GY_Zhu : MonoBehaviour
                 // 1.
                 if (zpObjs[i].tag.Equals(Global.SHAI_1) && index < 2)
                 {
-                    pt.moveObjUp(zpObjs[i], index);
+                    shai.moveObjUp(zpObjs[i], index);
                     index++;
                 }
             }
@@ -303,16 +304,16 @@ public class GY_Zhu : MonoBehaviour
             ParticleSystem.EmissionModule em = popPs[i].emission;
             em.enabled = emi;
 
-            float f = 0.5f;
+            float alpha = 0.5f;
             if (!emi)
             {
-                f = 0f;
+                alpha = 0f;
             }
             ParticleSystemRenderer prenderer = popPs[i].gameObject.GetComponent<ParticleSystemRenderer>();
             // sharedMaterial is faded, so every renderer using this material fades too, and the
             // change persists on the asset while playing.
             Material mat = prenderer.sharedMaterial;
-            mat.DOFade(f, "_TintColor", 0.5f);
+            mat.DOFade(alpha, "_TintColor", 0.5f);
         }
     }
 
@@ -341,16 +342,16 @@ public class GY_Zhu : MonoBehaviour
             zpPian.transform.localPosition = new Vector3(Random.Range(-0.5f, 0.5f), -0.48f, -3.84f);
             zpPian.transform.localRotation = Quaternion.Euler(Random.Range(10, 90), Random.Range(10, 90), Random.Range(10, 90));
             zpPian.transform.localScale = Vector3.one * 1.5f;
-            BuoyancyForce f = zpPian.AddComponent<BuoyancyForce>();
-            f.WeightFactor = 2f;
-            f.Quality = BuoyancyQuality.Medium;
-            f.BuoyancyCollider = f.GetComponent<BoxCollider>();
+            BuoyancyForce buoyancy = zpPian.AddComponent<BuoyancyForce>();
+            buoyancy.WeightFactor = 2f;
+            buoyancy.Quality = BuoyancyQuality.Medium;
+            buoyancy.BuoyancyCollider = buoyancy.GetComponent<BoxCollider>();
             // Ends holding the last piece created, which is the one returned and given status 3.
             zp = zpPian;
             zpObjs[i] = zpPian;
         }
         GY_TurnColor gc = zp.GetComponent<GY_TurnColor>();
-        gc.setStatus(3);
+        gc.setStatus((int)GYStatus.zhu);
 
         return zp;
     }
