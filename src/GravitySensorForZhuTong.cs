@@ -66,8 +66,8 @@ public class GravitySensorForZhuTong : MonoBehaviour {
         if (b_gyro_Rotation) {
             // The rotation is relative to the rest pose gx/gy. Slerp with factor 0.2 smooths it at
             // each physics step.
-            var quaternion = Quaternion.Euler(ClampAngle((x - gx)), ClampAngle(y - gy), gameObject.transform.rotation.eulerAngles.z);
-            gameObject.transform.rotation = Quaternion.Slerp(gameObject.transform.rotation, quaternion, lowPassFilterFactor);
+            var quaternion = Quaternion.Euler(ClampAngle((x - gx)), ClampAngle(y - gy), transform.rotation.eulerAngles.z);
+            transform.rotation = Quaternion.Slerp(transform.rotation, quaternion, lowPassFilterFactor);
         }
         else {
             b_gyro_Rotation = GyroRotation();

@@ -131,7 +131,7 @@ public class PersimmonDrop : MonoBehaviour {
 
                 GameObject  p = Instantiate(shiziPrefab, new Vector3(mCameraTR.position.x + 5, -1.5f, 1), dropRotation);
                 
-                p.transform.SetParent(gameObject.transform);
+                p.transform.SetParent(transform);
 
                 Persimmons[0] = p;
 
@@ -152,7 +152,7 @@ public class PersimmonDrop : MonoBehaviour {
 
                 GameObject g = Instantiate(shiziPrefab, new Vector3(mCameraTR.position.x - 5, -1.5f, 1), dropRotation);
 
-                g.transform.SetParent(gameObject.transform);
+                g.transform.SetParent(transform);
 
                 Persimmons[0] = g;
 
@@ -180,7 +180,7 @@ public class PersimmonDrop : MonoBehaviour {
 
                     GameObject p = Instantiate(shiziPrefab, new Vector3(dropArea.x, 3f, 1), dropRotation);
 
-                    p.transform.SetParent(gameObject.transform);
+                    p.transform.SetParent(transform);
 
                     Persimmons[0] = p;
                 }
@@ -193,7 +193,7 @@ public class PersimmonDrop : MonoBehaviour {
                     // spawns at y between 4.5 and 5, so they fall in turn.
                     GameObject p = Instantiate(shiziPrefab, new Vector3(UnityEngine.Random.Range(dropArea.x, dropArea.y), UnityEngine.Random.Range(3 + i - 0.5f, 3 + i), 1), dropRotation);
 
-                    p.transform.SetParent(gameObject.transform);
+                    p.transform.SetParent(transform);
 
                     Persimmons[i] = p;
                 }

@@ -25,7 +25,7 @@ public class XZRotate : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Requires a TZGyro on the parent object.
-		gyroSelf = base.gameObject.transform.parent.gameObject.GetComponent<TZGyro> ();
+		gyroSelf = transform.parent.gameObject.GetComponent<TZGyro> ();
 	}
 
 	void OnEnable(){

@@ -88,7 +88,7 @@ namespace Fan
 			}
 			// 让camera随鼠标移动
 			float dis = (touchPos - lastPos).x;
-			Vector3 tmp = gameObject.transform.position;
+			Vector3 tmp = transform.position;
 			float offest = interval * dis / screenW;
 			// Past the first or last page, the drag step shrinks linearly and reaches zero at 20%
 			// of an interval of overshoot. The last-page bound assumes evenly spaced positions.

@@ -147,7 +147,7 @@ namespace SJScroll{
                 onCamWillGone.Invoke(oldPos);
                 onCamWillCome.Invoke(newPos);
                 textMoveRT.DOAnchorPos(new Vector2(-TextPageInterval * newPos, 0), 0.45f).SetId(camTween);
-                transform.gameObject.transform.DOMoveX(cameraPosArr[newPos], .45f).SetId(camTween).OnUpdate(() =>
+                transform.DOMoveX(cameraPosArr[newPos], .45f).SetId(camTween).OnUpdate(() =>
                 {
                     onCamMove.Invoke(transform.position.x);
                 }).OnComplete(() => {
@@ -158,7 +158,7 @@ namespace SJScroll{
                 // Same page: snaps back under a separate id so the next touch can cancel it
                 // without the input lock.
                 textMoveRT.DOAnchorPos(new Vector2(-TextPageInterval * newPos, 0), 0.35f).SetId(camTween1);
-                transform.gameObject.transform.DOMoveX(cameraPosArr[newPos], 0.35f).SetId(camTween1).OnUpdate(() =>
+                transform.DOMoveX(cameraPosArr[newPos], 0.35f).SetId(camTween1).OnUpdate(() =>
                 {
                     onCamMove.Invoke(transform.position.x);
                 }).OnComplete(() =>
