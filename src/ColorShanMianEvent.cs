@@ -184,21 +184,21 @@ public class ColorShanMianEvent : MonoBehaviour
     {
         Sequence seqDisperse = DOTween.Sequence();
         // All three sequences share this id, so a single Kill stops all of them.
-        seqDisperse.SetId<Sequence>(disperseTag);
+        seqDisperse.SetId(disperseTag);
 
         seqDisperse.Append(transform.DOLocalMove(Vector3.down * 12, 1f));
         seqDisperse.Join(transform.DOLocalRotate(new Vector3(0, 15, -80.5f), 1f));
         seqDisperse.Join(transform.DOScale(1, 1f));
 
         Sequence seqChangeMian = DOTween.Sequence();
-        seqChangeMian.SetId<Sequence>(disperseTag);
+        seqChangeMian.SetId(disperseTag);
         seqChangeMian.SetEase(Ease.OutCubic);
         seqChangeMian.SetDelay(0.5f);
         seqChangeMian.Append(lanShanMian.DOLocalMove(new Vector3(0.15f, -0.5f, 0), 1f));
         seqChangeMian.Join(lanShanMian.DOLocalRotate(Vector3.up * 60, 1f));
 
         Sequence seqChangeMian1 = DOTween.Sequence();
-        seqChangeMian1.SetId<Sequence>(disperseTag);
+        seqChangeMian1.SetId(disperseTag);
         seqChangeMian1.SetEase(Ease.OutCubic);
         seqChangeMian1.SetDelay(0.5f);
         seqChangeMian1.Append(hongShanMian.DOLocalMove(new Vector3(0.3f, -0.8f, 0), 1f));
@@ -241,21 +241,21 @@ public class ColorShanMianEvent : MonoBehaviour
     private void ShanMianTogether()
     {
         Sequence seqRightLand = DOTween.Sequence();
-        seqRightLand.SetId<Sequence>(togetherTag);
+        seqRightLand.SetId(togetherTag);
         seqRightLand.SetEase(Ease.InOutQuad);
 
         seqRightLand.Append(hongShanMian.DOLocalMove(Vector3.down * 0.1f, 0.5f));
         seqRightLand.Join(hongShanMian.DOLocalRotate(Vector3.zero, 0.5f));
 
         Sequence seqChange = DOTween.Sequence();
-        seqChange.SetId<Sequence>(togetherTag);
+        seqChange.SetId(togetherTag);
         seqChange.SetEase(Ease.InOutQuad);
 
         seqChange.Append(lanShanMian.DOLocalMove(Vector3.zero, 0.5f));
         seqChange.Join(lanShanMian.DOLocalRotate(Vector3.zero, 0.5f));
 
         Sequence seqLeftLand = DOTween.Sequence();
-        seqLeftLand.SetId<Sequence>(togetherTag);
+        seqLeftLand.SetId(togetherTag);
         seqLeftLand.SetEase(Ease.InOutQuad);
 
         seqLeftLand.Append(transform.DOLocalMove(Vector3.zero, 1f));
