@@ -46,7 +46,7 @@ public class JinBoEvent : MonoBehaviour {
 		// Each page is 8 units wide, so area 1 covers camera x from 64 to 72, the approach to page
 		// 9, and area 2 covers 72 to 80, leaving it.
 		effectArea1 = new Vector2(screenWidth * 8, screenWidth * 9);
-		effectArea2 = new Vector3(screenWidth * 9, screenWidth * 10);
+		effectArea2 = new Vector2(screenWidth * 9, screenWidth * 10);
 
 		dachiTR = transform.GetChild(0);
 		fochiTR = transform.GetChild(1);

@@ -41,7 +41,7 @@ public class NiJinShanMianEvent : MonoBehaviour {
 		effectArea0 = new Vector2(screenWidth * 3 , screenWidth * 4);
 		effectArea1 = new Vector2(screenWidth * 4 , screenWidth * 5);
 		effectArea2 = new Vector2(screenWidth * 5 , screenWidth * 6);
-		effectArea3 = new Vector3(screenWidth * 6 , screenWidth * 7);
+		effectArea3 = new Vector2(screenWidth * 6 , screenWidth * 7);
 
 		RecordJinBoOriginalPos ();
 		// The spin per frame for each block is chosen once at start, so a block keeps the same
