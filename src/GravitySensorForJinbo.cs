@@ -46,8 +46,8 @@ public class GravitySensorForJinbo : MonoBehaviour {
 		{
 			// Pitch comes from the normalised y component. For example, g = (0, 0.5, −0.866) gives
 			// asin(0.5) = 30°.
-			x = Mathf.Asin(g.y / Mathf.Sqrt(g.x * g.x + g.y * g.y + g.z * g.z)) * 180 / 3.1415926535897932384626433832795f;
-			y = - Mathf.Asin(g.x / Mathf.Sqrt(g.x * g.x + g.y * g.y + g.z * g.z)) * 180 / 3.1415926535897932384626433832795f;
+			x = Mathf.Asin(g.y / Mathf.Sqrt(g.x * g.x + g.y * g.y + g.z * g.z)) * 180 / Mathf.PI;
+			y = - Mathf.Asin(g.x / Mathf.Sqrt(g.x * g.x + g.y * g.y + g.z * g.z)) * 180 / Mathf.PI;
 		}//通过传感器数据获得rotate的欧拉角
 		else{
 			x = 0;
