@@ -204,8 +204,7 @@ public class ControlJinboAnimation : MonoBehaviour {
 			pos.y = 0;
 			jinbo.GetComponent<Transform>().parent.localPosition = pos;
 
-			Quaternion qua = Quaternion.Euler(Vector3.zero);
-			jinbo.GetComponent<Transform>().parent.localRotation = qua;
+			jinbo.GetComponent<Transform>().parent.localRotation = Quaternion.Euler(Vector3.zero);
 		}
 	}
 

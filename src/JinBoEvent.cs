@@ -105,14 +105,11 @@ public class JinBoEvent : MonoBehaviour {
 			if(isRotating){
 				
 			}else{
-				Quaternion mQua = Quaternion.Euler(new Vector3(0,originalAngle.x*(1-progressValue),0));
-				dachiTR.rotation = mQua;
+				dachiTR.rotation = Quaternion.Euler(new Vector3(0,originalAngle.x*(1-progressValue),0));
 
-				Quaternion nQua = Quaternion.Euler(new Vector3(0,originalAngle.y*(1-progressValue),0));
-				fochiTR.rotation = nQua;
+				fochiTR.rotation = Quaternion.Euler(new Vector3(0,originalAngle.y*(1-progressValue),0));
 				
-				Quaternion tQua = Quaternion.Euler(new Vector3(0,originalAngle.z*(1-progressValue),0));
-				tianchiTR.rotation = tQua;
+				tianchiTR.rotation = Quaternion.Euler(new Vector3(0,originalAngle.z*(1-progressValue),0));
 			}
 			// The group slides in from x = 3 to 0 while approaching the page, then on to −3 while
 			// leaving it.

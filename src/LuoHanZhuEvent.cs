@@ -31,13 +31,11 @@ public class LuoHanZhuEvent : MonoBehaviour {
             // Across 40→48 the parent turns from -80° to 0°. For example, camX 44 gives delta 0.5
             // and -40°. Across 48→58 it turns from 0° to 80°.
             var delta = (camX - effectArea1.x) / (effectArea1.y - effectArea1.x);
-            var q = Quaternion.Euler(new Vector3(0, -80 * (1 - delta), 0));
-            transform.parent.localRotation = q;
+            transform.parent.localRotation = Quaternion.Euler(new Vector3(0, -80 * (1 - delta), 0));
         }
         if (camX >= effectArea2.x && camX <= effectArea2.y) {
             var delta = (camX - effectArea2.x) / (effectArea2.y - effectArea2.x);
-            var q = Quaternion.Euler(new Vector3(0, 80 * delta, 0));
-            transform.parent.localRotation = q;
+            transform.parent.localRotation = Quaternion.Euler(new Vector3(0, 80 * delta, 0));
         }
     }
 

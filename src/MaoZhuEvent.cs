@@ -51,8 +51,7 @@ public class MaoZhuEvent : MonoBehaviour {
         if (camX >= effectArea.x && camX <= effectArea.y) {
             // Across 0→5 the parent turns from 0° to 40°. For example, camX 2.5 gives 20°.
             var delta = (camX - effectArea.x) / (effectArea.y - effectArea.x);
-            var q = Quaternion.Euler(new Vector3(0, 40 * delta, 0));
-            transform.parent.localRotation = q;
+            transform.parent.localRotation = Quaternion.Euler(new Vector3(0, 40 * delta, 0));
         }
     }
 

@@ -95,8 +95,7 @@ public class NiJinShanMianEvent : MonoBehaviour {
 
 			float progressValue = (camX - effectArea0.x)/(effectArea0.y-effectArea0.x);
 
-			Quaternion mQua = Quaternion.Euler(new Vector3(0,7,-50 * (1 - progressValue)));
-			transform.rotation = mQua;
+			transform.rotation = Quaternion.Euler(new Vector3(0,7,-50 * (1 - progressValue)));
 			
 			// x goes from 29 to 32, ending where area 1 starts at 32, so the motion is continuous
 			// across the boundary.
@@ -118,8 +117,7 @@ public class NiJinShanMianEvent : MonoBehaviour {
 			transform.localScale = Vector3.one * (1.2f + 3.8f * progressValue);
 			
 			// Ends at pitch 81.5 and yaw 32, which are the starting values used by area 2.
-			Quaternion mQua = Quaternion.Euler(new Vector3(81.5f * progressValue,7 + 25*progressValue,0));
-			transform.rotation = mQua;
+			transform.rotation = Quaternion.Euler(new Vector3(81.5f * progressValue,7 + 25*progressValue,0));
 
 		}
 		
@@ -130,16 +128,14 @@ public class NiJinShanMianEvent : MonoBehaviour {
 			float posX = screenWidth * progressValue;
 			transform.position = new Vector3(35 + posX,-5 - 8.5f,0);
 			
-			Quaternion mQua = Quaternion.Euler(new Vector3(81.5f , 32 - 30 * progressValue,0));
-			transform.rotation = mQua;
+			transform.rotation = Quaternion.Euler(new Vector3(81.5f , 32 - 30 * progressValue,0));
 
 		}
 
 		if( camX >= effectArea3.x && camX <= effectArea3.y){
 			
 			float progressValue = (camX - effectArea3.x)/(effectArea3.y-effectArea3.x);
-			Quaternion mQua = Quaternion.Euler(new Vector3(81.5f , 2 - 80 * progressValue,0));
-			transform.rotation = mQua;
+			transform.rotation = Quaternion.Euler(new Vector3(81.5f , 2 - 80 * progressValue,0));
 
 		}
 	}

@@ -100,10 +100,8 @@ public class SM1Event : MonoBehaviour
         // Puts the paper holder and paper back at their starting pose so the next visit plays the
         // same way.
         xuanZhiParentTR.position = Vector3.forward * 30;
-        Quaternion roteng = Quaternion.Euler(0, 180, 0);
-        xuanZhiParentTR.rotation = roteng;
-        Quaternion rotatioon = Quaternion.Euler(-35, -187, -10);
-        xuanzhi.GetComponent<Transform>().rotation = rotatioon;
+        xuanZhiParentTR.rotation = Quaternion.Euler(0, 180, 0);
+        xuanzhi.GetComponent<Transform>().rotation = Quaternion.Euler(-35, -187, -10);
         mCameraTR.position = new Vector3(mCameraOrignalPos.x,mCameraOrignalPos.y,mCameraOrignalPos.z);
         backBtn.SetActive(false);
         blurground.SetActive(false);

@@ -39,8 +39,7 @@ public class SaJinShanMianEvent : MonoBehaviour {
         {
             float xRe = (camX - effectArea1.x) / (effectArea1.y - effectArea1.x);
             // The rotation goes from -80 degrees at camX 48 to 0 at camX 56.
-            Quaternion er = Quaternion.Euler(new Vector3(0,0,-80 * (1-xRe)));
-            this.transform.rotation = er;
+            this.transform.rotation = Quaternion.Euler(new Vector3(0,0,-80 * (1-xRe)));
         }
 
         if (camX >= effectArea2.x && camX <= effectArea2.y)
@@ -59,16 +58,14 @@ public class SaJinShanMianEvent : MonoBehaviour {
             // levels the rotation and this block stops overriding it.
             if (isForward)
             {
-                Quaternion rs = Quaternion.Euler(new Vector3(-50 * xRe, 0, 0));
-                this.transform.rotation = rs;
+                this.transform.rotation = Quaternion.Euler(new Vector3(-50 * xRe, 0, 0));
             }
         }
 
         if (camX >= effectArea3.x && camX <= effectArea3.y)
         {
             float xRe = (camX - effectArea3.x) / (effectArea3.y - effectArea3.x);
-            Quaternion qr = Quaternion.Euler(new Vector3(0, 0, 80 * xRe));
-            parent_sajinTR.localRotation = qr;
+            parent_sajinTR.localRotation = Quaternion.Euler(new Vector3(0, 0, 80 * xRe));
 
         }
 

@@ -87,8 +87,7 @@ public class SuShanMianEvent : MonoBehaviour {
             // This divides camX itself, not camX minus the start, so xRe runs from -1 at camX -4
             // to 0 at camX 0. The tilt goes from -20 to 0 degrees and x goes from -4 to 0.
             float xRe = camX / (effectArea0.y - effectArea0.x);
-            Quaternion qT = Quaternion.Euler(0, 0, 20 * xRe);
-            parentTR.rotation = qT;
+            parentTR.rotation = Quaternion.Euler(0, 0, 20 * xRe);
 
             float pX = (screenWidth / 2) * xRe;
 
@@ -109,8 +108,7 @@ public class SuShanMianEvent : MonoBehaviour {
 
             if (isForward)
             {
-                Quaternion rs = Quaternion.Euler(new Vector3(-50 * xRe, 0, 0));
-                parentTR.rotation = rs;
+                parentTR.rotation = Quaternion.Euler(new Vector3(-50 * xRe, 0, 0));
             }
          }
 
@@ -127,8 +125,7 @@ public class SuShanMianEvent : MonoBehaviour {
         if (camX >= effectArea3.x && camX <= effectArea3.y)
         {
             float xRe = (camX - effectArea3.x) / (effectArea3.y - effectArea3.x);
-            Quaternion qT = Quaternion.Euler(0, -40 * xRe, 0);
-            parentTR.rotation = qT;
+            parentTR.rotation = Quaternion.Euler(0, -40 * xRe, 0);
         }
     }
 

@@ -33,15 +33,13 @@ public class ZongZhuEvent : MonoBehaviour {
 		// From 68 to 76 the valley turns from -80 to 0 degrees; at 72 it is -40.
 		if (camX >= effectArea1.x && camX <= effectArea1.y) {
 			float ratio = (camX - effectArea1.x) / (effectArea1.y - effectArea1.x);
-			Quaternion quat = Quaternion.Euler (new Vector3 (0f, -80f * (1 - ratio), 0f));
-			transform.parent.localRotation = quat;
+			transform.parent.localRotation = Quaternion.Euler (new Vector3 (0f, -80f * (1 - ratio), 0f));
 		}
 
 		// From 76 to 88 it turns on from 0 to 80 degrees; both ranges meet at 0 when camX is 76.
 		if (camX >= effectArea2.x && camX <= effectArea2.y) {
 			float ratio = (camX - effectArea2.x) / (effectArea2.y - effectArea2.x);
-			Quaternion quat = Quaternion.Euler (new Vector3 (0f, 80f * ratio, 0f));
-			transform.parent.localRotation = quat;
+			transform.parent.localRotation = Quaternion.Euler (new Vector3 (0f, 80f * ratio, 0f));
 		}
 	}
 
