@@ -71,10 +71,10 @@ public class ColorShanMianEvent : MonoBehaviour
         {
 
             //比例
-            float num1 = (camX - area1.x) / (area1.y - area1.x);
+            float ratio = (camX - area1.x) / (area1.y - area1.x);
 
             // The parent turns from 80° at x 72 to 0° at x 80. For example, x 76 gives 40°.
-            Quaternion tarquat1 = Quaternion.Euler(new Vector3(0, 0, 80 * (1 - num1)));
+            Quaternion tarquat1 = Quaternion.Euler(new Vector3(0, 0, 80 * (1 - ratio)));
 
             //两个物体对齐，扇面rotate为80
             transform.parent.rotation = tarquat1;
@@ -86,10 +86,10 @@ public class ColorShanMianEvent : MonoBehaviour
         {
 
             //比例
-            float num2 = (camX - area2.x) / (area2.y - area2.x);
+            float ratio = (camX - area2.x) / (area2.y - area2.x);
 
             // The page moves from 0 to 8 across the region. For example, x 84 gives page x 4.
-            float tarNum2 = screenWidth * num2;
+            float tarNum2 = screenWidth * ratio;
 
             //视野page相比，向左移动screenwidth
             pageTR.position = new Vector3(tarNum2, 0, 0);
@@ -101,22 +101,22 @@ public class ColorShanMianEvent : MonoBehaviour
         {
 
             //比例
-            float num3 = (camX - area3.x) / (area3.y - area3.x);
+            float ratio = (camX - area3.x) / (area3.y - area3.x);
 
             // Across the last region: the first child turns to -90, the blue leaf turns to y 50,
             // and the black leaf turns to y 110.
             Quaternion tarquat3 = Quaternion.Euler(new Vector3(0, 0
-               , -90 * num3));
+               , -90 * ratio));
 
             //两个物体对齐，扇面rotate为80
             transform.GetChild(0).localRotation = tarquat3;
 
             Quaternion rotateLanShanMian = Quaternion.Euler(new Vector3(0
-               , 50 * num3, 0));
+               , 50 * ratio, 0));
             lanShanMian.GetChild(0).localRotation = rotateLanShanMian;
 
             Quaternion rotateHeiShanMian = Quaternion.Euler(new Vector3(0
-               , 110 * num3, 0));
+               , 110 * ratio, 0));
             heiShanMian.GetChild(0).localRotation = rotateHeiShanMian;
 
         }

@@ -23,7 +23,7 @@ public class WhetherTrigerShowTextButton : MonoBehaviour {
     private bool textIsShowing;
     private float setSpeed;
     private int index;
-    private int temRecord;
+    private int outsideCount;
 
     void Start() {
         SetOrignalValue();
@@ -63,18 +63,18 @@ public class WhetherTrigerShowTextButton : MonoBehaviour {
             {
                 // Counts the ranges the camera is outside of on this frame. The count drives the
                 // reset and hide logic below.
-                temRecord++;
+                outsideCount++;
             }
         }     
         // Being outside all but one range means the camera is inside one range, so the count is
         // cleared without hiding the button.
-        if (temRecord == showTextArea.Length - 1) {
-            temRecord = 0;
+        if (outsideCount == showTextArea.Length - 1) {
+            outsideCount = 0;
         }
         // Being outside every range hides the button. The listener is removed in DisAppearBtn, so
         // a later ShowBtn does not add ShowText twice.
-        if (temRecord == showTextArea.Length) {
-            temRecord = 0;
+        if (outsideCount == showTextArea.Length) {
+            outsideCount = 0;
             if (btnIsShowing) {
                 DisAppearBtn();
             }
