@@ -45,8 +45,8 @@ public class BKChangeForShanMian : MonoBehaviour {
     /// Gives 0 at the segment's outer stop and 1 at Pos.y. Example: Pos (0, 2, 4) with x = 1 gives
     /// 0.5 on the rising half, and x = 3 gives 0.5 on the falling half. Equal stops divide by zero.
     /// </summary>
-    private float getPercentDis(Transform nowPos, float isIncrease, int i) {
-        if ( isIncrease == 0) {
+    private float getPercentDis(Transform nowPos, float isDecrease, int i) {
+        if ( isDecrease == 0) {
 			return (nowPos.position.x - Pos [i].x) / (Pos [i].y - Pos [i].x);
         } else {
 			return (Pos [i].z - nowPos.position.x) / (Pos [i].z - Pos [i].y);

@@ -53,10 +53,10 @@ public class GroundCheckCollider : MonoBehaviour {
         {
             // Horizontal gravity follows the device tilt. Vertical gravity is held at -9.81 and
             // depth at 0.
-            Vector3 m_moveForward = Input.acceleration * 9.81f;
-            m_moveForward.z = 0;
-            m_moveForward.y = -9.81f;
-            Physics.gravity = m_moveForward;
+            Vector3 gravity = Input.acceleration * 9.81f;
+            gravity.z = 0;
+            gravity.y = -9.81f;
+            Physics.gravity = gravity;
         }
         else
         {

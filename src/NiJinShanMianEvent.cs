@@ -99,8 +99,8 @@ public class NiJinShanMianEvent : MonoBehaviour {
 			
 			// x goes from 29 to 32, ending where area 1 starts at 32, so the motion is continuous
 			// across the boundary.
-			float posY = 29 + 3*progressValue;
-			transform.position = new Vector3(posY,-5,0);
+			float posX = 29 + 3*progressValue;
+			transform.position = new Vector3(posX,-5,0);
 
 		}
 

@@ -47,9 +47,9 @@ public class PersimmonTapEvent : MonoBehaviour {
             Goback();
         }
 
-        Gesture gesturePos = EasyTouch.current;
+        Gesture gesture = EasyTouch.current;
         //激活柿子点击条件
-        if (gesturePos.type == EasyTouch.EvtType.On_SimpleTap && gesturePos.pickedObject == gameObject && tapObjectEnable == true)
+        if (gesture.type == EasyTouch.EvtType.On_SimpleTap && gesture.pickedObject == gameObject && tapObjectEnable == true)
         {
             //如果柿子在该显示区域中
             if (transform.position.x >= textShowArea.x && transform.position.x <= textShowArea.y)

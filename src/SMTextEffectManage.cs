@@ -7,9 +7,9 @@ public class SMTextEffectManage : MonoBehaviour {
 
     private Transform          Text;
     private GameObject[]       page2text;
-    private Vector2[]          page2textRT;
+    private Vector2[]          page2textOriPos;
     private RectTransform      page3text;
-    private Vector2            page3textRT;
+    private Vector2            page3textOriPos;
     private GameObject[]       page9text; 
     private GameObject[]       page11text;
 
@@ -38,7 +38,7 @@ public class SMTextEffectManage : MonoBehaviour {
         Text = transform.GetChild(0);
 
         page2text = new GameObject[4];
-        page2textRT = new Vector2[4];
+        page2textOriPos = new Vector2[4];
 
         page2text[0] = Text.GetChild(2).gameObject;
         page2text[1] = Text.GetChild(3).gameObject;
@@ -50,11 +50,11 @@ public class SMTextEffectManage : MonoBehaviour {
             page2text[i].GetComponent<CanvasGroup>().alpha = 0;
             // The starting anchored positions are the rest points that OnCamMove offsets from.
             // This must run before any of those captions move.
-            page2textRT[i] = page2text[i].GetComponent<RectTransform>().anchoredPosition;
+            page2textOriPos[i] = page2text[i].GetComponent<RectTransform>().anchoredPosition;
         }
 
         page3text = Text.GetChild(6).GetComponent<RectTransform>();
-        page3textRT = page3text.anchoredPosition;
+        page3textOriPos = page3text.anchoredPosition;
 
         page9text = new GameObject[6];
 
@@ -203,10 +203,10 @@ public class SMTextEffectManage : MonoBehaviour {
 
             // Each caption has a different factor (1.2, 0.9, 0.6, 0.4), so they travel at
             // different speeds and arrive together at camX 16.
-            page2text[0].GetComponent<RectTransform>().anchoredPosition = new Vector2(page2textRT[0].x + Screen.width * xMove * 1.2f, page2textRT[0].y);
-            page2text[1].GetComponent<RectTransform>().anchoredPosition = new Vector2(page2textRT[1].x + Screen.width * xMove * 0.9f, page2textRT[1].y);
-            page2text[2].GetComponent<RectTransform>().anchoredPosition = new Vector2(page2textRT[2].x + Screen.width * xMove * 0.6f, page2textRT[2].y);
-            page2text[3].GetComponent<RectTransform>().anchoredPosition = new Vector2(page2textRT[3].x + Screen.width * xMove * 0.4f, page2textRT[3].y); 
+            page2text[0].GetComponent<RectTransform>().anchoredPosition = new Vector2(page2textOriPos[0].x + Screen.width * xMove * 1.2f, page2textOriPos[0].y);
+            page2text[1].GetComponent<RectTransform>().anchoredPosition = new Vector2(page2textOriPos[1].x + Screen.width * xMove * 0.9f, page2textOriPos[1].y);
+            page2text[2].GetComponent<RectTransform>().anchoredPosition = new Vector2(page2textOriPos[2].x + Screen.width * xMove * 0.6f, page2textOriPos[2].y);
+            page2text[3].GetComponent<RectTransform>().anchoredPosition = new Vector2(page2textOriPos[3].x + Screen.width * xMove * 0.4f, page2textOriPos[3].y); 
         }
 
         // The ranges share their end points, so at camX 16 both blocks run. This one runs second,
@@ -217,11 +217,11 @@ public class SMTextEffectManage : MonoBehaviour {
             // left while the page 3 caption slides in from 0.4 screen widths right.
             float xMove = (camX - effectArea1.x) / (effectArea1.y - effectArea1.x);
 
-            page2text[0].GetComponent<RectTransform>().anchoredPosition = new Vector2(page2textRT[0].x - Screen.width * xMove * 1.2f, page2textRT[0].y);
-            page2text[1].GetComponent<RectTransform>().anchoredPosition = new Vector2(page2textRT[1].x - Screen.width * xMove * 0.9f, page2textRT[1].y);
-            page2text[2].GetComponent<RectTransform>().anchoredPosition = new Vector2(page2textRT[2].x - Screen.width * xMove * 0.6f, page2textRT[2].y);
-            page2text[3].GetComponent<RectTransform>().anchoredPosition = new Vector2(page2textRT[3].x - Screen.width * xMove * 0.4f, page2textRT[3].y);
-            page3text.anchoredPosition = new Vector2(page3textRT.x + Screen.width * (1 - xMove) * 0.4f, page3textRT.y);
+            page2text[0].GetComponent<RectTransform>().anchoredPosition = new Vector2(page2textOriPos[0].x - Screen.width * xMove * 1.2f, page2textOriPos[0].y);
+            page2text[1].GetComponent<RectTransform>().anchoredPosition = new Vector2(page2textOriPos[1].x - Screen.width * xMove * 0.9f, page2textOriPos[1].y);
+            page2text[2].GetComponent<RectTransform>().anchoredPosition = new Vector2(page2textOriPos[2].x - Screen.width * xMove * 0.6f, page2textOriPos[2].y);
+            page2text[3].GetComponent<RectTransform>().anchoredPosition = new Vector2(page2textOriPos[3].x - Screen.width * xMove * 0.4f, page2textOriPos[3].y);
+            page3text.anchoredPosition = new Vector2(page3textOriPos.x + Screen.width * (1 - xMove) * 0.4f, page3textOriPos.y);
         }
 
         if (camX >= effectArea2.x && camX <= effectArea2.y)
@@ -229,7 +229,7 @@ public class SMTextEffectManage : MonoBehaviour {
             float xMove = (camX - effectArea2.x) / (effectArea2.y - effectArea2.x);
             // Over 24 to 32 the page 3 caption keeps moving left from its rest point, to 0.4
             // screen widths off at camX 32.
-            page3text.anchoredPosition = new Vector2(page3textRT.x - Screen.width * xMove * 0.4f, page3textRT.y);
+            page3text.anchoredPosition = new Vector2(page3textOriPos.x - Screen.width * xMove * 0.4f, page3textOriPos.y);
         }
 
     }

@@ -26,8 +26,8 @@ public class TZGyro : MonoBehaviour {
     }
 
     void FixedUpdate () {
-        Vector3 filteredGravity = Input.gyro.gravity;
-        Vector3 c = new Vector3(filteredGravity.x, Input.gyro.gravity.y, -Input.gyro.gravity.z);
+        Vector3 gravity = Input.gyro.gravity;
+        Vector3 c = new Vector3(gravity.x, Input.gyro.gravity.y, -Input.gyro.gravity.z);
         
         // Changes of 1 degree or less are ignored to damp sensor jitter.
         if (Vector3.Angle(g, c) > 1)

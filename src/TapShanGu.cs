@@ -74,7 +74,7 @@ public class TapShanGu : MonoBehaviour
     private float SecondGap;
     private float minDistance;//控制扇骨组展开后，每个扇骨的间隔距离以及偏移距离
     private float gapDistance;
-    private float orignalPos = 0;
+    private float touchStartX = 0;
     /// <summary>
     /// Index of the pose used by the next unfold. It is advanced only in foldAnimationOver and
     /// reset to 0 only when the scene is restored.
@@ -131,7 +131,7 @@ public class TapShanGu : MonoBehaviour
             // The x position is stored here so the end of the touch can tell a tap from a drag.
             if (touch.phase == TouchPhase.Began)
             {
-                orignalPos = Input.GetTouch(0).position.x;
+                touchStartX = Input.GetTouch(0).position.x;
 
                 // This is the same as _isChange, because _isUnfold can only become true after
                 // entering.
@@ -152,7 +152,7 @@ public class TapShanGu : MonoBehaviour
             {
                 // This is an exact float comparison: any horizontal movement at all makes the
                 // touch a swipe, and it is not counted as a tap.
-                if (Input.GetTouch(0).position.x == orignalPos)
+                if (Input.GetTouch(0).position.x == touchStartX)
                 {
                     if (_isUnfold || (_isChange && !_isUnfold))
                     {
