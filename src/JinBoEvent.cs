@@ -46,7 +46,7 @@ public class JinBoEvent : MonoBehaviour {
 		// Each page is 8 units wide, so area 1 covers camera x from 64 to 72, the approach to page
 		// 9, and area 2 covers 72 to 80, leaving it.
 		effectArea1 = new Vector2(screenWidth * 8, screenWidth * 9);
-		effectArea2 = new Vector3(screenWidth * 9, screenWidth * 10);
+		effectArea2 = new Vector2(screenWidth * 9, screenWidth * 10);
 
 		dachiTR = transform.GetChild(0);
 		fochiTR = transform.GetChild(1);
@@ -105,14 +105,11 @@ public class JinBoEvent : MonoBehaviour {
 			if(isRotating){
 				
 			}else{
-				Quaternion mQua = Quaternion.Euler(new Vector3(0,originalAngle.x*(1-progressValue),0));
-				dachiTR.rotation = mQua;
+				dachiTR.rotation = Quaternion.Euler(new Vector3(0,originalAngle.x*(1-progressValue),0));
 
-				Quaternion nQua = Quaternion.Euler(new Vector3(0,originalAngle.y*(1-progressValue),0));
-				fochiTR.rotation = nQua;
+				fochiTR.rotation = Quaternion.Euler(new Vector3(0,originalAngle.y*(1-progressValue),0));
 				
-				Quaternion tQua = Quaternion.Euler(new Vector3(0,originalAngle.z*(1-progressValue),0));
-				tianchiTR.rotation = tQua;
+				tianchiTR.rotation = Quaternion.Euler(new Vector3(0,originalAngle.z*(1-progressValue),0));
 			}
 			// The group slides in from x = 3 to 0 while approaching the page, then on to −3 while
 			// leaving it.
